@@ -1,0 +1,14 @@
+/*
+ * Only holds a progress prefab, a canvas transform and ConfigID.
+ */
+using Core.Utilities;
+using Pathfinding;
+using PassengerTransportTycoon;
+using UnityEngine;
+
+public class BaseCom : MonoBehaviour
+{
+    public GameObject progressPrefab;
+    public RectTransform GameWorldCanvas;
+    public int ConfigID;
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class BoxBlank : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+    
+
+    void OnDrawGizmosSelected()
+    {
+    }
+
+   
+}

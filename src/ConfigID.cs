@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ConfigID : MonoBehaviour
+{
+    public BuildingEnum BuildingType;
+    public int ID;
+}

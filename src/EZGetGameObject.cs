@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EZGetGameObject : MonoBehaviour
+{
+    public GameObject GameObject;
+}

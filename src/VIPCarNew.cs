@@ -1,0 +1,9 @@
+using Doozy.Engine;
+using EZAcess;
+using MelroNia;
+using UnityEngine;
+using UnityEngine.AI;
+
+public class VIPCarNew : MonoBehaviour {
+    public GameObject CarEffect;
+}
