@@ -11,6 +11,7 @@ namespace UnityEngine
         internal bool m_Awoken;         // Awake was called
         internal bool m_EnabledState;   // OnEnable was called last (not OnDisable)
         internal bool m_Started;
+        internal bool m_Held;           // waits in the engine's list for Awake
 
         public GameObject gameObject { get { return m_GameObject; } }
 

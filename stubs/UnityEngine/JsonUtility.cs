@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -15,10 +16,10 @@ namespace UnityEngine
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             {
                 List<MemberInfo> members = new List<MemberInfo>();
-                foreach (FieldInfo f in Serialization.Fields(objectType))
+                foreach (FieldInfo f in Serializer.Fields(objectType))
                 {
                     Type element = f.FieldType.IsArray ? f.FieldType.GetElementType()
-                        : Serialization.IsList(f.FieldType) ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
+                        : Serializer.IsList(f.FieldType) ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
                     if (!typeof(Object).IsAssignableFrom(element))
                         members.Add(f);
                 }

@@ -75,13 +75,13 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Serialization.Instantiate(original, null, true);
+            return (T)Serializer.Instantiate(original, null, true);
         }
 
         // The copy keeps the original's local position, rotation and scale under parent.
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Serialization.Instantiate(original, parent, false);
+            return (T)Serializer.Instantiate(original, parent, false);
         }
     }
 }

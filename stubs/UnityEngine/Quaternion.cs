@@ -41,7 +41,7 @@ namespace UnityEngine
                 if (Math.Abs(sinX) > 0.9999f)
                 {
                     ex = Math.Sign(sinX) * 90f;
-                    ey = (float)Math.Atan2(2f * (x * z - w * y) * -Math.Sign(sinX), 1f - 2f * (y * y + z * z)) * Mathf.Rad2Deg;
+                    ey = (float)Math.Atan2(2f * (x * y - w * z) * Math.Sign(sinX), 1f - 2f * (y * y + z * z)) * Mathf.Rad2Deg;
                     ez = 0f;
                 }
                 else
@@ -60,17 +60,13 @@ namespace UnityEngine
             return a < 0f ? a + 360f : a;
         }
 
+        // Forward along forward, up as near the world's up as it can be.
         public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
-        }
-
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             if (forward.magnitude < 1E-05f)
                 return identity;
             Vector3 f = forward.normalized;
-            Vector3 r = Vector3.Cross(upwards, f);
+            Vector3 r = Vector3.Cross(Vector3.up, f);
             if (r.magnitude < 1E-05f)
                 r = Vector3.Cross(Math.Abs(f.x) < 0.9f ? Vector3.right : Vector3.forward, f);
             r = r.normalized;

@@ -190,7 +190,7 @@ namespace UnityEngine.StandIn
             if (s_BuildDepth == 0 && go.activeInHierarchy)
                 Awaken(c);
             else
-                s_Unawoken.Add(c);
+                Hold(c);
         }
 
         internal static List<GameObject> Subtree(GameObject go)
@@ -228,11 +228,27 @@ namespace UnityEngine.StandIn
         // Awake and OnEnable are held back while a scene or a copy is built, then run in execution order.
         internal static void BeginBuild() { s_BuildDepth++; }
 
+        static void Hold(Component c)
+        {
+            if (c.m_Held)
+                return;
+            c.m_Held = true;
+            s_Unawoken.Add(c);
+        }
+
+        static bool Release(Component c)
+        {
+            if (!c.m_Destroyed && !c.m_Awoken)
+                return false;
+            c.m_Held = false;
+            return true;
+        }
+
         internal static void EndBuild()
         {
             if (--s_BuildDepth > 0)
                 return;
-            s_Unawoken.RemoveAll(c => c.m_Destroyed || c.m_Awoken);
+            s_Unawoken.RemoveAll(Release);
             List<Component> ready = s_Unawoken.FindAll(c => c.m_GameObject.activeInHierarchy && !c.m_GameObject.IsAsset);
             ready.Sort(CompareOrder);
             foreach (Component c in ready)
@@ -240,7 +256,7 @@ namespace UnityEngine.StandIn
                 if (!c.m_Awoken && !c.m_Destroyed && c.m_GameObject.activeInHierarchy)
                     Awaken(c);
             }
-            s_Unawoken.RemoveAll(c => c.m_Destroyed || c.m_Awoken);
+            s_Unawoken.RemoveAll(Release);
         }
 
         static void Awaken(Component c)
@@ -288,8 +304,8 @@ namespace UnityEngine.StandIn
                     {
                         if (active && s_BuildDepth == 0)
                             Awaken(c);
-                        else if (!s_Unawoken.Contains(c))
-                            s_Unawoken.Add(c);
+                        else
+                            Hold(c);
                     }
                     else
                         Refresh(c);

@@ -4,11 +4,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using UnityEngine.StandIn;
-
-namespace UnityEngine
+namespace UnityEngine.StandIn
 {
-    internal static class Serialization
+    internal static class Serializer
     {
         static readonly Dictionary<Type, List<FieldInfo>> s_Fields = new Dictionary<Type, List<FieldInfo>>();
 
