@@ -41,8 +41,8 @@ namespace UnityEngine.Events
 
         internal void Remove(Delegate call) { m_Calls.RemoveAll(c => c.Equals(call)); }
 
-        // Persistent listeners first, then the runtime ones as they stood when Invoke began.
-        internal Delegate[] Calls(Type argType, object arg)
+        // Calls the persistent listeners; returns the runtime ones, to be called next, as they stand now.
+        internal Delegate[] InvokePersistent(Type argType, object arg)
         {
             foreach (PersistentCall call in m_PersistentCalls.ToArray())
             {
@@ -70,7 +70,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
-            foreach (Delegate call in Calls(null, null))
+            foreach (Delegate call in InvokePersistent(null, null))
                 ((UnityAction)call)();
         }
     }
@@ -84,7 +84,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
-            foreach (Delegate call in Calls(typeof(T0), arg0))
+            foreach (Delegate call in InvokePersistent(typeof(T0), arg0))
                 ((UnityAction<T0>)call)(arg0);
         }
     }

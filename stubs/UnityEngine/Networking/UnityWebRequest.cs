@@ -43,7 +43,6 @@ namespace UnityEngine.Networking
     // Done on the first frame after the response (or the failure) has arrived.
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        internal UnityWebRequest m_Request;
     }
 
     public class UnityWebRequest : IDisposable
@@ -84,7 +83,7 @@ namespace UnityEngine.Networking
         {
             if (m_Operation != null)
                 throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be changed");
-            m_Operation = new UnityWebRequestAsyncOperation { m_Request = this };
+            m_Operation = new UnityWebRequestAsyncOperation();
             m_Task = Send(BuildMessage(), m_Cancel.Token);
             Engine.FrameUpdate += Poll;
             return m_Operation;
