@@ -1,5 +1,4 @@
 using System.Security.Cryptography;
-using Core.Tracking;
 using Core.Utilities;
 using DG.Tweening;
 using Doozy.Engine;

@@ -72,7 +72,7 @@ public class CourierCar : MonoBehaviour, InterstitialIDCallback
                     System.Numerics.BigInteger offlineMoney = Global.GetOfflineMoney(Random.Range(5, 10));
                     offlineMoney =Global.GetLegendaryEarnTotal(offlineMoney, 102);
                     System.Numerics.BigInteger realmoney = SingletonBase<GameDataManager>.instance.AddMoney(offlineMoney);
-                    EffectsManager.instance.SpawnParticleEffect(go.transform, ParticleName.MoneyBlast, false, Global.serializeNumber(realmoney), buildBlur: false);
+                    EffectsManager.instance.SpawnParticleEffect(go.transform, ParticleName.MoneyBlast, false, Global.serializeNumber(realmoney), false);
                     m_StopNode[idx].virtualNodeSelectorBase.enabled = true;
                     m_AwardEnables[idx] = false;
 

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using EZAcess;
 using Obraren.Unity;
 using System;
 using System.Collections.Generic;
@@ -89,7 +88,7 @@ public class FacilityComNew : MonoBehaviour {
         if (_isWillUnlock)
         {
             _timer += Time.deltaTime;
-            if (_timer > 0.5 && GuideManager.instance.cameraState == GuideManager.CameraState.NORMAL)
+            if (_timer > 0.5 && GuideManager.instance.cameraState == CameraState.NORMAL)
             {
                 _isWillUnlock = false;
                 unLock();

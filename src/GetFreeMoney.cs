@@ -1,4 +1,5 @@
 using Core.Utilities;
+using MelroNia;
 using DG.Tweening;
 using Doozy.Engine;
 using Doozy.Engine.UI;

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Doozy.Engine.Progress;
-using Core.GameRes;
 using Core.Utilities;
 using MiniJSON;
 

@@ -1,6 +1,7 @@
 using Core.Utilities;
 using Doozy.Engine;
 using PassengerTransportTycoon.Nodes;
+using PassengerTransportTycoon;
 using PassengerTransportTycoon.VirtualNodes;
 using UnityEngine;
 

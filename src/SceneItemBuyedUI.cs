@@ -2,7 +2,6 @@ using Core.Utilities;
 using PassengerTransportTycoon;
 using UnityEngine;
 using UnityEngine.UI;
-using Core.Modules;
 
 public class SceneItemBuyedUI : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using Core.Modules;
 using Core.Utilities;
 using PassengerTransportTycoon;
 using System.Numerics;

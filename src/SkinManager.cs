@@ -1,5 +1,4 @@
 using DG.Tweening;
-using EZAcess;
 using Obraren.Unity;
 using System;
 using System.Collections.Generic;

@@ -13,7 +13,7 @@ public class TestTaskCoinDiamond: MonoBehaviour
             if (isCoin)
             {
                 EffectsManager.instance.SpawnBoomAward(BoomAwardType.Money);
-                GameDataManager.instance.AddMoney(new System.Numerics.BigInteger(num), isTipsLeft: true);
+                GameDataManager.instance.AddMoney(new System.Numerics.BigInteger(num));
                 GameDataManager.instance.CompletedNewTask();
             }
             else

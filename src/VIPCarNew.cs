@@ -1,5 +1,4 @@
 using Doozy.Engine;
-using EZAcess;
 using MelroNia;
 using UnityEngine;
 using UnityEngine.AI;

@@ -65,7 +65,7 @@ public class itemSceneUI : MonoBehaviour
 		bigInteger *= (BigInteger)2;
 		if (SingletonBase<GameDataManager>.instance.GetMoney() >= bigInteger)
 		{
-			SingletonBase<GameDataManager>.instance.AddMoney(-bigInteger, realCost: false, getByDirectly: true);
+			SingletonBase<GameDataManager>.instance.AddMoney(-bigInteger, false, true);
 			Canvas_ChangeSceneUI.Instance.Btn_Buy_Click(sceneNum);
 		}
 	}

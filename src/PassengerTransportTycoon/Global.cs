@@ -193,7 +193,7 @@ namespace PassengerTransportTycoon
 
             FacilityDomain ft = gdm.GetFacilityById(_id);
             FacilityData facilityConfig = gcm.GetFacilityById(_id);
-            FacilityChildCount facilityChildCount = gdm.GetFacilityCurrentChildIdById(_id);
+            FacilityChild facilityChildCount = gdm.GetFacilityCurrentChildIdById(_id);
             if (facilityChildCount.maxLv == -1)//设施已升至满级。
             {
                 return -1;
@@ -863,7 +863,7 @@ namespace PassengerTransportTycoon
         public static BigInteger GetLegendaryEarnTotal(BigInteger earn,int id = -1)
         {
             id = ProcessTransportID(id);
-            List<LegendaryData> ldl = SingletonBase<GameConfigManager>.instance.GetLegendaryDataByMark(id.ToString());
+            List<LegendaryData> ldl = SingletonBase<GameConfigManager>.instance.GetLegendaryDataByMark(id.ToString()).ToList();
             for (int i = 0; i < ldl.Count;i++)
             {
                 LegendaryData tempdata = ldl[i];

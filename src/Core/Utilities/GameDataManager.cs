@@ -3,7 +3,6 @@ using Core.Data;
 using Core.Utilities;
 using UnityEngine;
 using PassengerTransportTycoon;
-using PassengerTransportTycoon.ButtonHUD;
 using Doozy.Engine.UI;
 using System;
 using System.Numerics;

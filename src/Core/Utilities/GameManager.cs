@@ -159,7 +159,7 @@ namespace Core.Utilities
 			if (send_timer > 20f || isFirstSend)
 			{
 				send_timer = 0f;
-				PassengerTransportTycoon.NetworkUtil.Instance.PostGame(isFirstSend);
+				NetworkUtil.Instance.PostGame(isFirstSend);
 				isFirstSend = false;
 			}
 

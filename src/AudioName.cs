@@ -1,0 +1,8 @@
+public enum AudioName
+{
+    Build,
+    CourierCarComing,
+    GetAward,
+    LvUp,
+    Tap
+}

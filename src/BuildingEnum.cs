@@ -1,0 +1,6 @@
+// Whether a ConfigID names a building or a facility.
+public enum BuildingEnum
+{
+    Building,
+    facility
+}

@@ -1,0 +1,8 @@
+namespace Core.Utilities
+{
+    // Told when an interstitial ad shows.
+    public interface InterstitialIDCallback
+    {
+        void OnAdshow(string placementID);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Core.Utilities
+{
+    public enum ParticleName
+    {
+        None,
+        MoneyBlast,
+        Angry,
+        ExplosionWhite,
+        SpaceshipDust
+    }
+}
