@@ -2,7 +2,6 @@
  * Only holds a progress prefab, a canvas transform and ConfigID.
  */
 using Core.Utilities;
-using Pathfinding;
 using PassengerTransportTycoon;
 using UnityEngine;
 

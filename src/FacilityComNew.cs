@@ -7,8 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Core.Data;
 using Core.Utilities;
-using UnityEngine.Scripting;
-using ModestTree;
 using Doozy.Engine;
 using Spine.Unity;
 using PassengerTransportTycoon;

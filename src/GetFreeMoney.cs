@@ -2,7 +2,6 @@ using Core.Utilities;
 using DG.Tweening;
 using Doozy.Engine;
 using Doozy.Engine.UI;
-using Pathfinding;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using Doozy.Engine.Progress;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Core.Utilities;
-using MiniJSON;
 
 public class LoadDoneView : MonoBehaviour
 {

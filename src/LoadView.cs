@@ -6,7 +6,6 @@ using UnityEngine.SceneManagement;
 using Doozy.Engine.Progress;
 using Core.GameRes;
 using Core.Utilities;
-using MiniJSON;
 
 public class LoadView : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using Core.Utilities;
 using PassengerTransportTycoon;
 using System.Linq;
 using UnityEngine.UI;
-using MoreMountains.Tools;
 using System.Numerics;
 using Doozy.Engine.UI;
 using Doozy.Engine;

@@ -6,7 +6,6 @@
 using PassengerTransportTycoon;
 using System.Collections.Generic;
 using Core.Utilities;
-using Google2u;
 using UnityEngine;
 using UnityEngine.UI;
 

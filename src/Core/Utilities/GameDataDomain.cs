@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Numerics;
 using Core.Utilities;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace Core.Utilities
 {

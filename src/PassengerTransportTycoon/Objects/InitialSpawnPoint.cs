@@ -1,6 +1,5 @@
 using UnityEngine;
 using Core.Utilities;
-using UnityEngine.Assertions;
 using PassengerTransportTycoon.Entities;
 using Object = UnityEngine.Object;
 using System;
