@@ -40,6 +40,9 @@ namespace UnityEngine.StandIn
 
         public static event Action FrameUpdate;
 
+        // Other stand-ins in this assembly (DOTween, Doozy, the ad SDK) forget their running state here.
+        internal static event Action Resetting;
+
         // Forgets every live object (no callbacks) and all running state; builders, resources and prefabs stay.
         public static void Reset(string dataPath = null)
         {
@@ -68,6 +71,7 @@ namespace UnityEngine.StandIn
             InputFeed.Reset();
             s_DataPath = dataPath;
             PlayerPrefs.Load();
+            Resetting?.Invoke();
         }
 
         public static void RegisterScene(string name, Action build) { s_Scenes[name] = build; }
