@@ -1,0 +1,82 @@
+// Stands in for Doozy UI (Doozy.Engine.UI): UIView, its show and hide behaviours, and UIAction.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace Doozy.Engine.UI
+{
+    [Serializable]
+    public class UIAction
+    {
+        public UnityEvent Event = new UnityEvent();
+    }
+
+    [Serializable]
+    public class Move
+    {
+        public float StartDelay;
+    }
+
+    [Serializable]
+    public class UIAnimation
+    {
+        public Move Move = new Move();
+    }
+
+    // OnStart and OnFinished run as a show or hide begins and ends (both at once here).
+    [Serializable]
+    public class UIViewBehavior
+    {
+        public UIAnimation Animation = new UIAnimation();
+        public UIAction OnStart = new UIAction();
+        public UIAction OnFinished = new UIAction();
+    }
+
+    // Shows and hides at once; the GameObject is active exactly while the view is visible.
+    [RequireComponent(typeof(RectTransform))]
+    public class UIView : MonoBehaviour
+    {
+        public string ViewCategory = "General";
+        public string ViewName = "";
+        public UIViewBehavior ShowBehavior = new UIViewBehavior();
+        public UIViewBehavior HideBehavior = new UIViewBehavior();
+
+        public UIView()
+        {
+            StandInRegistry<UIView>.Add(this);
+        }
+
+        public bool IsVisible { get { return gameObject.activeSelf; } }
+
+        public bool IsHidden { get { return !gameObject.activeSelf; } }
+
+        // Hiding takes no time here.
+        public bool IsHiding { get { return false; } }
+
+        // The views of that category and name in the scene, hidden ones included.
+        public static List<UIView> GetViews(string viewCategory, string viewName)
+        {
+            return StandInRegistry<UIView>.Live().FindAll(v => v.ViewCategory == viewCategory && v.ViewName == viewName);
+        }
+
+        public void Show(bool instantAction = false)
+        {
+            gameObject.SetActive(true);
+            ShowBehavior.OnStart.Event.Invoke();
+            ShowBehavior.OnFinished.Event.Invoke();
+        }
+
+        public void Hide(bool instantAction = false)
+        {
+            HideBehavior.OnStart.Event.Invoke();
+            gameObject.SetActive(false);
+            HideBehavior.OnFinished.Event.Invoke();
+        }
+
+        public void InstantHide()
+        {
+            Hide(true);
+        }
+    }
+}
