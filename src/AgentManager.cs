@@ -3,8 +3,6 @@ using PassengerTransportTycoon.MeshCreator;
 using PassengerTransportTycoon.Nodes;
 using PassengerTransportTycoon.NodeSelectors;
 using PassengerTransportTycoon.Objects;
-using PassengerTransportTycoon.PassengerControllers;
-using PassengerTransportTycoon.TransportControllers;
 using PassengerTransportTycoon.VirtualNodes;
 using PassengerTransportTycoon.VirtualNodeSelectors;
 using System.Collections.Generic;

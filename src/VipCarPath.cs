@@ -110,7 +110,7 @@ public class VipCarPath : MonoBehaviour
         _curCar = Instantiate(VipCarPrefab, transform);
         _curCar.transform.position = startVirtualNode.position;
 
-        TransportEntity carEntity = AgentManager.Instance.CreateTransport(_curCar);
+        TransportEntity carEntity = AgentManager.Instance.CreateTransport(_curCar, 0, null, false);
         carEntity.agent.currentNode = startVirtualNode;
 
         var agent = _curCar.GetComponentInChildren<PassengerTransportTycoon.Agents.Agent>();

@@ -3,7 +3,6 @@ using Core.Utilities;
 
 namespace PassengerTransportTycoon.Objects
 {
-    using Heaps;
     using Agents;
     using Nodes;
     using VirtualAgents;

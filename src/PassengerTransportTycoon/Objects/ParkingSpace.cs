@@ -5,7 +5,6 @@ using System;
 
 namespace PassengerTransportTycoon.Objects
 {
-    using Heaps;
     using Entities;
     using Agents;
     using Nodes;

@@ -1,0 +1,9 @@
+namespace PassengerTransportTycoon.Nodes
+{
+    public class PathsData
+    {
+        public enum NodesType
+        {
+        }
+    }
+}
