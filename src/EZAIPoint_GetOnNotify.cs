@@ -227,7 +227,7 @@ public class EZAIPoint_GetOnNotify : MonoBehaviour {
 
     private void StartRocketNotify() {
         reachNotify = true;
-        linkGetOnNotify.Run();
+        linkGetOnNotify.Run(null);
         AnimatorList[skinManager.curSkinIndex].gameObject.SetActive(true);
     }
 
@@ -235,7 +235,7 @@ public class EZAIPoint_GetOnNotify : MonoBehaviour {
         reachNotify = true;
         AnimatorEffectList[skinManager.curSkinIndex].SetActive(false);
         AnimatorList[skinManager.curSkinIndex].enabled = false;
-        linkGetOnNotify.Run();
+        linkGetOnNotify.Run(null);
     }
 
     public void PlayAnimator() {
@@ -441,13 +441,13 @@ public class EZAIPoint_GetOnNotify : MonoBehaviour {
     }
 
     private void MoveFinishedSpawnAI() {
-        linkSpawnAI.Run();
+        linkSpawnAI.Run(null);
         reachSpawnAI = true;
         reachDestroy = false;
     }
 
     private void MoveFinishedNotify() {
-        linkGetOnNotify.Run();
+        linkGetOnNotify.Run(null);
         reachNotify = true;
     }
 
