@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Doozy.Engine.Progress;
 using Core.Utilities;
-using MiniJSON;
 
 public class LoadView : MonoBehaviour
 {
