@@ -7,7 +7,11 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Space = 32
+        Space = 32,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276
     }
 
     public enum TouchPhase

@@ -45,9 +45,9 @@ namespace Core.Utilities
         /// Assigned in Start, not Awake, so IsInView and SpawnParticleEffect throw if they are
         /// called from another object's Awake before this Start runs.
         /// </summary>
-        Camera mainCamera;
+        UnityEngine.Camera mainCamera;
          [HideInInspector]
-        public Camera uiCamera;
+        public UnityEngine.Camera uiCamera;
         public float ShowPorpertyEFInterval = 0.5f;       //飘窗属性特效的频率
         public int maxEFNum = 10;                       //最大特效数量                 
         public bool canShowClick = true;
@@ -117,7 +117,7 @@ namespace Core.Utilities
 
             // FindObjectsOfType returns only active cameras, and IndexOf != -1 is a substring
             // match, so a camera named "MainUICamera" would also match.
-            Camera[] cams = GameObject.FindObjectsOfType<Camera>();
+            UnityEngine.Camera[] cams = GameObject.FindObjectsOfType<UnityEngine.Camera>();
             for (int i = 0; i < cams.Length; i++)
             {
                 if (cams[i].name.IndexOf("UICamera") != -1)
@@ -131,7 +131,7 @@ namespace Core.Utilities
 
         void Start()
         {
-            mainCamera = Camera.main;
+            mainCamera = UnityEngine.Camera.main;
         }
 
         #region 仅在的相机视角内显示
@@ -309,7 +309,7 @@ namespace Core.Utilities
         private Vector3 GetScreenClickPos()
         {
             Plane dirPlane = new Plane(uiCamera.transform.forward, floorDis);
-            Ray worldPos = uiCamera.ScreenPointToRay(Input.mousePosition);
+            Ray worldPos = uiCamera.ScreenPointToRay(UnityEngine.Input.mousePosition);
             float dis = 0;
             if (dirPlane.Raycast(worldPos, out dis))
             {
