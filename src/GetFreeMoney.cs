@@ -3,7 +3,6 @@ using MelroNia;
 using DG.Tweening;
 using Doozy.Engine;
 using Doozy.Engine.UI;
-using Pathfinding;
 using System;
 using System.Collections;
 using System.Collections.Generic;
