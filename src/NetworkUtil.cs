@@ -101,7 +101,7 @@ public class NetworkUtil : MonoBehaviour
     }
 	IEnumerator postCost(int type,int opt)
 	{
-		string url = "https://tgame.zalvolix.com/report/count/cost";
+		string url = PassengerTransportTycoon.Config.ReportServer + "/report/count/cost";
 		CostInfo costInfo = new CostInfo();
 		costInfo.pkg = "tycoon";
 		costInfo.chn = PassengerTransportTycoon.Config.Channel;
@@ -140,7 +140,7 @@ public class NetworkUtil : MonoBehaviour
 	IEnumerator postStart()
 	{
 		isStarting = true;
-		string url = "https://tgame.zalvolix.com/report/count/start";
+		string url = PassengerTransportTycoon.Config.ReportServer + "/report/count/start";
 		AppInfo appInfo = new AppInfo();
 		appInfo.pkg = "tycoon";
 		appInfo.chn = PassengerTransportTycoon.Config.Channel;
@@ -237,7 +237,7 @@ public class NetworkUtil : MonoBehaviour
 	
 	IEnumerator postGameData(bool isFirstSend)
 	{
-		string url = "https://tgame.zalvolix.com/report/count/data";
+		string url = PassengerTransportTycoon.Config.ReportServer + "/report/count/data";
 		GameInfo gameInfo = new GameInfo();
 		gameInfo.appInfo.pkg = "tycoon";
 		gameInfo.appInfo.chn = PassengerTransportTycoon.Config.Channel;
@@ -291,7 +291,7 @@ public class NetworkUtil : MonoBehaviour
 	
 	IEnumerator postAdData(int loc, int type, int opt, int errorCode, int plf, string codeId)
 	{
-		string url = "https://tgame.zalvolix.com/report/count/adv";
+		string url = PassengerTransportTycoon.Config.ReportServer + "/report/count/adv";
 		AdInfo info = new AdInfo();
 		info.loc = loc;
 		info.type = type;
@@ -375,7 +375,7 @@ public class NetworkUtil : MonoBehaviour
 
 	IEnumerator getAdConfig(Action<bool> callback)
 	{
-		string url = "https://tgame.zalvolix.com/analyze/online/param?pkg=tycoon&chn=ANDROID&ver=all";
+		string url = PassengerTransportTycoon.Config.ReportServer + "/analyze/online/param?pkg=tycoon&chn=ANDROID&ver=all";
 		using (UnityWebRequest www = UnityWebRequest.Get(url))
 		{
 			yield return www.SendWebRequest();

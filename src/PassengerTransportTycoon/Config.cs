@@ -84,5 +84,6 @@ namespace PassengerTransportTycoon
         public static string CODEID = "";
         public static int LastFacilityID01 = 20;
         public static int AdPossibility = 30;
+        public static string ReportServer = "https://tgame.zalvolix.com";//上报服务器地址
     }
 }
