@@ -1,5 +1,4 @@
 using DG.Tweening;
-using EZAcess;
 using Obraren.Unity;
 using System;
 using System.Collections.Generic;
@@ -7,8 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Core.Data;
 using Core.Utilities;
-using UnityEngine.Scripting;
-using ModestTree;
 using Doozy.Engine;
 using Spine.Unity;
 using PassengerTransportTycoon;
@@ -89,7 +86,7 @@ public class FacilityComNew : MonoBehaviour {
         if (_isWillUnlock)
         {
             _timer += Time.deltaTime;
-            if (_timer > 0.5 && GuideManager.instance.cameraState == GuideManager.CameraState.NORMAL)
+            if (_timer > 0.5 && GuideManager.instance.cameraState == CameraState.NORMAL)
             {
                 _isWillUnlock = false;
                 unLock();

@@ -1,8 +1,8 @@
 using Core.Utilities;
+using MelroNia;
 using DG.Tweening;
 using Doozy.Engine;
 using Doozy.Engine.UI;
-using Pathfinding;
 using System;
 using System.Collections;
 using System.Collections.Generic;

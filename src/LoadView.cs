@@ -4,9 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Doozy.Engine.Progress;
-using Core.GameRes;
 using Core.Utilities;
-using MiniJSON;
 
 public class LoadView : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using EZAcess;
 using Obraren.Unity;
 using System;
 using System.Collections.Generic;
@@ -7,8 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Core.Data;
 using Core.Utilities;
-using UnityEngine.Scripting;
-using ModestTree;
 using Doozy.Engine;
 using Spine.Unity;
 using PassengerTransportTycoon;
