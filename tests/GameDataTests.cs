@@ -14,12 +14,13 @@ using Xunit;
 public class GameDataTests
 {
     GameDataManager data;
+    GameObject holder;
 
     // A first start of world 1 in a fresh data folder, with the objects the data layer reaches.
     public GameDataTests()
     {
         Engine.Reset(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString()));
-        GameObject holder = new GameObject("Managers");
+        holder = new GameObject("Managers");
         holder.SetActive(false);
         LoadK.Instance = holder.AddComponent<LoadK>();
         AdManager.instance = holder.AddComponent<AdManager>();
@@ -146,5 +147,18 @@ public class GameDataTests
         Assert.Equal(1, task.value);
         data.EndTimeLimitedTask();
         Assert.Equal(0, task.id);
+    }
+
+    [Fact]
+    public void PauseFreezesGameTimeUntilUnpaused()
+    {
+        GameManager manager = holder.AddComponent<GameManager>();
+        GameManager.instance = manager;
+        manager.Pause();
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(manager.Paused);
+        manager.Pause();                                                  // a second Pause resumes
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(manager.Paused);
     }
 }
