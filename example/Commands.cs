@@ -1,0 +1,212 @@
+// The typed commands, one a line: they do what Unity's player input and screen would.
+//   wait SECONDS          run frames for that long
+//   click PATH            a UI button or toggle at that hierarchy path (or a path ending so)
+//   tap NAME | tap X Y    a tap in the world: on the named object, or at a screen point
+//   drag X1 Y1 X2 Y2      a drag over the screen
+//   zoom N                the mouse wheel by N
+//   key NAME              a key pressed for one frame (e.g. Space)
+//   screen                the texts of the visible views
+//   pause | resume        the app goes to background and back
+//   quit                  the app quits
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Doozy.Engine.Nody;
+using Doozy.Engine.UI;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+public static class Commands
+{
+    // Runs the commands until quit or the end of input.
+    public static void Run(TextReader input, TextWriter output)
+    {
+        string line;
+        while ((line = input.ReadLine()) != null)
+        {
+            if (!Do(line, output))
+                return;
+        }
+        Engine.Quit();
+    }
+
+    // One command; false after quit.
+    public static bool Do(string line, TextWriter output)
+    {
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#"))
+            return true;
+        string rest = line.Trim().Substring(words[0].Length).Trim();
+        switch (words[0])
+        {
+            case "wait":
+                Engine.Run(Number(words, 1));
+                break;
+            case "click":
+                output.WriteLine(Click(rest));
+                Engine.Step();
+                break;
+            case "tap":
+                if (words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float x))
+                    Tap(new Vector3(x, Number(words, 2), 0f));
+                else
+                    output.WriteLine(TapObject(rest));
+                break;
+            case "drag":
+                Drag(new Vector3(Number(words, 1), Number(words, 2), 0f), new Vector3(Number(words, 3), Number(words, 4), 0f));
+                break;
+            case "zoom":
+                InputFeed.Scroll(Number(words, 1));
+                Engine.Step();
+                break;
+            case "key":
+                InputFeed.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                Engine.Step();
+                break;
+            case "screen":
+                Screen(output);
+                break;
+            case "pause":
+                Engine.Pause(true);
+                break;
+            case "resume":
+                Engine.Pause(false);
+                Engine.Step();
+                break;
+            case "quit":
+                Engine.Quit();
+                return false;
+            default:
+                output.WriteLine("unknown command: " + words[0]);
+                break;
+        }
+        return true;
+    }
+
+    static float Number(string[] words, int index)
+    {
+        return float.Parse(words[index], CultureInfo.InvariantCulture);
+    }
+
+    // The live object at that hierarchy path, or the first whose path ends with it.
+    public static GameObject Find(string path)
+    {
+        GameObject match = null;
+        foreach (GameObject go in Engine.AllGameObjects)
+        {
+            string full = PathOf(go.transform);
+            if (full == path)
+                return go;
+            if (match == null && (full.EndsWith("/" + path) || go.name == path))
+                match = go;
+        }
+        return match;
+    }
+
+    static bool UnderCanvas(Transform t)
+    {
+        for (; t != null; t = t.parent)
+        {
+            if (t.GetComponent<Canvas>() != null)
+                return true;
+        }
+        return false;
+    }
+
+    public static string PathOf(Transform t)
+    {
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    }
+
+    public static string Click(string path)
+    {
+        GameObject go = Find(path);
+        if (go == null || !go.activeInHierarchy)
+            return "click: nothing visible at " + path;
+        UIButton uiButton = go.GetComponent<UIButton>();
+        Button button = go.GetComponent<Button>();
+        Toggle toggle = go.GetComponent<Toggle>();
+        UIToggle uiToggle = go.GetComponent<UIToggle>();
+        if (uiButton != null)
+        {
+            if (!uiButton.Interactable)
+                return "click: " + path + " is disabled";
+            uiButton.ExecuteClick();
+        }
+        else if (button != null)
+        {
+            if (!button.interactable)
+                return "click: " + path + " is disabled";
+            button.onClick.Invoke();
+        }
+        else if (toggle != null)
+            toggle.isOn = !toggle.isOn;
+        else if (uiToggle != null)
+        {
+            if (uiToggle.IsOn)
+                uiToggle.ToggleOff();
+            else
+                uiToggle.ToggleOn();
+        }
+        else
+            return "click: " + path + " is not a button";
+        return "clicked " + PathOf(go.transform);
+    }
+
+    // A press on one frame and the release on the next, at a screen point.
+    public static void Tap(Vector3 point)
+    {
+        InputFeed.SetMouse(point, true);
+        Engine.Step();
+        InputFeed.SetMouse(point, false);
+        Engine.Step();
+    }
+
+    public static string TapObject(string name)
+    {
+        GameObject go = Find(name);
+        if (go == null || Camera.main == null)
+            return "tap: no object " + name;
+        Collider collider = go.GetComponentInChildren<Collider>();
+        Vector3 world = collider != null ? collider.bounds.center : go.transform.position;
+        Vector3 point = Camera.main.WorldToScreenPoint(world);
+        Tap(point);
+        return "tapped " + PathOf(go.transform) + " at " + (int)point.x + " " + (int)point.y;
+    }
+
+    // Moves in a few frames, holds still a frame (no flick), then releases.
+    public static void Drag(Vector3 from, Vector3 to)
+    {
+        const int steps = 5;
+        InputFeed.SetMouse(from, true);
+        Engine.Step();
+        for (int i = 1; i <= steps; i++)
+        {
+            InputFeed.SetMouse(Vector3.Lerp(from, to, i / (float)steps), true);
+            Engine.Step();
+        }
+        Engine.Step();
+        InputFeed.SetMouse(to, false);
+        Engine.Step();
+    }
+
+    // What a player sees: the graph's node, then every visible text under a canvas.
+    public static void Screen(TextWriter output)
+    {
+        GraphController graph = GraphController.Get("TransportGraphController");
+        output.WriteLine("[scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name
+            + (graph != null ? ", node " + graph.CurrentNodeName : "") + "]");
+        foreach (GameObject go in Engine.AllGameObjects)
+        {
+            Text text = go.GetComponent<Text>();
+            if (text == null || !text.enabled || !go.activeInHierarchy || string.IsNullOrEmpty(text.text))
+                continue;
+            if (!UnderCanvas(go.transform))
+                continue;
+            output.WriteLine(PathOf(go.transform) + ": " + text.text.Replace("\n", " "));
+        }
+    }
+}
