@@ -11,15 +11,11 @@ public static class Game
 {
     public const string DefaultReportServer = "http://127.0.0.1:5080";
 
-    static bool s_Started;
-
     // dataPath: the persistentDataPath folder (null: GAME_DATA_PATH or the default);
     // reportServer: the report server's base address (null: GAME_REPORT_SERVER or 127.0.0.1:5080).
     public static void Start(string dataPath = null, string reportServer = null)
     {
-        if (s_Started)
-            ResetStatics(typeof(Core.Utilities.GameManager).Assembly);
-        s_Started = true;
+        ResetStatics();
         Engine.Reset(dataPath);
         PassengerTransportTycoon.Config.ReportServer = reportServer
             ?? Environment.GetEnvironmentVariable("GAME_REPORT_SERVER") ?? DefaultReportServer;
@@ -27,10 +23,37 @@ public static class Game
         SceneManager.LoadScene("LoadScene");
     }
 
-    // Each type's statics back to what a new process has: defaults, then the static initializers
-    // (a second start in one process, as the tests make).
-    static void ResetStatics(Assembly assembly)
+    static List<(FieldInfo field, object value, object[] items)> s_Statics;
+
+    // Each type's statics back to what they were before the first start (a new start in one
+    // process, as the tests make); collections get their first entries back.
+    public static void ResetStatics()
     {
+        if (s_Statics == null)
+            s_Statics = FirstStatics();
+        foreach ((FieldInfo field, object value, object[] items) in s_Statics)
+        {
+            object current = field.GetValue(null);
+            if (items != null && current is IDictionary dictionary)
+            {
+                dictionary.Clear();
+                foreach (DictionaryEntry entry in items)
+                    dictionary.Add(entry.Key, entry.Value);
+            }
+            else if (items != null && current is IList list)
+            {
+                list.Clear();
+                foreach (object item in items)
+                    list.Add(item);
+            }
+            else if (!field.IsInitOnly)
+                field.SetValue(null, value);
+        }
+    }
+
+    static List<(FieldInfo, object, object[])> FirstStatics()
+    {
+        Assembly assembly = typeof(Core.Utilities.GameManager).Assembly;
         var types = new HashSet<Type>();
         foreach (Type type in assembly.GetTypes())
         {
@@ -40,39 +63,38 @@ public static class Game
                     types.Add(t);
             }
         }
+        var statics = new List<(FieldInfo, object, object[])>();
         foreach (Type type in types)
         {
-            try
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                ResetStatics(type);
-            }
-            catch (Exception e) when (e is TargetInvocationException || e is TypeInitializationException)
-            {
-                // An initializer that needs the running game (KingTool's): it runs when first used.
+                if (field.IsLiteral)
+                    continue;
+                object value;
+                try
+                {
+                    value = field.GetValue(null);
+                }
+                catch (Exception e) when (e is TargetInvocationException || e is TypeInitializationException)
+                {
+                    break; // an initializer that needs the running game (KingTool's): it runs when first used
+                }
+                object[] items = null;
+                if (value is IDictionary dictionary)
+                {
+                    var entries = new List<object>();
+                    foreach (DictionaryEntry entry in dictionary)
+                        entries.Add(entry);
+                    items = entries.ToArray();
+                }
+                else if (value is IList list && !list.IsFixedSize)
+                {
+                    items = new object[list.Count];
+                    list.CopyTo(items, 0);
+                }
+                statics.Add((field, value, items));
             }
         }
-    }
-
-    static void ResetStatics(Type type)
-    {
-        bool hasReadonly = false;
-        foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-        {
-            if (field.IsLiteral)
-                continue;
-            if (field.IsInitOnly)
-            {
-                if (field.GetValue(null) is IDictionary dictionary)
-                    dictionary.Clear();
-                else if (field.GetValue(null) is IList list && !list.IsFixedSize)
-                    list.Clear();
-                hasReadonly = true;
-                continue;
-            }
-            field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-        }
-        // Readonly statics are cleared above: their initializer is not run twice.
-        if (!hasReadonly)
-            type.TypeInitializer?.Invoke(null, null);
+        return statics;
     }
 }

@@ -19,6 +19,7 @@ public class GameDataTests
     // A first start of world 1 in a fresh data folder, with the objects the data layer reaches.
     public GameDataTests()
     {
+        Game.ResetStatics();
         Engine.Reset(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString()));
         holder = new GameObject("Managers");
         holder.SetActive(false);

@@ -22,14 +22,15 @@ namespace Core.Utilities
         public bool Infinite;
 
         static TimeScaleEvent e;
-
-        static TimeScaleEvent()
-        {
-            EventManager.AddListener(new TimeScaleFollower());
-        }
+        static TimeScaleFollower follower;
 
         public static void Trigger(TimeScaleMethods method, float timeScale, float duration, bool lerp, float lerpSpeed, bool infinite)
         {
+            if (follower == null)
+            {
+                follower = new TimeScaleFollower();
+                EventManager.AddListener(follower);
+            }
             e.TimeScaleMethod = method;
             e.TimeScale = timeScale;
             e.Duration = duration;
