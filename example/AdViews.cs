@@ -1,10 +1,87 @@
 // Double earnings (AdView), the VIP offers (Popup_Vip) and Popup_Offline, as GameScene and GameScene02 hold them.
 using Doozy.Engine.Nody;
+using Doozy.Engine.UI;
 using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using static Build;
 
 public static class AdViews
 {
     public static void Build(GameObject master, GraphController graph)
     {
+        // The double-earnings panel: the main menu's double button opens it, Close goes back.
+        UIView view = View("Ad", master, "Transport", "Ad");
+        GameObject go = view.gameObject;
+        AdView ad = Add<AdView>(go);
+        EventWiring.AddPersistentListener(view.ShowBehavior.OnStart.Event, ad, "OnShow");
+        Text("Title", go, "Double earnings");
+        ad.progressor = Progressor("Progressor", go);
+        ad.WatchBtn = UIButton("WatchBtn", go, ad, "WatchAd");
+        ad.WatchBtn.TextLabel.text = "Watch an ad: x2 earnings";
+        ad.FreeBtn = UIButton("FreeBtn", go, ad, "WatchAd");
+        ad.FreeBtn.TextLabel.text = "Free: x2 earnings";
+        ad.watchAdNodes = new[] { Off(Ui("Nodes/1", go)), Off(Ui("Nodes/2", go)), Off(Ui("Nodes/3", go)) };
+        ad.limitDesc = Text("LimitDesc", Off(Ui("Limit", go)));
+        EventWiring.AddPersistentListener(UIButton("Close", go).OnClick.OnTrigger.Event, graph, "GoToNodeByName", "MainMenu");
+        graph.AddNode("Ad", ("Transport", "Ad"));
+
+        GameObject doubleButton = master.transform.Find("MainMenu/DoubleAdButton").gameObject;
+        EventWiring.AddPersistentListener(Add<UIButton>(doubleButton).OnClick.OnTrigger.Event, graph, "GoToNodeByName", "Ad");
+
+        UIPopupManager.RegisterPopup("Popup_Vip", VipPopup());
+        UIPopupManager.RegisterPopup("Popup_Offline", OfflinePopup());
+    }
+
+    static GameObject VipPopup()
+    {
+        GameObject root = Engine.Prefab("Popup_Vip");
+        Add<RectTransform>(root);
+        Add<UIPopup>(root);
+        Popup_Vip popup = Add<Popup_Vip>(root);
+        popup.TitleText = Text("Title", root);
+        popup.IconImg = Image("Icon", root);
+        popup.DesText = Text("Des", root);
+        popup.AwardTypeImg = Image("AwardType", root);
+        popup.NumText = Text("Num", root);
+        popup.WatchBtn = UIButton("WatchBtn", root, popup, "OnWatchAd");
+        popup.WatchBtn.TextLabel.text = "Watch an ad";
+        popup.DiamondBtn = UIButton("DiamondBtn", root, popup, "OnUseDiamond");
+        popup.DiamondBtn.TextLabel.text = PassengerTransportTycoon.Config.Ad_Cost_Diamond + " diamonds";
+        Button("Close", root, popup, "OnClose");
+        popup.limitDesc = Text("LimitDesc", Off(Ui("Limit", root)));
+        popup.Res = new[]
+        {
+            Res(VipType.Bus, "text_414001", "text_414002"),
+            Res(VipType.CashSpeed, "text_414003", "text_414004"),
+            Res(VipType.TuHao, "text_414005", "text_414006"),
+            Res(VipType.Car, "text_414007", "text_414008"),
+        };
+        return root;
+    }
+
+    static VipPopRes Res(VipType type, string title, string des)
+    {
+        return new VipPopRes { type = type, icon = Sprite(), title = title, des = des, award = Sprite() };
+    }
+
+    static GameObject OfflinePopup()
+    {
+        GameObject root = Engine.Prefab("Popup_Offline");
+        Add<RectTransform>(root);
+        Add<UIPopup>(root);
+        Popup_Offline popup = Add<Popup_Offline>(root);
+        popup.desText = Text("Des", root);
+        popup.offLineMoneyText = Text("Money", root);
+        popup.maxOfflineTime = Text("MaxTime", root);
+        UIButton claim = UIButton("Claim", root);
+        claim.TextLabel.text = "Claim";
+        EventWiring.AddPersistentListener(claim.OnClick.OnTrigger.Event, popup, "getEarnMoney", 1);
+        popup.AdGetButton = UIButton("AdGetButton", root, popup, "WatchAd");
+        popup.AdGetButton.TextLabel.text = "Watch an ad: x3";
+        popup.DiamondButton = UIButton("DiamondButton", root, popup, "costDiamond");
+        popup.DiamondButton.TextLabel.text = "x2 for 20 diamonds";
+        popup.limitDesc = Text("LimitDesc", Off(Ui("Limit", root)));
+        return root;
     }
 }

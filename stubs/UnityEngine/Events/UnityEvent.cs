@@ -16,6 +16,10 @@ namespace UnityEngine.Events
     {
         [SerializeField] internal Object m_Target;
         [SerializeField] internal string m_MethodName;
+        // A fixed argument the scene gives the call (Unity's int and string modes): 1 int, 2 string.
+        [SerializeField] internal int m_Mode;
+        [SerializeField] internal int m_IntArgument;
+        [SerializeField] internal string m_StringArgument;
     }
 
     [Serializable]
@@ -31,6 +35,11 @@ namespace UnityEngine.Events
         internal void AddPersistent(Object target, string methodName)
         {
             m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName });
+        }
+
+        internal void AddPersistent(Object target, string methodName, int mode, int intArgument, string stringArgument)
+        {
+            m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName, m_Mode = mode, m_IntArgument = intArgument, m_StringArgument = stringArgument });
         }
 
         internal void Add(Delegate call)
@@ -50,7 +59,16 @@ namespace UnityEngine.Events
                     continue;
                 Type type = call.m_Target.GetType();
                 MethodInfo method = argType == null ? null : type.GetMethod(call.m_MethodName, new[] { argType });
-                if (method != null)
+                if (call.m_Mode != 0)
+                {
+                    bool isInt = call.m_Mode == 1;
+                    method = type.GetMethod(call.m_MethodName, new[] { isInt ? typeof(int) : typeof(string) });
+                    if (method != null)
+                        method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, new object[] { isInt ? (object)call.m_IntArgument : call.m_StringArgument }, null);
+                    else
+                        Debug.LogError("Missing method " + call.m_MethodName + " on " + call.m_Target);
+                }
+                else if (method != null)
                     method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, new[] { arg }, null);
                 else if ((method = type.GetMethod(call.m_MethodName, Type.EmptyTypes)) != null)
                     method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, null, null);
@@ -98,6 +116,17 @@ namespace UnityEngine.StandIn
         public static void AddPersistentListener(Events.UnityEventBase unityEvent, Object target, string methodName)
         {
             unityEvent.AddPersistent(target, methodName);
+        }
+
+        // Wires it with a fixed argument, as a scene gives one to a method that takes an int or a string.
+        public static void AddPersistentListener(Events.UnityEventBase unityEvent, Object target, string methodName, int argument)
+        {
+            unityEvent.AddPersistent(target, methodName, 1, argument, null);
+        }
+
+        public static void AddPersistentListener(Events.UnityEventBase unityEvent, Object target, string methodName, string argument)
+        {
+            unityEvent.AddPersistent(target, methodName, 2, 0, argument);
         }
     }
 }
