@@ -1,0 +1,196 @@
+// Jobs 13, 14 and 15: double earnings by a rewarded ad, the VIP offers, the offline income popup.
+using System;
+using System.IO;
+using System.Numerics;
+using AnyThinkAds.Api;
+using Core.Utilities;
+using Doozy.Engine.UI;
+using PassengerTransportTycoon;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class AdTests
+{
+    // A game past the tutorial: the first start, the guide marked done, quit, the next start.
+    static string StartPastGuide(Action beforeRestart = null)
+    {
+        string data = Play.NewDataFolder();
+        Play.Start(data);
+        GameDataManager.instance.Domain.guideStepId = -2;
+        Engine.Quit();
+        beforeRestart?.Invoke();
+        Play.Start(data);
+        Engine.Run(1);
+        return data;
+    }
+
+    static void Click(string path)
+    {
+        Assert.StartsWith("clicked", Commands.Click(path));
+    }
+
+    static DoubleEarnDomain DoubleEarn { get { return GameDataManager.instance.Domain.doubleEarn; } }
+
+    [Fact]
+    public void DoubleEarningsAdSetsTheTimerAndPaysDoubleUntilItRunsOut()
+    {
+        StartPastGuide();
+        Click("MasterCanvas/MainMenu/DoubleAdButton");
+        Assert.Contains("node Ad", Play.Screen());
+        Click("MasterCanvas/Ad/WatchBtn");
+        Engine.Run(0.5f);
+        Assert.Equal(1, DoubleEarn.count);
+        Assert.InRange(DoubleEarn.time, Config.Double_Earn_Interval - 0.5f, Config.Double_Earn_Interval);
+        Assert.Contains("TopView/Double/Text: x2", Play.Screen());
+
+        BigInteger money = GameDataManager.instance.GetMoney();
+        GameDataManager.instance.AddMoney(new BigInteger(1000), true, false);
+        Assert.Equal(money + 2000, GameDataManager.instance.GetMoney());
+
+        DoubleEarn.time = 0.2f;
+        Engine.Run(0.5f);
+        Assert.False(AdManager.instance.doubleSwitch);
+        money = GameDataManager.instance.GetMoney();
+        GameDataManager.instance.AddMoney(new BigInteger(1000), true, false);
+        Assert.Equal(money + 1000, GameDataManager.instance.GetMoney());
+    }
+
+    [Fact]
+    public void EveryThirdGrantStacksAndAddsSixtyDiamonds()
+    {
+        StartPastGuide();
+        Click("MasterCanvas/MainMenu/DoubleAdButton");
+        int diamonds = GameDataManager.instance.Domain.currency.diamond;
+        for (int grant = 1; grant <= 3; grant++)
+        {
+            Assert.Equal(diamonds, GameDataManager.instance.Domain.currency.diamond);
+            Click("MasterCanvas/Ad/WatchBtn");
+            Engine.Run(0.5f);
+            Assert.Equal(grant, DoubleEarn.count);
+        }
+        Assert.Equal(diamonds + 60, GameDataManager.instance.Domain.currency.diamond);
+        Assert.True(DoubleEarn.time > 2 * Config.Double_Earn_Interval);
+    }
+
+    [Fact]
+    public void AFailedAdPaysNothing()
+    {
+        // The SDK's load fails: the watch button stays disabled, a click gives nothing.
+        StartPastGuide(() => ATRewardedVideo.FailNextLoad = true);
+        Assert.False(AdManager.instance.isRewardLoaded);
+        Click("MasterCanvas/MainMenu/DoubleAdButton");
+        Commands.Click("MasterCanvas/Ad/WatchBtn");
+        Engine.Run(0.5f);
+        Assert.Equal(0, DoubleEarn.count);
+
+        // Once loaded, the native side reports an error ("3") before the reward comes.
+        Engine.Run(Config.Ad_ReLoad_Interval);
+        Assert.True(AdManager.instance.isRewardLoaded);
+        Click("MasterCanvas/Ad/WatchBtn");
+        AdManager.instance.NativeToUnity("3");
+        Engine.Step(0.25f);
+        Engine.Run(0.5f);
+        Assert.Equal(0, DoubleEarn.count);
+        Assert.Equal(0f, DoubleEarn.time);
+    }
+
+    static BigInteger OfflineAward()
+    {
+        return Global.GetOfflineMoney(GameDataManager.instance.OfflineInterval) / 2;
+    }
+
+    [Fact]
+    public void OfflinePopupAfterALongPausePaysOnceOrThreeTimesAfterAnAd()
+    {
+        StartPastGuide();
+        Engine.Pause(true);
+        GameDataManager.instance.Domain.offLineSecond -= Config.Offline_Award_Interval - 60; // too short
+        Engine.Pause(false);
+        Engine.Step();
+        Assert.Null(Commands.Find("MasterCanvas/Popup_Offline(Clone)"));
+
+        Engine.Pause(true);
+        GameDataManager.instance.Domain.offLineSecond -= 3600;
+        Engine.Pause(false);
+        Engine.Step();
+        Assert.InRange(GameDataManager.instance.OfflineInterval, 3600, 3601);
+        BigInteger award = OfflineAward();
+        Assert.Contains("Popup_Offline(Clone)/Money: " + Global.serializeNumber(award), Play.Screen());
+        BigInteger money = GameDataManager.instance.GetMoney();
+        Click("MasterCanvas/Popup_Offline(Clone)/Claim");
+        Assert.Equal(money + award, GameDataManager.instance.GetMoney());
+        Engine.Step();
+        Assert.Null(Commands.Find("MasterCanvas/Popup_Offline(Clone)"));
+
+        Engine.Pause(true);
+        GameDataManager.instance.Domain.offLineSecond -= 3600;
+        Engine.Pause(false);
+        Engine.Step();
+        money = GameDataManager.instance.GetMoney();
+        Click("MasterCanvas/Popup_Offline(Clone)/AdGetButton");
+        Engine.Run(0.5f);
+        BigInteger paid = GameDataManager.instance.GetMoney() - money;
+        Assert.InRange(paid, award * 3, award * 3 + award / 100); // the world earns meanwhile
+    }
+
+    [Fact]
+    public void OfflinePopupAtStartPaysTwiceForItsDiamondsAndNotWithoutThem()
+    {
+        // A save whose offline time lies back two hours.
+        StartPastGuide(() =>
+        {
+            string save = Path.Combine(Application.persistentDataPath, "InGameDataManager", "InGameData.settings");
+            string text = File.ReadAllText(save);
+            long stamp = Global.GetTimeStamp();
+            File.WriteAllText(save, text.Replace("\"offLineSecond\":" + StampIn(text), "\"offLineSecond\":" + (stamp - 7200)));
+        });
+        Assert.Equal(Config.Offline_Award_MaxTime, GameDataManager.instance.OfflineInterval);
+        BigInteger award = OfflineAward();
+
+        GameDataManager.instance.Domain.currency.diamond = 20;
+        Engine.Step();
+        BigInteger money = GameDataManager.instance.GetMoney();
+        Commands.Click("MasterCanvas/Popup_Offline(Clone)/DiamondButton");
+        Assert.Equal(money, GameDataManager.instance.GetMoney());
+        Assert.Equal(20, GameDataManager.instance.Domain.currency.diamond);
+
+        GameDataManager.instance.Domain.currency.diamond = 100;
+        Engine.Step();
+        money = GameDataManager.instance.GetMoney();
+        Click("MasterCanvas/Popup_Offline(Clone)/DiamondButton");
+        Assert.Equal(money + award * 2, GameDataManager.instance.GetMoney());
+        Assert.Equal(80, GameDataManager.instance.Domain.currency.diamond);
+    }
+
+    static string StampIn(string save)
+    {
+        int start = save.IndexOf("\"offLineSecond\":") + "\"offLineSecond\":".Length;
+        int end = save.IndexOfAny(new[] { ',', '}' }, start);
+        return save.Substring(start, end - start);
+    }
+
+    [Fact]
+    public void VipOfferByDiamondsTakesTheirCostAndPays()
+    {
+        StartPastGuide();
+        Engine.Run(Config.Ad_UI_Pop_Interval + 1);
+        MainMenuView menu = UIView.GetViews("Transport", "MainMenu")[0].GetComponent<MainMenuView>();
+        Assert.True(menu.AdGroup.IsVisible);
+        bool cashSpeed = menu.AdGroup.transform.Find("Button - Ad/CashSpeed").gameObject.activeSelf;
+        Click("MasterCanvas/MainMenu/AdGroup/Button - Ad");
+
+        GameDataManager.instance.Domain.currency.diamond = Config.Ad_Cost_Diamond - 1;
+        Click("MasterCanvas/Popup_Vip(Clone)/DiamondBtn");
+        Assert.Equal(Config.Ad_Cost_Diamond - 1, GameDataManager.instance.Domain.currency.diamond);
+        Assert.True(menu.AdGroup.IsVisible);
+
+        GameDataManager.instance.Domain.currency.diamond = 100;
+        Click("MasterCanvas/Popup_Vip(Clone)/DiamondBtn");
+        Assert.Equal(100 - Config.Ad_Cost_Diamond, GameDataManager.instance.Domain.currency.diamond);
+        Assert.False(menu.AdGroup.IsVisible);
+        Assert.Equal(cashSpeed, GameManager.instance.isCashSpeedUp);
+        if (cashSpeed)
+            Assert.True(menu.TopGroup.transform.Find("cashSpeedTimer").gameObject.activeSelf);
+    }
+}
