@@ -16,9 +16,9 @@ public static class Play
     }
 
     // A start that runs until the saved world's scene is up and its loading screen is done.
-    public static void Start(string data, string reportServer = NoServer)
+    public static void Start(string data, string reportServer = NoServer, TextWriter log = null)
     {
-        Engine.Log = TextWriter.Null;
+        Engine.Log = log ?? TextWriter.Null;
         Game.Start(data, reportServer);
         for (int frame = 0; frame < 2000 && !(GameManager.instance != null && GameManager.instance.isLoadDone); frame++)
             Engine.Step();

@@ -1,0 +1,72 @@
+// Job 21: reporting to the server, against the report server's stand-in on a loopback port.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Core.Utilities;
+using PassengerTransportTycoon;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class ReportTests : IDisposable
+{
+    readonly Process server;
+    readonly string log = Path.GetTempFileName();
+    readonly string url;
+
+    public ReportTests()
+    {
+        string dll = Path.Combine(AppContext.BaseDirectory, "ReportServer.dll");
+        server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --port 0 --log \"{log}\" --scene 12 --time1 55")
+        {
+            RedirectStandardOutput = true,
+            UseShellExecute = false
+        });
+        url = Regex.Match(server.StandardOutput.ReadLine() ?? "", @"http://127\.0\.0\.1:\d+").Value;
+        server.StandardOutput.BaseStream.CopyToAsync(Stream.Null);
+    }
+
+    public void Dispose()
+    {
+        server.Kill();
+        server.Dispose();
+    }
+
+    string[] Reports(string path)
+    {
+        return File.ReadAllLines(log).Where(l => l.StartsWith(path + " ")).ToArray();
+    }
+
+    [Fact]
+    public void StartReportsAndReadsRemoteSettings()
+    {
+        Play.Start(Play.NewDataFolder(), url);
+        for (int frame = 0; frame < 300 && Reports("/report/count/data").Length == 0; frame++)
+        {
+            Engine.Step();
+            System.Threading.Thread.Sleep(5);
+        }
+        Engine.Run(2);
+        Assert.Single(Reports("/report/count/start"));
+        string money = GameDataManager.instance.Domain.currency.money;
+        Assert.Contains("\"money\":\"" + money + "\"", Reports("/report/count/data")[0]);
+        Assert.Equal(12, Config.LastFacilityID01);
+        Assert.Equal(55, Config.AdPossibility);
+    }
+
+    [Fact]
+    public void WithoutServerAtMostFiveStartRetries()
+    {
+        var output = new StringWriter();
+        Play.Start(Play.NewDataFolder(), Play.NoServer, output);
+        for (int frame = 0; frame < 600; frame++)
+        {
+            Engine.Step();
+            System.Threading.Thread.Sleep(1);
+        }
+        Assert.False(NetworkUtil.Instance.isStartSuccess);
+        // LoadView's start report, then GameManager's five retries
+        Assert.Equal(6, Regex.Matches(output.ToString(), "uid=").Count);
+    }
+}
