@@ -1,10 +1,75 @@
 // The task list, the beginner task card and Popup_TimeLimited, as GameScene and GameScene02 hold them.
+using System;
 using Doozy.Engine.Nody;
+using Doozy.Engine.UI;
 using UnityEngine;
+using UnityEngine.StandIn;
+using static Build;
 
 public static class TaskViews
 {
     public static void Build(GameObject master, GraphController graph)
     {
+        // The list: a row per shown task, the completed count, a close button back to the main menu.
+        UIView view = View("Task", master, "Transport", "Task", true);
+        TaskView tasks = Add<TaskView>(view.gameObject);
+        EventWiring.AddPersistentListener(view.ShowBehavior.OnStart.Event, tasks, "OnShow");
+        tasks.completeText = Text("Complete", view.gameObject);
+        tasks.itemContent = Ui("Content", view.gameObject);
+        tasks.itemPrefab = TaskItem();
+        UIButton("Close", view.gameObject).OnClick.OnTrigger.GameEvents.Add("GoTo MainMenu");
+        graph.AddNode("Task", ("Transport", "Task"));
+        UIButton("MainMenu/BottomGroup/Task", master).OnClick.OnTrigger.GameEvents.Add("GoTo Task");
+
+        // As Doozy hides a view at start: the view's scripts start on the first frame, then it hides.
+        Action hide = null;
+        hide = () =>
+        {
+            Engine.FrameUpdate -= hide;
+            if (view != null)
+                view.InstantHide();
+        };
+        Engine.FrameUpdate += hide;
+
+        UIPopupManager.RegisterPopup("Popup_TimeLimited", TimeLimitedPopup());
+    }
+
+    static GameObject TaskItem()
+    {
+        GameObject row = Engine.Prefab("TaskItem");
+        Add<RectTransform>(row);
+        TaskItem item = Add<TaskItem>(row);
+        item.nameText = Text("Name", row);
+        item.desText = Text("Des", row);
+        item.awardImg1 = Image("Award/Image1", row);
+        item.awardImg2 = Image("Award/Image2", row);
+        item.awardText = Text("Award/Text", row);
+        item.valuePro = Progressor("Progressor", row);
+        item.valueText = Text("Progressor/Text", row);
+        item.button = UIButton("Button", row, item, "OnClick");
+        item.button.SetLabelText("Claim");
+        return row;
+    }
+
+    static GameObject TimeLimitedPopup()
+    {
+        GameObject popup = Engine.Prefab("Popup_TimeLimited");
+        Add<RectTransform>(popup);
+        Add<UIPopup>(popup);
+        Popup_TimeLimited limited = Add<Popup_TimeLimited>(popup);
+        limited.TimeText = Text("TimeText", popup);
+        limited.TaskText = Text("TaskText", popup);
+        limited.Progressor = Progressor("Progressor", popup);
+        limited.AwardGO = Ui("Award", popup);
+        Image("Award/Image1", popup);
+        Image("Award/Image2", popup);
+        Text("Award/Text", popup);
+        limited.GetAwardBtn = UIButton("GetAwardBtn", popup);
+        EventWiring.AddPersistentListener(limited.GetAwardBtn.OnClick.OnTrigger.Event, limited, "GetAward", 1);
+        limited.GetAwardBtn.SetLabelText("x1");
+        limited.AdAwardBtn = UIButton("AdAwardBtn", popup, limited, "WatchAd");
+        limited.AdAwardBtn.SetLabelText("x3");
+        UIButton("Close", popup, limited, "OnClose");
+        return popup;
     }
 }

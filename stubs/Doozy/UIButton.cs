@@ -42,7 +42,7 @@ namespace Doozy.Engine.UI
         public void ExecuteClick(bool debug = false)
         {
             if (Interactable)
-                OnClick.OnTrigger.Event.Invoke();
+                OnClick.OnTrigger.Invoke(gameObject);
         }
 
         // Writes TextLabel, or the first Text below the button when none is set.

@@ -10,6 +10,14 @@ namespace Doozy.Engine.UI
     public class UIAction
     {
         public UnityEvent Event = new UnityEvent();
+        public List<string> GameEvents = new List<string>();   // sent as GameEventMessages after Event
+
+        internal void Invoke(GameObject source)
+        {
+            Event.Invoke();
+            foreach (string gameEvent in GameEvents.ToArray())
+                GameEventMessage.SendEvent(gameEvent, source);
+        }
     }
 
     [Serializable]

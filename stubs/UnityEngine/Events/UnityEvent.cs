@@ -16,6 +16,8 @@ namespace UnityEngine.Events
     {
         [SerializeField] internal Object m_Target;
         [SerializeField] internal string m_MethodName;
+        [SerializeField] internal bool m_HasIntArgument;     // the int the scene stores for a method that takes one
+        [SerializeField] internal int m_IntArgument;
     }
 
     [Serializable]
@@ -31,6 +33,11 @@ namespace UnityEngine.Events
         internal void AddPersistent(Object target, string methodName)
         {
             m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName });
+        }
+
+        internal void AddPersistent(Object target, string methodName, int argument)
+        {
+            m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName, m_HasIntArgument = true, m_IntArgument = argument });
         }
 
         internal void Add(Delegate call)
@@ -50,7 +57,9 @@ namespace UnityEngine.Events
                     continue;
                 Type type = call.m_Target.GetType();
                 MethodInfo method = argType == null ? null : type.GetMethod(call.m_MethodName, new[] { argType });
-                if (method != null)
+                if (call.m_HasIntArgument && (method = type.GetMethod(call.m_MethodName, new[] { typeof(int) })) != null)
+                    method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, new object[] { call.m_IntArgument }, null);
+                else if (method != null)
                     method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, new[] { arg }, null);
                 else if ((method = type.GetMethod(call.m_MethodName, Type.EmptyTypes)) != null)
                     method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, null, null);
@@ -98,6 +107,12 @@ namespace UnityEngine.StandIn
         public static void AddPersistentListener(Events.UnityEventBase unityEvent, Object target, string methodName)
         {
             unityEvent.AddPersistent(target, methodName);
+        }
+
+        // Wires unityEvent to target's public method that takes an int, with the int the scene stores.
+        public static void AddPersistentListener(Events.UnityEventBase unityEvent, Object target, string methodName, int argument)
+        {
+            unityEvent.AddPersistent(target, methodName, argument);
         }
     }
 }
