@@ -23,11 +23,11 @@ public static class AdViews
         ad.FreeBtn.TextLabel.text = "Free: x2 earnings";
         ad.watchAdNodes = new[] { Off(Ui("Nodes/1", go)), Off(Ui("Nodes/2", go)), Off(Ui("Nodes/3", go)) };
         ad.limitDesc = Text("LimitDesc", Off(Ui("Limit", go)));
-        EventWiring.AddPersistentListener(UIButton("Close", go).OnClick.OnTrigger.Event, graph, "GoToNodeByName", "MainMenu");
+        UIButton("Close", go).OnClick.OnTrigger.GameEvents.Add("GoTo MainMenu");
         graph.AddNode("Ad", ("Transport", "Ad"));
 
         GameObject doubleButton = master.transform.Find("MainMenu/DoubleAdButton").gameObject;
-        EventWiring.AddPersistentListener(Add<UIButton>(doubleButton).OnClick.OnTrigger.Event, graph, "GoToNodeByName", "Ad");
+        Add<UIButton>(doubleButton).OnClick.OnTrigger.GameEvents.Add("GoTo Ad");
 
         UIPopupManager.RegisterPopup("Popup_Vip", VipPopup());
         UIPopupManager.RegisterPopup("Popup_Offline", OfflinePopup());

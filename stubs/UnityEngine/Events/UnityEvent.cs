@@ -16,10 +16,8 @@ namespace UnityEngine.Events
     {
         [SerializeField] internal Object m_Target;
         [SerializeField] internal string m_MethodName;
-        // A fixed argument the scene gives the call (Unity's int and string modes): 1 int, 2 string.
-        [SerializeField] internal int m_Mode;
+        [SerializeField] internal bool m_HasIntArgument;     // the int the scene stores for a method that takes one
         [SerializeField] internal int m_IntArgument;
-        [SerializeField] internal string m_StringArgument;
     }
 
     [Serializable]
@@ -37,9 +35,9 @@ namespace UnityEngine.Events
             m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName });
         }
 
-        internal void AddPersistent(Object target, string methodName, int mode, int intArgument, string stringArgument)
+        internal void AddPersistent(Object target, string methodName, int argument)
         {
-            m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName, m_Mode = mode, m_IntArgument = intArgument, m_StringArgument = stringArgument });
+            m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName, m_HasIntArgument = true, m_IntArgument = argument });
         }
 
         internal void Add(Delegate call)
@@ -59,15 +57,8 @@ namespace UnityEngine.Events
                     continue;
                 Type type = call.m_Target.GetType();
                 MethodInfo method = argType == null ? null : type.GetMethod(call.m_MethodName, new[] { argType });
-                if (call.m_Mode != 0)
-                {
-                    bool isInt = call.m_Mode == 1;
-                    method = type.GetMethod(call.m_MethodName, new[] { isInt ? typeof(int) : typeof(string) });
-                    if (method != null)
-                        method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, new object[] { isInt ? (object)call.m_IntArgument : call.m_StringArgument }, null);
-                    else
-                        Debug.LogError("Missing method " + call.m_MethodName + " on " + call.m_Target);
-                }
+                if (call.m_HasIntArgument && (method = type.GetMethod(call.m_MethodName, new[] { typeof(int) })) != null)
+                    method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, new object[] { call.m_IntArgument }, null);
                 else if (method != null)
                     method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, new[] { arg }, null);
                 else if ((method = type.GetMethod(call.m_MethodName, Type.EmptyTypes)) != null)
@@ -118,15 +109,10 @@ namespace UnityEngine.StandIn
             unityEvent.AddPersistent(target, methodName);
         }
 
-        // Wires it with a fixed argument, as a scene gives one to a method that takes an int or a string.
+        // Wires unityEvent to target's public method that takes an int, with the int the scene stores.
         public static void AddPersistentListener(Events.UnityEventBase unityEvent, Object target, string methodName, int argument)
         {
-            unityEvent.AddPersistent(target, methodName, 1, argument, null);
-        }
-
-        public static void AddPersistentListener(Events.UnityEventBase unityEvent, Object target, string methodName, string argument)
-        {
-            unityEvent.AddPersistent(target, methodName, 2, 0, argument);
+            unityEvent.AddPersistent(target, methodName, argument);
         }
     }
 }
