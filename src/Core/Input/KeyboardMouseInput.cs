@@ -65,6 +65,9 @@ namespace Core.Input
             var camera = cameraRig.cachedCamera;
             if (camera.orthographic)
             {
+                // As with a pinch, the orthographic size stays put while the guide runs.
+                if (Global.isGuideRuning())
+                    return;
                 camera.orthographicSize = Mathf.Clamp(camera.orthographicSize / factor,
                     Config.Min_Camera_Size, Config.Max_Camera_Size);
                 cameraRig.UICamera.orthographicSize = camera.orthographicSize;
