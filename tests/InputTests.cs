@@ -1,0 +1,79 @@
+// Job 20: a drag pans the camera, the wheel and a pinch zoom it within Config's sizes, a tap on a
+// facility opens its panel; typed as the example's commands and touches through InputController.
+using Core.Camera;
+using Core.Utilities;
+using PassengerTransportTycoon;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class InputTests
+{
+    static CameraRig StartWorld()
+    {
+        Play.Start(Play.NewDataFolder());
+        GameDataManager.instance.Domain.guideStepId = -2;
+        return Object.FindObjectOfType<CameraRig>();
+    }
+
+    static Vector3 FloorPoint(CameraRig rig, Vector3 screen)
+    {
+        Ray ray = rig.cachedCamera.ScreenPointToRay(screen);
+        Assert.True(rig.floorPlane.Raycast(ray, out float dist));
+        return ray.GetPoint(dist);
+    }
+
+    [Fact]
+    public void DragMovesTheRigByTheDraggedFloorDistance()
+    {
+        CameraRig rig = StartWorld();
+        Vector3 from = new Vector3(500f, 900f, 0f), to = new Vector3(300f, 1300f, 0f);
+        Vector3 floorMoved = FloorPoint(rig, to) - FloorPoint(rig, from);
+        Vector3 look = rig.lookPosition;
+
+        Commands.Do("drag 500 900 300 1300", System.IO.TextWriter.Null);
+
+        // The ground follows the pointer: the rig moves the other way by the floor distance.
+        Assert.True(Vector3.Distance(look - floorMoved, rig.lookPosition) < 0.01f);
+        Assert.True(floorMoved.magnitude > 10f);
+    }
+
+    [Fact]
+    public void WheelZoomStaysWithinTheCameraSizesAndWaitsForTheGuide()
+    {
+        CameraRig rig = StartWorld();
+        Camera camera = rig.cachedCamera;
+
+        Commands.Do("zoom 1", System.IO.TextWriter.Null);
+        Assert.True(camera.orthographicSize < Config.Normal_Camera_Size);
+        Commands.Do("zoom 100", System.IO.TextWriter.Null);
+        Assert.Equal(Config.Min_Camera_Size, camera.orthographicSize);
+        Commands.Do("zoom -100", System.IO.TextWriter.Null);
+        Assert.Equal(Config.Max_Camera_Size, camera.orthographicSize);
+        Assert.Equal(camera.orthographicSize, rig.UICamera.orthographicSize);
+
+        GameDataManager.instance.Domain.guideStepId = 0;
+        Commands.Do("zoom 1", System.IO.TextWriter.Null);
+        Assert.Equal(Config.Max_Camera_Size, camera.orthographicSize);
+    }
+
+    [Fact]
+    public void PinchZoomStaysWithinTheCameraSizes()
+    {
+        CameraRig rig = StartWorld();
+        Touch Finger(int id, float x, TouchPhase phase)
+        {
+            return new Touch { fingerId = id, position = new Vector2(x, 900f), phase = phase };
+        }
+
+        // The fingers spread from 100 to 800 pixels apart: the size would drop to an eighth.
+        InputFeed.SetTouches(Finger(0, 500f, TouchPhase.Began), Finger(1, 600f, TouchPhase.Began));
+        Engine.Step();
+        InputFeed.SetTouches(Finger(0, 150f, TouchPhase.Moved), Finger(1, 950f, TouchPhase.Moved));
+        Engine.Step();
+        InputFeed.SetTouches();
+        Engine.Step();
+
+        Assert.Equal(Config.Min_Camera_Size, rig.cachedCamera.orthographicSize);
+    }
+}
