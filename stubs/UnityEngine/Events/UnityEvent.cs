@@ -16,6 +16,9 @@ namespace UnityEngine.Events
     {
         [SerializeField] internal Object m_Target;
         [SerializeField] internal string m_MethodName;
+        // A constant int the scene passes instead of the event's argument.
+        [SerializeField] internal bool m_HasIntArgument;
+        [SerializeField] internal int m_IntArgument;
     }
 
     [Serializable]
@@ -31,6 +34,11 @@ namespace UnityEngine.Events
         internal void AddPersistent(Object target, string methodName)
         {
             m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName });
+        }
+
+        internal void AddPersistent(Object target, string methodName, int argument)
+        {
+            m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName, m_HasIntArgument = true, m_IntArgument = argument });
         }
 
         internal void Add(Delegate call)
@@ -49,7 +57,13 @@ namespace UnityEngine.Events
                 if (call.m_Target == null)
                     continue;
                 Type type = call.m_Target.GetType();
-                MethodInfo method = argType == null ? null : type.GetMethod(call.m_MethodName, new[] { argType });
+                MethodInfo method;
+                if (call.m_HasIntArgument && (method = type.GetMethod(call.m_MethodName, new[] { typeof(int) })) != null)
+                {
+                    method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, new object[] { call.m_IntArgument }, null);
+                    continue;
+                }
+                method = argType == null ? null : type.GetMethod(call.m_MethodName, new[] { argType });
                 if (method != null)
                     method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, new[] { arg }, null);
                 else if ((method = type.GetMethod(call.m_MethodName, Type.EmptyTypes)) != null)
@@ -98,6 +112,12 @@ namespace UnityEngine.StandIn
         public static void AddPersistentListener(Events.UnityEventBase unityEvent, Object target, string methodName)
         {
             unityEvent.AddPersistent(target, methodName);
+        }
+
+        // Wires unityEvent to target's public method with a constant int argument, as a scene does.
+        public static void AddPersistentListener(Events.UnityEventBase unityEvent, Object target, string methodName, int argument)
+        {
+            unityEvent.AddPersistent(target, methodName, argument);
         }
     }
 }
