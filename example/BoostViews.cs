@@ -1,6 +1,5 @@
 // Propaganda, property statistics, legendary upgrades and Popup_Legend, as GameScene and GameScene02 hold them.
 using System;
-using Doozy.Engine;
 using Doozy.Engine.Nody;
 using Doozy.Engine.UI;
 using UnityEngine;
@@ -164,11 +163,11 @@ public static class BoostViews
         Button("Close", s_PopupLegend, popup, "OnClose");
     }
 
-    // A button that sends a game event, as a Doozy UIButton's OnClick game event does.
+    // A button whose click sends a game event.
     static UIButton GoToButton(string path, GameObject parent, string gameEvent)
     {
         UIButton button = UIButton(path, parent);
-        button.OnClick.OnTrigger.Event.AddListener(() => GameEventMessage.SendEvent(gameEvent, button.gameObject));
+        button.OnClick.OnTrigger.GameEvents.Add(gameEvent);
         return button;
     }
 

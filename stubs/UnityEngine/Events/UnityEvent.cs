@@ -16,8 +16,7 @@ namespace UnityEngine.Events
     {
         [SerializeField] internal Object m_Target;
         [SerializeField] internal string m_MethodName;
-        // A constant int the scene passes instead of the event's argument.
-        [SerializeField] internal bool m_HasIntArgument;
+        [SerializeField] internal bool m_HasIntArgument;     // the int the scene stores for a method that takes one
         [SerializeField] internal int m_IntArgument;
     }
 
@@ -57,14 +56,10 @@ namespace UnityEngine.Events
                 if (call.m_Target == null)
                     continue;
                 Type type = call.m_Target.GetType();
-                MethodInfo method;
+                MethodInfo method = argType == null ? null : type.GetMethod(call.m_MethodName, new[] { argType });
                 if (call.m_HasIntArgument && (method = type.GetMethod(call.m_MethodName, new[] { typeof(int) })) != null)
-                {
                     method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, new object[] { call.m_IntArgument }, null);
-                    continue;
-                }
-                method = argType == null ? null : type.GetMethod(call.m_MethodName, new[] { argType });
-                if (method != null)
+                else if (method != null)
                     method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, new[] { arg }, null);
                 else if ((method = type.GetMethod(call.m_MethodName, Type.EmptyTypes)) != null)
                     method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, null, null);
@@ -114,7 +109,7 @@ namespace UnityEngine.StandIn
             unityEvent.AddPersistent(target, methodName);
         }
 
-        // Wires unityEvent to target's public method with a constant int argument, as a scene does.
+        // Wires unityEvent to target's public method that takes an int, with the int the scene stores.
         public static void AddPersistentListener(Events.UnityEventBase unityEvent, Object target, string methodName, int argument)
         {
             unityEvent.AddPersistent(target, methodName, argument);
