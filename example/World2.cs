@@ -10,7 +10,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 
-static class World2
+public static class World2
 {
     static readonly int[] BusIds = { 1, 27, 28, 29 };
     static readonly int[] TrainIds = { 4, 24, 25, 26 };
@@ -25,7 +25,6 @@ static class World2
     public static void Build()
     {
         RegisterWalkers();
-        new GameObject("GameManagerNew").AddComponent<GameManagerNew>();
 
         paths = new GameObject("Paths").AddComponent<TargetGroupManager>().transform;
         facilities = new GameObject("Facilities").transform;
