@@ -4,7 +4,6 @@
 // Passengers: park (spawner, cars at the parking rows) -> ticket office -> security -> hall -> a shop,
 // the washroom, or the waiting queue of a bus/train/plane/ship line -> exit or boarding.
 using System.Collections.Generic;
-using Core.Utilities;
 using MelroNia;
 using TMPro;
 using UnityEngine;
@@ -60,7 +59,8 @@ public static class World2
             point.AddComponent<TargetPointBase>();
             point.AddComponent<LinkGroupSelector>().WaitWhileNoToGo = true;
         }
-        // Security is passed while it has machines (it starts with none), else the hall is next.
+        // From the ticket office on to security (weighted; only once it has machines, it starts with
+        // none) or straight to the hall.
         TargetGroup security = Building(1, "Security", "安检", new Vector3(0, 0, 40), hall);
         security.Weight = 5;
         TargetGroup ticket = Building(0, "Ticket", "售票", new Vector3(0, 0, 10), security);

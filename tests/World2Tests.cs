@@ -1,0 +1,123 @@
+// World 2's simulation, started through the example's GameScene02: walkers, queues, payments,
+// spawners and the trains' boarding window.
+using System;
+using System.IO;
+using System.Linq;
+using System.Numerics;
+using Core.Utilities;
+using Doozy.Engine;
+using MelroNia;
+using PassengerTransportTycoon;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class World2Tests
+{
+    // A first start (world 1), the switch to world 2 as the game saves it, then a second start,
+    // which opens the saved world.
+    public World2Tests()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
+        Game.Start(dir);
+        Engine.Run(10);
+        MultiSceneDataManager.Instance.InitSceneDomainDatas(2);
+        Game.Start(dir);
+        Engine.Run(10);
+        Assert.Equal(2, GameConfigNew.CurSceneIndex);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<TargetGroupManager>());
+    }
+
+    static T Find<T>(string name) where T : Component
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().First(c => c.name == name);
+    }
+
+    // Unlocks a facility as the management panel does: the data, then its upgrade message.
+    static void Unlock(int id)
+    {
+        GameDataManager.instance.UnlockFacilityById(id);
+        GameEventMessage.SendEvent("LvUpFacility_" + id);
+        Engine.Run(1);
+    }
+
+    static bool RunUntil(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 1f / 30f)
+            Engine.Step();
+        return done();
+    }
+
+    [Fact]
+    public void WalkerQueuesAtShopPaysThePriceAndGoesBackToThePoolAtTheExit()
+    {
+        Unlock(2);
+        TargetGroupBase shop = EZPath.Instance.GetTargetGroup(TargetEnum.Hamburg);
+        TargetQueueBase queue = (TargetQueueBase)shop.TargetList[0];
+        LinkBase selector = queue.LinkSelector;
+        EZAILerp served = null;
+        bool wasInQueue = false;
+        BigInteger paid = 0;
+        Action pay = selector.NextAction;
+        selector.NextAction = () =>
+        {
+            served = ((LinkGroupSelector)selector).curAI;
+            wasInQueue = queue.AIQueue.Contains(served);
+            BigInteger before = GameDataManager.instance.GetMoney();
+            pay();
+            paid = GameDataManager.instance.GetMoney() - before;
+        };
+
+        Assert.True(RunUntil(() => served != null, 120));
+        Assert.True(wasInQueue);
+        Assert.Equal(Global.FacilityPrice(2), paid);
+
+        TargetBase last = null;
+        Assert.True(RunUntil(() =>
+        {
+            if (served.gameObject.activeSelf)
+                last = served.CurTarget;
+            return !served.gameObject.activeSelf;
+        }, 60));
+        Assert.Equal(TargetEnum.PassengerExit1, last.Group.TargetType);
+        Assert.True(served != null);
+        Assert.Equal(EZPool.Instance.PooledObectsParent[served.name.Replace("(Clone)", "")], served.transform.parent);
+        Assert.Equal(AIStateEnum.None, served.AIState);
+    }
+
+    [Fact]
+    public void SpawnerStopsWhileTheTicketQueuesAreFull()
+    {
+        Engine.Run(2);
+        Find<AIPoolAuto>("CarSpawner").gameObject.SetActive(false);
+        TargetGroupBase ticket = EZPath.Instance.GetTargetGroup(TargetEnum.Ticket);
+        foreach (TargetBase machine in ticket.TargetList)
+            machine.LinkSelector.DelayTime = 10000;
+        AIPoolAuto spawner = Find<AIPoolAuto>("PassengerSpawner");
+        spawner.SpawnTime = 0.5f;
+        Func<int> passengers = () => UnityEngine.Object.FindObjectsOfType<EZAILerp>().Count(ai => ai.name.Contains("Passenger"));
+
+        Assert.True(RunUntil(() => ticket.IsFull, 60));
+        int count = passengers();
+        Engine.Run(10);
+        Assert.Equal(count, passengers());
+
+        foreach (TargetBase machine in ticket.TargetList)
+            machine.LinkSelector.DelayTime = 0.5f;
+        Assert.True(RunUntil(() => passengers() > count, 20));
+    }
+
+    [Fact]
+    public void TrainOpensItsBoardingWindowAtTheStop()
+    {
+        Unlock(4);
+        EZAIPoint_GetOnNotify train = Find<EZAIPoint_GetOnNotify>("Train4");
+        LinkGetOnNotify window = UnityEngine.Object.FindObjectsOfType<LinkGetOnNotify>().First(w => w.transform.parent.name == "Rail4");
+        Assert.Same(train, window.AIPointGetOnNotify);
+
+        Assert.True(RunUntil(() => window.IsReached, 60));
+        Assert.Equal(window.transform.position, train.transform.position);
+        Assert.True(RunUntil(() => !window.IsReached, window.LimitTime + 2));
+        Assert.True(RunUntil(() => train.transform.position.z > window.transform.position.z, 5));
+    }
+}
