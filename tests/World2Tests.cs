@@ -1,7 +1,6 @@
 // World 2's simulation, started through the example's GameScene02: walkers, queues, payments,
 // spawners and the trains' boarding window.
 using System;
-using System.IO;
 using System.Linq;
 using System.Numerics;
 using Core.Utilities;
@@ -9,6 +8,7 @@ using Doozy.Engine;
 using MelroNia;
 using PassengerTransportTycoon;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -18,14 +18,11 @@ public class World2Tests
     // which opens the saved world.
     public World2Tests()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
-        Game.Start(dir);
-        Engine.Run(10);
+        string data = Play.NewDataFolder();
+        Play.Start(data);
         MultiSceneDataManager.Instance.InitSceneDomainDatas(2);
-        Game.Start(dir);
-        Engine.Run(10);
-        Assert.Equal(2, GameConfigNew.CurSceneIndex);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<TargetGroupManager>());
+        Play.Start(data);
+        Assert.Equal("GameScene02", SceneManager.GetActiveScene().name);
     }
 
     static T Find<T>(string name) where T : Component
