@@ -17,9 +17,14 @@ public static class TaskViews
         tasks.completeText = Text("Complete", view.gameObject);
         tasks.itemContent = Ui("Content", view.gameObject);
         tasks.itemPrefab = TaskItem();
-        UIButton("Close", view.gameObject).OnClick.OnTrigger.GameEvents.Add("GoTo MainMenu");
+        UIButton close = UIButton("Close", view.gameObject);
+        close.OnClick.OnTrigger.GameEvents.Add("GoTo MainMenu");
+        close.SetLabelText("Close");
         graph.AddNode("Task", ("Transport", "Task"));
-        UIButton("MainMenu/BottomGroup/Task", master).OnClick.OnTrigger.GameEvents.Add("GoTo Task");
+        UIButton open = UIButton("MainMenu/BottomGroup/Task", master);
+        open.OnClick.OnTrigger.GameEvents.Add("GoTo Task");
+        open.SetLabelText("Tasks");
+        Text("MainMenu/TaskTip", master, "!");                           // a task can be claimed
 
         // As Doozy hides a view at start: the view's scripts start on the first frame, then it hides.
         Action hide = null;
@@ -69,7 +74,7 @@ public static class TaskViews
         limited.GetAwardBtn.SetLabelText("x1");
         limited.AdAwardBtn = UIButton("AdAwardBtn", popup, limited, "WatchAd");
         limited.AdAwardBtn.SetLabelText("x3");
-        UIButton("Close", popup, limited, "OnClose");
+        UIButton("Close", popup, limited, "OnClose").SetLabelText("Close");
         return popup;
     }
 }
