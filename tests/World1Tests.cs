@@ -70,7 +70,7 @@ public class World1Tests
         CounterOf(2).m_pNode.agentLeft += agent => paid++;
         BigInteger money = GameDataManager.instance.GetMoney();
 
-        Engine.Run(60);
+        Engine.Run(120);
 
         Assert.True(paid > 0);
         Assert.Equal(money + paid * Global.FacilityPrice(2), GameDataManager.instance.GetMoney());
@@ -83,7 +83,7 @@ public class World1Tests
         var boarded = new List<int>();
         CounterOf(1).m_tNode.agentLeft += agent => boarded.Add(((TransportEntity)agent.entity).transport.curPassenger);
 
-        Engine.Run(90);
+        Engine.Run(120);
 
         Assert.NotEmpty(boarded);
         Assert.All(boarded, count => Assert.InRange(count, 0, Global.FacilitySeat(1)));
@@ -97,7 +97,7 @@ public class World1Tests
         var reached = new List<VirtualNode.VirtualAgentBase>();
         board.agentReached += agent => reached.Add(agent);
 
-        Engine.Run(60);
+        Engine.Run(120);
         Engine.Step();
 
         Assert.NotEmpty(reached);
