@@ -41,8 +41,11 @@ namespace Doozy.Engine.UI
         // A click as a tap gives it; a disabled button ignores it.
         public void ExecuteClick(bool debug = false)
         {
-            if (Interactable)
-                OnClick.OnTrigger.Event.Invoke();
+            if (!Interactable)
+                return;
+            OnClick.OnTrigger.Event.Invoke();
+            foreach (string gameEvent in OnClick.OnTrigger.GameEvents)
+                GameEventMessage.SendEvent(gameEvent, gameObject);
         }
 
         // Writes TextLabel, or the first Text below the button when none is set.

@@ -10,6 +10,8 @@ namespace Doozy.Engine.UI
     public class UIAction
     {
         public UnityEvent Event = new UnityEvent();
+        // Game events sent (with the sender as source) when a button's action runs.
+        public List<string> GameEvents = new List<string>();
     }
 
     [Serializable]
