@@ -91,7 +91,7 @@ public static class UnlockViews
             foreach (FacilityData data in GameConfigManager.instance.Config.FacilityConfig)
             {
                 if (data.id <= 20 && row < facility.scrollContent.transform.childCount)
-                    facility.scrollContent.transform.GetChild(row++).name = "Facility_" + data.id;
+                    facility.scrollContent.transform.GetChild(row++).name = "Unlock_" + data.id;
             }
             foreach (UIView view in views)
                 view.Hide(true);

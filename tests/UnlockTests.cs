@@ -1,0 +1,118 @@
+// Jobs 8 and 9: unlocking a facility from the management panel; upgrading and adding building machines.
+using System.Linq;
+using System.Numerics;
+using Core.Utilities;
+using PassengerTransportTycoon;
+using PassengerTransportTycoon.Objects;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class UnlockTests
+{
+    // A second start from a save past the guide, with that much money.
+    static void StartPastGuide(BigInteger money)
+    {
+        string data = Play.NewDataFolder();
+        Play.Start(data);
+        GameDataManager.instance.Domain.guideStepId = -2;
+        GameDataManager.instance.AddMoney(money - GameDataManager.instance.GetMoney());
+        Engine.Quit();
+        Play.Start(data);
+        Engine.Step();
+    }
+
+    static BigInteger Cost(int id)
+    {
+        return BigInteger.Parse(GameConfigManager.instance.Config.FacilityConfig.First(f => f.id == id).newCost);
+    }
+
+    [Fact]
+    public void UnlockingAFacilityTakesItsCostAndItsCounterStartsEarning()
+    {
+        StartPastGuide(new BigInteger(1000000));
+        GameObject facility = Commands.Find("Environment/Facility_2");
+        Assert.False(facility.transform.Find("Route").gameObject.activeSelf);
+        Assert.False(facility.transform.Find("Counter").gameObject.activeSelf);
+
+        Assert.StartsWith("clicked", Commands.Click("BottomGroup/Management"));
+        Engine.Step();
+        Assert.Contains("node Facility", Play.Screen());
+        Assert.StartsWith("clicked", Commands.Click("Unlock_2/Button"));
+
+        Assert.Equal(new BigInteger(1000000) - Cost(2), GameDataManager.instance.GetMoney());
+        Assert.False(GameDataManager.instance.IsLockFacilityById(2));
+        Assert.Contains("node MainMenu", Play.Screen());
+        // The facility is built once the camera is back (FacilityCom.Update).
+        Engine.Run(3);
+        Assert.True(facility.transform.Find("Route").gameObject.activeSelf);
+        Assert.True(facility.transform.Find("Counter").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AFacilityCantBeBoughtWhileItsPredecessorIsLockedOrMoneyIsNotAboveItsCost()
+    {
+        StartPastGuide(Cost(2));
+        Commands.Click("BottomGroup/Management");
+        Engine.Step();
+
+        // Facility 3 follows the locked facility 2: a locked label in place of its buy button.
+        Assert.True(Commands.Find("Unlock_3/Locked").activeSelf);
+        Assert.StartsWith("click: nothing visible", Commands.Click("Unlock_3/Button"));
+        // Money equal to the cost does not buy.
+        Assert.EndsWith("is disabled", Commands.Click("Unlock_2/Button"));
+        Assert.Equal(Cost(2), GameDataManager.instance.GetMoney());
+        Assert.True(GameDataManager.instance.IsLockFacilityById(2));
+        Assert.True(GameDataManager.instance.IsLockFacilityById(3));
+    }
+
+    static void OpenBuilding(string name)
+    {
+        Assert.StartsWith("tapped", Commands.TapObject(name));
+        Engine.Step();
+        Assert.Contains("node LvUpBuilding", Play.Screen());
+    }
+
+    [Fact]
+    public void AMachineUpgradeTakesItsCostAndRaisesItsLevelAndServiceSpeed()
+    {
+        StartPastGuide(new BigInteger(1000000));
+        OpenBuilding("Building_0");
+        BigInteger cost = Global.BuildingLvUpCost(0, 0);
+        float speed = Global.BuildingServiceSpeed(1);
+
+        Assert.StartsWith("clicked", Commands.Click("LvUpBuildItem(Clone)/LvUp"));
+        Engine.Step();
+
+        Assert.Equal(new BigInteger(1000000) - cost, GameDataManager.instance.GetMoney());
+        Assert.Equal(2, GameDataManager.instance.GetBuildingLvById(0, 0));
+        Assert.True(Global.BuildingServiceSpeed(2) > speed);
+        Counter counter = Commands.Find("Environment/Building_0/Machine_0/Counter").GetComponent<Counter>();
+        Assert.Equal(60 / Global.BuildingServiceSpeed(2), counter.billTime);
+        Assert.Contains("LvUpBuildItem(Clone)/Lv: 2", Play.Screen());
+    }
+
+    [Fact]
+    public void AddingAMachineTakesItsPriceAndAddsOneAtLevelOneUpToTheMaximum()
+    {
+        StartPastGuide(new BigInteger(1000000));
+        OpenBuilding("Building_0");
+
+        Assert.StartsWith("clicked", Commands.Click("NewBuildItem(Clone)/Build"));
+        Engine.Step();
+        Assert.Equal(new BigInteger(1000000 - 10000), GameDataManager.instance.GetMoney());
+        Assert.Equal(new[] { 1, 1 }, GameDataManager.instance.GetBuildingDomainById(0).childrenlevels);
+        Assert.True(Commands.Find("Environment/Building_0/Machine_1").activeSelf);
+
+        // The last machine: the add row goes away.
+        GameDataManager.instance.AddMoney(new BigInteger(1000000000));
+        while (GameDataManager.instance.GetBuildingDomainById(0).childrenlevels.Count < Config.Building_Machine_Max)
+        {
+            Assert.StartsWith("clicked", Commands.Click("NewBuildItem(Clone)/Build"));
+            Engine.Step();
+        }
+        Assert.Equal(Config.Building_Machine_Max, GameDataManager.instance.GetBuildingDomainById(0).childrenlevels.Count);
+        Assert.Null(Commands.Find("NewBuildItem(Clone)"));
+        Assert.Equal(Config.Building_Machine_Max, Engine.AllGameObjects.Count(go => go.name == "LvUpBuildItem(Clone)"));
+    }
+}
