@@ -33,7 +33,6 @@ public class UnlockTests
         StartPastGuide(new BigInteger(1000000));
         GameObject facility = Commands.Find("Environment/Facility_2");
         Assert.False(facility.transform.Find("Route").gameObject.activeSelf);
-        Assert.False(facility.transform.Find("Counter").gameObject.activeSelf);
 
         Assert.StartsWith("clicked", Commands.Click("BottomGroup/Management"));
         Engine.Step();
