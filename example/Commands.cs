@@ -5,7 +5,7 @@
 //   drag X1 Y1 X2 Y2      a drag over the screen
 //   zoom N                the mouse wheel by N
 //   key NAME              a key pressed for one frame (e.g. Space)
-//   screen                the texts of the visible views
+//   screen                the texts of the visible views (and where the camera looks)
 //   pause | resume        the app goes to background and back
 //   quit                  the app quits
 using System;
@@ -199,6 +199,10 @@ public static class Commands
         GraphController graph = GraphController.Get("TransportGraphController");
         output.WriteLine("[scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name
             + (graph != null ? ", node " + graph.CurrentNodeName : "") + "]");
+        Core.Camera.CameraRig rig = UnityEngine.Object.FindObjectOfType<Core.Camera.CameraRig>();
+        if (rig != null)
+            output.WriteLine(string.Format(CultureInfo.InvariantCulture, "[camera looks at {0:0.#} {1:0.#}, size {2:0.#}]",
+                rig.lookPosition.x, rig.lookPosition.z, rig.cachedCamera.orthographicSize));
         foreach (GameObject go in Engine.AllGameObjects)
         {
             Text text = go.GetComponent<Text>();

@@ -2,6 +2,7 @@
 // facility opens its panel; typed as the example's commands and touches through InputController.
 using Core.Camera;
 using Core.Utilities;
+using Doozy.Engine;
 using PassengerTransportTycoon;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -75,5 +76,19 @@ public class InputTests
         Engine.Step();
 
         Assert.Equal(Config.Min_Camera_Size, rig.cachedCamera.orthographicSize);
+    }
+
+    [Fact]
+    public void TapOnAFacilityOpensItsUpgradePanel()
+    {
+        StartWorld();
+        GameEventMessage sent = null;
+        Message.AddListener<GameEventMessage>(m => sent = sent ?? m);
+        GameObject facility = Commands.Find("Environment/Facility_1");
+
+        Commands.TapObject("Environment/Facility_1");
+
+        Assert.Equal("GoTo LvUpFacility", sent.EventName);
+        Assert.Same(facility, sent.Source);
     }
 }
