@@ -1,6 +1,9 @@
 // Double earnings (AdView), the VIP offers (Popup_Vip) and Popup_Offline, as GameScene and GameScene02 hold them.
 using Doozy.Engine.Nody;
 using Doozy.Engine.UI;
+using PassengerTransportTycoon.Agents;
+using PassengerTransportTycoon.Nodes;
+using PassengerTransportTycoon.NodeSelectors;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -28,6 +31,9 @@ public static class AdViews
 
         GameObject doubleButton = master.transform.Find("MainMenu/DoubleAdButton").gameObject;
         Add<UIButton>(doubleButton).OnClick.OnTrigger.GameEvents.Add("GoTo Ad");
+
+        master.transform.Find("MainMenu/TuHaoGroup/Button/Text").GetComponent<Text>().text = "Rich visitor";
+        master.transform.Find("MainMenu/VipCarGroup/Button/Text").GetComponent<Text>().text = "VIP car";
 
         UIPopupManager.RegisterPopup("Popup_Vip", VipPopup());
         UIPopupManager.RegisterPopup("Popup_Offline", OfflinePopup());
@@ -83,5 +89,49 @@ public static class AdViews
         popup.DiamondButton.TextLabel.text = "x2 for 20 diamonds";
         popup.limitDesc = Text("LimitDesc", Off(Ui("Limit", root)));
         return root;
+    }
+
+    // World 1's rich visitor and VIP car under "Environment": each comes along its nodes to a stop,
+    // waits there for the offer on the main menu, then leaves by its end node.
+    public static void World1(GameObject environment)
+    {
+        GameObject tuhaoRoute = Go("VipTuHao", environment);
+        VipTuHao tuhao = Add<VipTuHao>(tuhaoRoute);
+        tuhao.startNode = Point("Start", tuhaoRoute, new Vector3(100f, 0f, -60f), true);
+        tuhao.stopNode = Point("Stop", tuhaoRoute, new Vector3(100f, 0f, -20f), true);
+        tuhao.endNode = Point("End", tuhaoRoute, new Vector3(100f, 0f, 20f), false);
+        tuhao.startNode.linkedNodes.Add(tuhao.stopNode);
+        tuhao.stopNode.linkedNodes.Add(tuhao.endNode);
+        tuhao.VipTuHaoPrefab = Engine.Prefab("VipTuHaoMan");
+        Add<BoxCollider>(tuhao.VipTuHaoPrefab);
+        Add<Agent>(tuhao.VipTuHaoPrefab);
+        tuhao.Plane = Off(Go("Plane", tuhaoRoute));
+        Add<Animator>(tuhao.Plane).runtimeAnimatorController = new AnimatorStates().When("ComeOn", true, "降落", 3f).When("Go", true, "起飞");
+        Add<Animator>("FeiJi", tuhao.Plane);
+        tuhao.Effect = Go("Effect", tuhaoRoute);
+        tuhao.AirEffext = Go("AirEffect", tuhao.Plane);
+
+        GameObject carRoute = Go("VipCarPath", environment);
+        VipCarPath car = Add<VipCarPath>(carRoute);
+        car.startNode = Point("Start", carRoute, new Vector3(80f, 0f, -200f), true);
+        car.stopNode = Point("Stop", carRoute, new Vector3(80f, 0f, -70f), true);
+        car.endGo = Go("End", carRoute);
+        car.startNode.linkedNodes.Add(car.stopNode);
+        car.stopNode.linkedNodes.Add(Point("Exit", car.endGo, new Vector3(100f, 0f, -70f), false));
+        car.VipCarPrefab = Engine.Prefab("Car_vip");
+        Add<BoxCollider>(car.VipCarPrefab).size = new Vector3(4f, 3f, 6f);
+        Add<Agent>(car.VipCarPrefab).speed = 15f;
+        Go("BasicZoneYellow", car.VipCarPrefab);
+    }
+
+    // A node; without a selector, agents that reach it are removed.
+    static Node Point(string name, GameObject parent, Vector3 at, bool selector)
+    {
+        GameObject go = Go(name, parent);
+        go.transform.position = at;
+        Node node = Add<Node>(go);
+        if (selector)
+            Add<FixedNodeSelector>(go);
+        return node;
     }
 }

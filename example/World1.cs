@@ -127,6 +127,7 @@ public static class World1
                 Conditions = new[] { new OneCondition { facilityIds = new[] { 1 } }, new OneCondition { facilityIds = new[] { 6 } } }
             }
         };
+        AdViews.World1(s_Environment);
     }
 
     // A building: a queue and counter per machine slot, from its entry to the next building's.
