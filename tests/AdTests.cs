@@ -193,4 +193,37 @@ public class AdTests
         if (cashSpeed)
             Assert.True(menu.TopGroup.transform.Find("cashSpeedTimer").gameObject.activeSelf);
     }
+
+    [Fact]
+    public void VipCarAndRichVisitorOfWorldOnePayThroughTheirOffers()
+    {
+        StartPastGuide();
+        GameDataManager.instance.Domain.currency.diamond = 100;
+        Engine.Run(200);
+        MainMenuView menu = UIView.GetViews("Transport", "MainMenu")[0].GetComponent<MainMenuView>();
+        Assert.True(menu.VipCarGroup.IsVisible);
+        Assert.True(menu.TuHaoGroup.IsVisible);
+        VipCarPath car = UnityEngine.Object.FindObjectOfType<VipCarPath>();
+        Assert.False(car.endGo.activeSelf);
+
+        // The menu offers the car as VipType.Car; VipCarPath listens for VipType.Vip.
+        Click("MasterCanvas/MainMenu/VipCarGroup/Button");
+        Engine.Step();
+        Assert.Contains("Popup_Vip(Clone)/Title: " + TextManager.instance.getString("text_414007"), Play.Screen());
+        BigInteger money = GameDataManager.instance.GetMoney();
+        Click("MasterCanvas/Popup_Vip(Clone)/DiamondBtn");
+        BigInteger paid = GameDataManager.instance.GetMoney() - money;
+        Assert.InRange(paid, Global.GetOfflineMoney(240), Global.GetOfflineMoney(720));
+        Assert.True(car.endGo.activeSelf);
+
+        Engine.Step();
+        Click("MasterCanvas/MainMenu/TuHaoGroup/Button");
+        Engine.Step();
+        money = GameDataManager.instance.GetMoney();
+        Click("MasterCanvas/Popup_Vip(Clone)/WatchBtn");
+        Engine.Run(0.5f);
+        paid = GameDataManager.instance.GetMoney() - money;
+        Assert.InRange(paid, Global.GetOfflineMoney(240), Global.GetOfflineMoney(721));
+        Assert.Equal(100 - Config.Ad_Cost_Diamond, GameDataManager.instance.Domain.currency.diamond);
+    }
 }
