@@ -9,6 +9,7 @@ namespace Doozy.Engine.Nody
     {
         public string ControllerName = "";
         readonly Dictionary<string, List<(string category, string name)>> m_Nodes = new Dictionary<string, List<(string category, string name)>>();
+        readonly HashSet<string> m_KeptOnExit = new HashSet<string>();
 
         public GraphController()
         {
@@ -33,6 +34,13 @@ namespace Doozy.Engine.Nody
             m_Nodes[node] = new List<(string category, string name)>(views);
         }
 
+        // Stand-in only: a node that shows its views on entering and hides none on leaving.
+        public void AddNodeKeptOnExit(string node, params (string category, string name)[] views)
+        {
+            AddNode(node, views);
+            m_KeptOnExit.Add(node);
+        }
+
         public static GraphController Get(string controllerName)
         {
             return StandInRegistry<GraphController>.Live().Find(c => c.ControllerName == controllerName);
@@ -47,7 +55,7 @@ namespace Doozy.Engine.Nody
             }
             string previous = CurrentNodeName;
             CurrentNodeName = nodeName;
-            if (previous != null && m_Nodes.TryGetValue(previous, out List<(string category, string name)> left))
+            if (previous != null && !m_KeptOnExit.Contains(previous) && m_Nodes.TryGetValue(previous, out List<(string category, string name)> left))
             {
                 foreach ((string category, string name) view in left)
                 {
