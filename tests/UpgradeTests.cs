@@ -1,0 +1,122 @@
+// Job 6 and 7: a tap on a facility opens its upgrade page, a tap on the park the park panel; the rows
+// buy price, seat and interval levels, the park's rows parking and flow.
+using System.Linq;
+using System.Numerics;
+using Core.Utilities;
+using Doozy.Engine;
+using Doozy.Engine.UI;
+using PassengerTransportTycoon;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class UpgradeTests
+{
+    public UpgradeTests()
+    {
+        Play.Start(Play.NewDataFolder());
+        GameDataManager.instance.Domain.guideStepId = -2;
+        Engine.Run(1);
+    }
+
+    // The facility the world builder made for that id, as the tap sends it.
+    static GameObject Facility(int id)
+    {
+        return Object.FindObjectsOfType<BaseCom>().First(c => c.ConfigID == id).gameObject;
+    }
+
+    static GameObject Open(string gameEvent, int id)
+    {
+        GameEventMessage.SendEvent(gameEvent, Facility(id));
+        Engine.Run(0.5f);
+        string view = id == 0 ? "park_child_view" : "facility_child_view_" + id;
+        UIView page = UIView.GetViews("Transport", view).Single();
+        Assert.True(page.IsVisible);
+        return page.gameObject;
+    }
+
+    static string Click(GameObject page, int row)
+    {
+        string result = Commands.Click(Commands.PathOf(page.transform.Find("Items/Item" + row + "/Button")));
+        Engine.Run(0.5f);
+        return result;
+    }
+
+    [Fact]
+    public void APriceLevelTakesItsCostAndRaisesTheEarning()
+    {
+        GameObject page = Open("GoTo LvUpFacility", 1);
+        FacilityDomain facility = GameDataManager.instance.GetFacilityById(1);
+        BigInteger money = GameDataManager.instance.GetMoney();
+        BigInteger cost = Global.FacilityLvUpCost(1);
+        BigInteger earning = Global.FacilityEarnPerS(1);
+        Assert.Contains("Item0/Button/Cost: " + Global.serializeNumber(cost), Play.Screen());
+
+        Assert.StartsWith("clicked", Click(page, 0));
+
+        Assert.Equal(2, facility.level_1);
+        Assert.True(GameDataManager.instance.GetMoney() <= money - cost + Global.FacilityEarnPerS(1) * 2);
+        Assert.True(Global.FacilityEarnPerS(1) > earning);
+        string screen = Play.Screen();
+        Assert.Contains("node LvUpFacility", screen);
+        Assert.Contains("Item0/Button/Cost: " + Global.serializeNumber(Global.FacilityLvUpCost(1)), screen);
+        Assert.Contains("Level/Min: Lv.2", screen);
+    }
+
+    [Fact]
+    public void SeatAndIntervalLevelsChangeSeatsAndInterval()
+    {
+        GameDataManager.instance.AddMoney(new BigInteger(100000000));
+        GameObject page = Open("GoTo LvUpFacility", 1);
+        int seats = Global.FacilitySeat(1);
+        float interval = Global.FacilityInterval(1);
+
+        Click(page, 1);
+        Click(page, 2);
+
+        Assert.True(Global.FacilitySeat(1) > seats);
+        Assert.True(Global.FacilityInterval(1) < interval);
+        string screen = Play.Screen();
+        Assert.Contains("Values/Seat/num: " + Global.FacilitySeat(1), screen);
+        Assert.Contains("Values/Interval/num: " + Global.FacilityInterval(1) + "S", screen);
+    }
+
+    [Fact]
+    public void WithTooLittleMoneyTheRowIsDisabledAndTakesNothing()
+    {
+        GameObject page = Open("GoTo LvUpFacility", 1);
+        GameDataManager.instance.AddMoney(-(GameDataManager.instance.GetMoney() - Global.FacilityLvUpCost(1) + 1));
+        Engine.Step();
+        BigInteger money = GameDataManager.instance.GetMoney();
+
+        Assert.Contains("is disabled", Commands.Click(Commands.PathOf(page.transform.Find("Items/Item0/Button"))));
+        Assert.Equal(1, GameDataManager.instance.GetFacilityById(1).level_1);
+        Assert.True(GameDataManager.instance.GetMoney() >= money);
+    }
+
+    [Fact]
+    public void AtTheTopTierThePriceRowShowsMax()
+    {
+        FacilityChild[] tiers = GameConfigManager.instance.GetFacilityById(1).children;
+        GameDataManager.instance.GetFacilityById(1).level_1 = tiers[tiers.Length - 1].minLv;
+        GameObject page = Open("GoTo LvUpFacility", 1);
+
+        Assert.False(page.transform.Find("Items/Item0/Button").gameObject.activeSelf);
+        Assert.True(page.transform.Find("Items/Item0/Max").gameObject.activeSelf);
+        Assert.Contains("Level/Max: Max", Play.Screen());
+    }
+
+    [Fact]
+    public void AParkLevelRaisesTheParkingCount()
+    {
+        GameObject page = Open("GoTo Park", 0);
+        int parking = Global.ParkCout();
+        BigInteger cost = Global.ParkCountUpCost();
+        Assert.Contains("Item0/Button/Cost: " + Global.serializeNumber(cost), Play.Screen());
+
+        Click(page, 0);
+
+        Assert.Equal(parking + 5, Global.ParkCout());
+        Assert.Contains("Values/ParkCount/num: " + Global.ParkCout(), Play.Screen());
+    }
+}
