@@ -6,6 +6,7 @@ using Core.Utilities;
 using Doozy.Engine;
 using Doozy.Engine.UI;
 using PassengerTransportTycoon;
+using PassengerTransportTycoon.Objects;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -22,7 +23,7 @@ public class UpgradeTests
     // The facility the world builder made for that id, as the tap sends it.
     static GameObject Facility(int id)
     {
-        return Object.FindObjectsOfType<BaseCom>().First(c => c.ConfigID == id).gameObject;
+        return Object.FindObjectsOfType<FacilityCom>().First(c => c.ConfigID == id).gameObject;
     }
 
     static GameObject Open(string gameEvent, int id)
@@ -47,16 +48,19 @@ public class UpgradeTests
     {
         GameObject page = Open("GoTo LvUpFacility", 1);
         FacilityDomain facility = GameDataManager.instance.GetFacilityById(1);
-        BigInteger money = GameDataManager.instance.GetMoney();
         BigInteger cost = Global.FacilityLvUpCost(1);
-        BigInteger earning = Global.FacilityEarnPerS(1);
+        Counter counter = Facility(1).GetComponentInChildren<Counter>();
+        BigInteger earning = counter.earnMoney;
         Assert.Contains("Item0/Button/Cost: " + Global.serializeNumber(cost), Play.Screen());
+        BigInteger money = GameDataManager.instance.GetMoney();
 
-        Assert.StartsWith("clicked", Click(page, 0));
+        Assert.StartsWith("clicked", Commands.Click(Commands.PathOf(page.transform.Find("Items/Item0/Button"))));
+        Assert.Equal(money - cost, GameDataManager.instance.GetMoney());
+        Engine.Run(0.5f);
 
         Assert.Equal(2, facility.level_1);
-        Assert.True(GameDataManager.instance.GetMoney() <= money - cost + Global.FacilityEarnPerS(1) * 2);
-        Assert.True(Global.FacilityEarnPerS(1) > earning);
+        Assert.True(counter.earnMoney > earning);
+        Assert.Equal(Global.FacilityPrice(1), counter.earnMoney);
         string screen = Play.Screen();
         Assert.Contains("node LvUpFacility", screen);
         Assert.Contains("Item0/Button/Cost: " + Global.serializeNumber(Global.FacilityLvUpCost(1)), screen);
