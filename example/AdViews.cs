@@ -1,6 +1,8 @@
 // Double earnings (AdView), the VIP offers (Popup_Vip) and Popup_Offline, as GameScene and GameScene02 hold them.
 using Doozy.Engine.Nody;
 using Doozy.Engine.UI;
+using System.Collections.Generic;
+using MelroNia;
 using PassengerTransportTycoon.Agents;
 using PassengerTransportTycoon.Nodes;
 using PassengerTransportTycoon.NodeSelectors;
@@ -133,5 +135,84 @@ public static class AdViews
         if (selector)
             Add<FixedNodeSelector>(go);
         return node;
+    }
+
+    // World 2's VIP car and rich visitor: a pool sends one to its waiting point, where it waits for
+    // the offer on the main menu, then walks on to an exit.
+    public static void World2(Transform paths)
+    {
+        GameObject car = Engine.Prefab("VipCar1");
+        Add<Animator>(car);
+        Add<EZAILerp>(car).speed = 20f;
+        Add<VIPCarNew>(car).CarEffect = Off(Go("CarEffect", car));
+        Engine.RegisterResource("PathFinder/VipCar1", car);
+        AIPoolAuto carPool = Pool(paths, "VipCarSpawner", AIEnum.VipCar, "VipCarWait", new Vector3(120f, 0f, -100f));
+        VIPCarPool vipCarPool = Add<VIPCarPool>(carPool.gameObject);
+        GameObject carWait = Waiting(paths, "VipCarWait", "VipCarMP1", new Vector3(120f, 0f, -40f));
+        ActionVIPCarWaitting carWaitting = Add<ActionVIPCarWaitting>(carWait);
+        carWaitting.vipCarPool = vipCarPool;
+        carWaitting.TouchCollider = Go("TouchCollider", carWait);
+        Add<BoxCollider>(carWaitting.TouchCollider);
+
+        GameObject man = Engine.Prefab("PassengerVip1");
+        Add<Animator>(man);
+        Add<EZAILerp>(man).speed = 10f;
+        Engine.RegisterResource("PathFinder/PassengerVip1", man);
+        GameObject tuhaoGo = Go("VIPTuhao", paths);
+        VIPTuhaoNew tuhao = Add<VIPTuhaoNew>(tuhaoGo);
+        tuhao.TuHaoPoolAuto = Pool(paths, "PassengerVipSpawner", AIEnum.PassengerVip, "PassengerVipMP", new Vector3(140f, 0f, -40f));
+        tuhao.Helicopter = Go("Helicopter", tuhaoGo);
+        Add<Animator>(tuhao.Helicopter).runtimeAnimatorController = new AnimatorStates().When("ComeOn", true, "降落", 3f).When("Go", true, "起飞");
+        Add<Animator>("fj", tuhao.Helicopter);
+        tuhao.FanEffect01 = Go("Fan01", tuhao.Helicopter);
+        tuhao.FanEffect02 = Go("Fan02", tuhao.Helicopter);
+        tuhao.MagicEffect = Go("MagicEffect", tuhaoGo);
+        GameObject manWait = Waiting(paths, "PassengerVipMP", "PassengerVipMPEixt", new Vector3(140f, 0f, 0f));
+        ActionTuhaoWaitting manWaitting = Add<ActionTuhaoWaitting>(manWait);
+        manWaitting.VipTuhaoNew = tuhao;
+        manWaitting.TouchCollider = Go("TouchCollider", manWait);
+        Add<BoxCollider>(manWaitting.TouchCollider);
+    }
+
+    // A pool that sends one walker to the group when its SpawnCount is set.
+    static AIPoolAuto Pool(Transform paths, string name, AIEnum kind, string group, Vector3 at)
+    {
+        GameObject go = Go(name + "/Spawner", paths);
+        go.transform.position = at;
+        AIPoolAuto pool = Add<AIPoolAuto>(go);
+        pool.SpawnType = kind;
+        pool.SpawnCount = 0;
+        pool.TargetGroupNameList = new List<string> { group };
+        return pool;
+    }
+
+    // A group with one waiting point whose selector sends the walker on to the exit group's points.
+    static GameObject Waiting(Transform paths, string name, string exitName, Vector3 at)
+    {
+        TargetGroup exit = Group(paths, exitName, at + new Vector3(0f, 0f, 40f), null);
+        GameObject exitPoint = Go("Exit", exit.gameObject);
+        exitPoint.transform.position = exit.transform.position;
+        Add<TargetPointBase>(exitPoint);
+        Add<LinkDestroy>(exitPoint).DelayTime = 0.1f;
+
+        TargetGroup group = Group(paths, name, at, exit);
+        GameObject point = Go("Wait", group.gameObject);
+        point.transform.position = at;
+        Add<TargetPointBase>(point);
+        Add<LinkGroupSelector>(point).WaitWhileNoToGo = true;
+        return point;
+    }
+
+    static TargetGroup Group(Transform paths, string name, Vector3 at, TargetGroupBase next)
+    {
+        GameObject go = Go(name, paths);
+        go.transform.position = at;
+        LinkGroupMustPass mustPass = Add<LinkGroupMustPass>(go);
+        mustPass.DependOnNext = false;
+        if (next)
+            mustPass.NextTargetGroupList.Add(next);
+        TargetGroup group = Add<TargetGroup>(go);
+        group.TargetName = name;
+        return group;
     }
 }

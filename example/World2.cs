@@ -67,6 +67,7 @@ public static class World2
         ticket.GetComponent<LinkGroupMustPass>().NextTargetGroupList.Add(hall);
 
         Park(ticket);
+        AdViews.World2(paths);
     }
 
     // PathFinder/<AIEnum name><n>, as AIPoolBase registers them: 12 passengers, 10 cars, buses and ships.

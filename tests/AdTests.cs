@@ -226,4 +226,41 @@ public class AdTests
         Assert.InRange(paid, Global.GetOfflineMoney(240), Global.GetOfflineMoney(721));
         Assert.Equal(100 - Config.Ad_Cost_Diamond, GameDataManager.instance.Domain.currency.diamond);
     }
+
+    [Fact]
+    public void VipCarAndRichVisitorOfWorldTwoPayThroughTheirOffers()
+    {
+        string data = Play.NewDataFolder();
+        Play.Start(data);
+        MultiSceneDataManager.Instance.InitSceneDomainDatas(2);
+        Play.Start(data);
+        GameDataManager.instance.Domain.guideStepId = -2;
+        Engine.Quit();
+        Play.Start(data);
+        Assert.Equal("GameScene02", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        GameDataManager.instance.Domain.currency.diamond = 100;
+        Engine.Run(70);
+        MainMenuView menu = UIView.GetViews("Transport", "MainMenu")[0].GetComponent<MainMenuView>();
+        Assert.True(menu.VipCarGroup.IsVisible);
+        Assert.True(menu.TuHaoGroup.IsVisible);
+
+        // The menu offers the car as VipType.Car; VIPCarPool listens for VipType.ShouChuo.
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<VIPCarNew>());
+        Click("MasterCanvas/MainMenu/VipCarGroup/Button");
+        Engine.Step();
+        BigInteger money = GameDataManager.instance.GetMoney();
+        Click("MasterCanvas/Popup_Vip(Clone)/DiamondBtn");
+        BigInteger paid = GameDataManager.instance.GetMoney() - money;
+        Assert.InRange(paid, Global.GetOfflineMoney(240), Global.GetOfflineMoney(720));
+        Engine.Run(5);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<VIPCarNew>());
+
+        Click("MasterCanvas/MainMenu/TuHaoGroup/Button");
+        Engine.Step();
+        money = GameDataManager.instance.GetMoney();
+        Click("MasterCanvas/Popup_Vip(Clone)/WatchBtn");
+        Engine.Run(0.5f);
+        paid = GameDataManager.instance.GetMoney() - money;
+        Assert.InRange(paid, Global.GetOfflineMoney(240), Global.GetOfflineMoney(721));
+    }
 }
