@@ -42,9 +42,11 @@ public class UnlockTests
         Assert.Equal(new BigInteger(1000000) - Cost(2), GameDataManager.instance.GetMoney());
         Assert.False(GameDataManager.instance.IsLockFacilityById(2));
         Assert.Contains("node MainMenu", Play.Screen());
-        // The facility is built once the camera is back (FacilityCom.Update).
-        Engine.Run(3);
-        Assert.True(facility.transform.Find("Route").gameObject.activeSelf);
+        // The facility is built once the camera has panned to it (FacilityCom.Update).
+        GameObject route = facility.transform.Find("Route").gameObject;
+        for (int frame = 0; frame < 900 && !route.activeSelf; frame++)
+            Engine.Step();
+        Assert.True(route.activeSelf);
         Assert.True(facility.transform.Find("Counter").gameObject.activeSelf);
     }
 
