@@ -18,19 +18,28 @@ public static class BoostViews
     public static void Build(GameObject master, GraphController graph)
     {
         Prefabs();
-        UIView propaganda = Propaganda(master);
-        UIView property = Property(master);
-        UIView legendary = Legendary(master);
 
-        // The tabs of the management panel (ManagementView shows the one its "GoTo" event names).
+        // The propaganda and property tabs: the management panel's (UnlockViews) when it is there,
+        // else views of their own on nodes of their own.
         ManagementView management = Find<ManagementView>(master.transform);
+        UIView propaganda, property;
         if (management != null)
         {
-            management.propagandaView = propaganda;
-            management.propertyView = property;
+            propaganda = management.propagandaView;
+            property = management.propertyView;
         }
-        graph.AddNode("Propaganda", ("Transport", "Management"), ("Transport", "Propaganda"));
-        graph.AddNode("Property", ("Transport", "Management"), ("Transport", "Property"));
+        else
+        {
+            propaganda = View("Propaganda", master, "Transport", "Propaganda", true);
+            property = View("Property", master, "Transport", "Property", true);
+            GoToButton("Close", propaganda.gameObject, "GoTo MainMenu");
+            GoToButton("Close", property.gameObject, "GoTo MainMenu");
+            graph.AddNode("Propaganda", ("Transport", "Propaganda"));
+            graph.AddNode("Property", ("Transport", "Property"));
+        }
+        Propaganda(propaganda.gameObject);
+        Property(property.gameObject);
+        UIView legendary = Legendary(master);
         graph.AddNode("Legendary", ("Transport", "Legendary"));
 
         // The main menu's way into the legendary upgrades.
@@ -51,10 +60,8 @@ public static class BoostViews
         HideAfterStart(propaganda, property, legendary);
     }
 
-    static UIView Propaganda(GameObject master)
+    static void Propaganda(GameObject go)
     {
-        UIView view = View("Propaganda", master, "Transport", "Propaganda", true);
-        GameObject go = view.gameObject;
         PropagandaView propaganda = Add<PropagandaView>(go);
         for (int i = 0; i < 3; i++)
         {
@@ -69,14 +76,10 @@ public static class BoostViews
         propaganda.runnigText = Off(Ui("Running", go));
         Text("Running/Text", go, "Running");
         propaganda.timeLeftText = Text("TimeLeft", go);
-        GoToButton("Close", go, "GoTo MainMenu");
-        return view;
     }
 
-    static UIView Property(GameObject master)
+    static void Property(GameObject go)
     {
-        UIView view = View("Property", master, "Transport", "Property", true);
-        GameObject go = view.gameObject;
         PropertyView property = Add<PropertyView>(go);
         property.earnText = Text("Earn", go);
         property.passengerText = Text("Passenger", go);
@@ -84,8 +87,6 @@ public static class BoostViews
         property.queueText = Text("Queue", go);
         property.scrollViewContent = Ui("Scroll/Content", go);
         property.itemPrefab = s_FacilityInfoItem;
-        GoToButton("Close", go, "GoTo MainMenu");
-        return view;
     }
 
     static UIView Legendary(GameObject master)

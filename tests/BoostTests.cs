@@ -29,10 +29,10 @@ public class BoostTests
         PropagandaData campaign = GameConfigManager.instance.Config.PropagandaConfig[0];
 
         GameEventMessage.SendEvent("GoTo Propaganda", Commands.Find("MasterCanvas/MainMenu"));
-        Assert.Contains("MasterCanvas/Propaganda/Title: " + campaign.name, Play.Screen());
+        Assert.Contains("Propaganda/Title: " + campaign.name, Play.Screen());
         BigInteger cost = data.GetFacilityEarnTotalPerS() * BigInteger.Parse(campaign.newCost);
         BigInteger money = data.GetMoney();
-        Assert.Equal("clicked MasterCanvas/Propaganda/Buy", Commands.Click("MasterCanvas/Propaganda/Buy"));
+        Assert.StartsWith("clicked", Commands.Click("Propaganda/Buy"));
         Assert.Equal(money - cost, data.GetMoney());
         Assert.Equal(campaign.id, data.Domain.propaganda.id);
         Assert.Equal(cars * (1 + campaign.add), data.GetRealCarFlow(), 3);
@@ -40,8 +40,8 @@ public class BoostTests
 
         Engine.Run(2);
         string screen = Play.Screen();
-        Assert.Contains("MasterCanvas/Propaganda/Running/Text", screen);
-        Assert.DoesNotContain("MasterCanvas/Propaganda/Buy", screen);
+        Assert.Contains("Propaganda/Running/Text", screen);
+        Assert.DoesNotContain("Propaganda/Buy", screen);
         Assert.True(PropagandaView.isWorking);
 
         Engine.Run(campaign.duration, 0.5f);
@@ -49,8 +49,8 @@ public class BoostTests
         Assert.Equal(cars, data.GetRealCarFlow(), 3);
         Assert.Equal(persons, data.GetRealPersonFlow(), 3);
         screen = Play.Screen();
-        Assert.Contains("MasterCanvas/Propaganda/Buy", screen);
-        Assert.DoesNotContain("MasterCanvas/Propaganda/Running/Text", screen);
+        Assert.Contains("Propaganda/Buy", screen);
+        Assert.DoesNotContain("Propaganda/Running/Text", screen);
     }
 
     [Fact]
