@@ -138,7 +138,7 @@ public static class Commands
         }
         else if (button != null)
         {
-            if (!button.interactable)
+            if (!button.interactable || !button.enabled)
                 return "click: " + path + " is disabled";
             button.onClick.Invoke();
         }

@@ -26,6 +26,28 @@ public static class Play
             throw new TimeoutException("the world did not load: " + SceneManager.GetActiveScene().name);
     }
 
+    // Opens the world panel (the button Canvas_BtnSceneUI wires); a tap on the world guide's
+    // overlay when it covers the panel.
+    public static void OpenWorldPanel()
+    {
+        Commands.Click("Canvas_BtnScene/BtnScene/btnNewScene");
+        Engine.Step();
+        Commands.Click("MasterCanvas/GuideK");
+        Engine.Step();
+    }
+
+    // Buys world 2 as a player does: world 1's last facility unlocked, the price in hand, the buy
+    // button of the world panel (the world guide points there first); runs until GameScene02 is up.
+    public static void BuyWorldTwo()
+    {
+        GameDataManager.instance.UnlockFacilityById(PassengerTransportTycoon.Config.LastFacilityID01);
+        GameDataManager.instance.AddMoney(System.Numerics.BigInteger.Pow(10, 18), false, false);
+        Engine.Run(4);
+        OpenWorldPanel();
+        Commands.Click("ItemNoBuy(Clone)/Buy");
+        Engine.Run(8);
+    }
+
     // The texts `screen` shows.
     public static string Screen()
     {
