@@ -91,10 +91,18 @@ public class GuideTests
         Assert.Equal(101, Step);
         Assert.Contains(TextManager.instance.getString("text_300211"), Play.Screen());
 
-        // Buying facility 2 (as its card's buy button does) ends the guide.
-        GameDataManager.instance.UnlockFacilityById(2);
+        // The guide opens the management panel; buying facility 2 there ends the guide once the
+        // camera has panned to it.
+        Assert.StartsWith("clicked", Commands.Click("MasterCanvas/Guide"));
         Engine.Step();
+        Assert.StartsWith("clicked", Commands.Click("MasterCanvas/Guide"));
+        Engine.Step();
+        Assert.Equal(103, Step);
+        Assert.StartsWith("clicked", Commands.Click("MasterCanvas/ManagementPanel/Facility/Scroll View/Viewport/Content/Unlock_2/Button"));
+        for (int frame = 0; frame < 600 && Step != -2; frame++)
+            Engine.Step();
         Assert.Equal(-2, Step);
+        Assert.False(GameDataManager.instance.GetFacilityById(2).isLock);
     }
 
     [Fact]
