@@ -42,8 +42,8 @@ public class UnlockTests
         Assert.Equal(new BigInteger(1000000) - Cost(2), GameDataManager.instance.GetMoney());
         Assert.False(GameDataManager.instance.IsLockFacilityById(2));
         Assert.Contains("node MainMenu", Play.Screen());
-        // The facility is built once the camera is back (FacilityCom.Update).
-        Engine.Run(3);
+        // The facility is built once the camera has panned to it (GuideManager, FacilityCom.Update).
+        Engine.Run(8);
         Assert.True(facility.transform.Find("Route").gameObject.activeSelf);
         Assert.True(facility.transform.Find("Counter").gameObject.activeSelf);
     }
