@@ -2,6 +2,7 @@
 using System.Linq;
 using System.Numerics;
 using Core.Utilities;
+using Doozy.Engine;
 using PassengerTransportTycoon;
 using PassengerTransportTycoon.Objects;
 using UnityEngine;
@@ -115,5 +116,33 @@ public class UnlockTests
         Assert.Equal(Config.Building_Machine_Max, GameDataManager.instance.GetBuildingDomainById(0).childrenlevels.Count);
         Assert.Null(Commands.Find("NewBuildItem(Clone)"));
         Assert.Equal(Config.Building_Machine_Max, Engine.AllGameObjects.Count(go => go.name == "LvUpBuildItem(Clone)"));
+    }
+
+    [Fact]
+    public void WorldTwoUnlocksAFacilityAndUpgradesAMachineFromThePanels()
+    {
+        string data = Play.NewDataFolder();
+        Play.Start(data);
+        MultiSceneDataManager.Instance.InitSceneDomainDatas(2);
+        Play.Start(data);
+        GameDataManager.instance.AddMoney(new BigInteger(1000000) - GameDataManager.instance.GetMoney());
+        Engine.Step();
+
+        Assert.StartsWith("clicked", Commands.Click("BottomGroup/Management"));
+        Engine.Step();
+        // The panel lists ids up to 20: in world 2 facility 2 follows the bus terminal.
+        BigInteger before = GameDataManager.instance.GetMoney();
+        Assert.StartsWith("clicked", Commands.Click("Unlock_2/Button"));
+        Assert.Equal(before - Cost(2), GameDataManager.instance.GetMoney());
+        Assert.False(GameDataManager.instance.IsLockFacilityById(2));
+
+        // A tap on the ticket office sends this (Touch3DColliderCenter).
+        GameEventMessage.SendEvent("GoTo LvUpBuilding", Object.FindObjectsOfType<BuildingComNew>().First(b => b.ConfigID == 0).gameObject);
+        Engine.Step();
+        BigInteger money = GameDataManager.instance.GetMoney();
+        BigInteger cost = Global.BuildingLvUpCost(0, 0);
+        Assert.StartsWith("clicked", Commands.Click("LvUpBuildItem(Clone)/LvUp"));
+        Assert.Equal(money - cost, GameDataManager.instance.GetMoney());
+        Assert.Equal(2, GameDataManager.instance.GetBuildingLvById(0, 0));
     }
 }
