@@ -27,6 +27,8 @@ public static class World2
 
         paths = new GameObject("Paths").AddComponent<TargetGroupManager>().transform;
         facilities = new GameObject("Facilities").transform;
+        // Taps on the facilities, buildings and extras, told apart by their objects' names.
+        new GameObject("Touch3DColliderCenter").AddComponent<Touch3DColliderCenter>();
 
         passengerExit = Group("PassengerExit1", "PassengerExit1", new Vector3(0, 0, 150), null);
         Exits(passengerExit, 6);

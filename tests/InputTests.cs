@@ -91,4 +91,21 @@ public class InputTests
         Assert.Equal("GoTo LvUpFacility", sent.EventName);
         Assert.Same(facility, sent.Source);
     }
+
+    // World 2 tells its tappable objects apart by name (Touch3DColliderCenter).
+    [Fact]
+    public void TapOnAWorldTwoStationOpensItsUpgradePanel()
+    {
+        string data = Play.NewDataFolder();
+        Play.Start(data);
+        MultiSceneDataManager.Instance.InitSceneDomainDatas(2);
+        Play.Start(data);
+        GameEventMessage sent = null;
+        Message.AddListener<GameEventMessage>(m => sent = sent ?? m);
+
+        Commands.TapObject("Facilities/汽车站1");
+
+        Assert.Equal("GoTo LvUpFacility", sent.EventName);
+        Assert.Same(Commands.Find("Facilities/汽车站1"), sent.Source);
+    }
 }
