@@ -13,9 +13,11 @@ using Xunit;
 
 public class UpgradeTests
 {
+    readonly string data = Play.NewDataFolder();
+
     public UpgradeTests()
     {
-        Play.Start(Play.NewDataFolder());
+        Play.Start(data);
         GameDataManager.instance.Domain.guideStepId = -2;
         Engine.Run(1);
     }
@@ -122,5 +124,29 @@ public class UpgradeTests
 
         Assert.Equal(parking + 5, Global.ParkCout());
         Assert.Contains("Values/ParkCount/num: " + Global.ParkCout(), Play.Screen());
+    }
+
+    // World 2: a traffic group's page has a tab per line; a locked line's row offers its unlock.
+    [Fact]
+    public void InWorldTwoALineTabUnlocksTheLine()
+    {
+        MultiSceneDataManager.Instance.InitSceneDomainDatas(2);
+        Play.Start(data);
+        GameEventMessage.SendEvent("GoTo LvUpFacility", Object.FindObjectsOfType<FacilityComNew>().First(c => c.ConfigID == 1).gameObject);
+        Engine.Run(0.5f);
+        GameObject page = UIView.GetViews("Transport", "facility_child_view_1").Single().gameObject;
+        Commands.Click(Commands.PathOf(page.transform.Find("Tabs/Tab1")));
+        Engine.Run(0.5f);
+        BigInteger cost = BigInteger.Parse(GameConfigManager.instance.GetFacilityById(27).newCost);
+        Assert.Contains("Item0/Button/Cost: " + Global.serializeNumber(cost), Play.Screen());
+        Assert.False(page.transform.Find("Items/Item1").gameObject.activeSelf);
+
+        GameDataManager.instance.AddMoney(cost);
+        Engine.Step();
+        BigInteger money = GameDataManager.instance.GetMoney();
+        Commands.Click(Commands.PathOf(page.transform.Find("Items/Item0/Button")));
+
+        Assert.False(GameDataManager.instance.GetFacilityById(27).isLock);
+        Assert.Equal(money - cost, GameDataManager.instance.GetMoney());
     }
 }
