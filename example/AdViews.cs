@@ -1,4 +1,5 @@
 // Double earnings (AdView), the VIP offers (Popup_Vip) and Popup_Offline, as GameScene and GameScene02 hold them.
+using Core.Utilities;
 using Doozy.Engine.Nody;
 using Doozy.Engine.UI;
 using System.Collections.Generic;
@@ -6,6 +7,7 @@ using MelroNia;
 using PassengerTransportTycoon.Agents;
 using PassengerTransportTycoon.Nodes;
 using PassengerTransportTycoon.NodeSelectors;
+using PassengerTransportTycoon.Objects;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -124,6 +126,36 @@ public static class AdViews
         Add<BoxCollider>(car.VipCarPrefab).size = new Vector3(4f, 3f, 6f);
         Add<Agent>(car.VipCarPrefab).speed = 15f;
         Go("BasicZoneYellow", car.VipCarPrefab);
+
+        // The ad bus (AdManager.ADBusSpawner): none until the offer is taken, then one bus that
+        // stops and lets its visitors out, who walk into the station.
+        GameObject busRoute = Go("ADBus", environment);
+        Node busStart = Point("Start", busRoute, new Vector3(-100f, 0f, -200f), true);
+        Node busStop = Point("Stop", busRoute, new Vector3(-100f, 0f, -30f), true);
+        busStart.linkedNodes.Add(busStop);
+        busStop.linkedNodes.Add(Point("Exit", busRoute, new Vector3(-100f, 0f, 20f), false));
+        GameObject passenger = System.Array.Find(environment.GetComponentsInChildren<InitialSpawnPoint>(), s => s.id == 101).Prefabs[0];
+        GameObject bus = Engine.Prefab("ADBusCar");
+        Add<BoxCollider>(bus);
+        Add<Poolable>(bus);
+        TransportAgent busAgent = Add<TransportAgent>(bus);
+        busAgent.maxSpeed = 20f;
+        busAgent.stopTime = 10f;
+        InitialSpawnPoint getOff = Add<InitialSpawnPoint>(Go("GetOff", bus));
+        getOff.id = -1;
+        getOff.isSpawning = false;
+        getOff.isIgnoreInterval = true;
+        getOff.Prefabs = new[] { passenger };
+        InitialSpawnPoint spawner = Add<InitialSpawnPoint>(Go("Spawner", busRoute));
+        spawner.transform.position = busStart.transform.position;
+        spawner.StartNode = busStart;
+        spawner.id = 104;
+        spawner.spawnMaxNum = 0;
+        spawner.Prefabs = new[] { bus };
+        spawner.GetOnTransportNode = busStop;
+        spawner.GetOffTransportNode = busStop;
+        spawner.GetOffPassengerNode = environment.transform.Find("Hub/Entry_0").GetComponent<Node>();
+        Object.FindObjectOfType<AdManager>().ADBusSpawner = spawner;
     }
 
     // A node; without a selector, agents that reach it are removed.
@@ -172,6 +204,22 @@ public static class AdViews
         manWaitting.VipTuhaoNew = tuhao;
         manWaitting.TouchCollider = Go("TouchCollider", manWait);
         Add<BoxCollider>(manWaitting.TouchCollider);
+
+        // The VIP bus: sent by the bus offer, it stops at its waiting point, where the offer's
+        // visitors get off (AIGetDownTarget) and walk to the ticket office, then it drives on.
+        GameObject bus = Engine.Prefab("BusVip1");
+        Add<Animator>(bus);
+        Add<EZAILerp>(bus).speed = 20f;
+        Engine.RegisterResource("PathFinder/BusVip1", bus);
+        AIPoolAuto busPool = Pool(paths, "BusVipSpawner", AIEnum.BusVip, "BusVipWait", new Vector3(160f, 0f, -100f));
+        VIPBusPool vipBusPool = Add<VIPBusPool>(busPool.gameObject);
+        GameObject busWait = Waiting(paths, "BusVipWait", "BusVipMP1", new Vector3(160f, 0f, -20f), false);
+        vipBusPool.AIGetDownTarget = Add<AIPoolBase>(busWait);
+        vipBusPool.AIGetDownTarget.SpawnType = AIEnum.Passenger;
+        vipBusPool.AIGetDownTarget.SpawnTime = 0.3f;
+        vipBusPool.AIGetDownTarget.TargetGroupNameList = new List<string> { "Ticket" };
+        Add<LinkSpawnAI>(busWait).AutoGoAway = true;
+        Add<LinkGroupSelector>(busWait).WaitWhileNoToGo = true;
     }
 
     // A pool that sends one walker to the group when its SpawnCount is set.
@@ -187,7 +235,7 @@ public static class AdViews
     }
 
     // A group with one waiting point whose selector sends the walker on to the exit group's points.
-    static GameObject Waiting(Transform paths, string name, string exitName, Vector3 at)
+    static GameObject Waiting(Transform paths, string name, string exitName, Vector3 at, bool selector = true)
     {
         TargetGroup exit = Group(paths, exitName, at + new Vector3(0f, 0f, 40f), null);
         GameObject exitPoint = Go("Exit", exit.gameObject);
@@ -199,7 +247,8 @@ public static class AdViews
         GameObject point = Go("Wait", group.gameObject);
         point.transform.position = at;
         Add<TargetPointBase>(point);
-        Add<LinkGroupSelector>(point).WaitWhileNoToGo = true;
+        if (selector)
+            Add<LinkGroupSelector>(point).WaitWhileNoToGo = true;
         return point;
     }
 

@@ -119,6 +119,9 @@ public class Canvas_ChangeSceneUI : MonoBehaviour
     private void Btn_Rest_Click()
     {
         SingletonBase<GameDataManager>.instance.DeleteAllRecord();
+        GameConfigNew.CurSceneIndex = 1;
+        SingletonBase<GameConfigManager>.instance.Init();
+        SingletonBase<GameDataManager>.instance.Init();
         SceneManager.LoadScene("LoadScene");
     }
 

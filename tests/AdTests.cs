@@ -6,6 +6,7 @@ using AnyThinkAds.Api;
 using Core.Utilities;
 using Doozy.Engine.UI;
 using PassengerTransportTycoon;
+using PassengerTransportTycoon.Objects;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -262,5 +263,25 @@ public class AdTests
         Engine.Run(0.5f);
         paid = GameDataManager.instance.GetMoney() - money;
         Assert.InRange(paid, Global.GetOfflineMoney(240), Global.GetOfflineMoney(721));
+    }
+
+    [Fact]
+    public void AdBusOfWorldOneBringsOneBusWhoseVisitorsGetOut()
+    {
+        StartPastGuide();
+        InitialSpawnPoint spawner = AdManager.instance.ADBusSpawner;
+        Assert.Equal(0, spawner.spawnMaxNum);
+        UIPopupManager.ShowPopup("Popup_Vip", true).GetComponent<Popup_Vip>().Init(VipType.Bus, 5);
+        Engine.Step();
+        Click("MasterCanvas/Popup_Vip(Clone)/WatchBtn");
+        Engine.Run(3);
+        Assert.Equal(0, spawner.spawnMaxNum);
+
+        GameObject bus = GameObject.Find("ADBusCar(Clone)");
+        InitialSpawnPoint getOff = bus.GetComponentInChildren<InitialSpawnPoint>();
+        Engine.Run(15);
+        Assert.True(getOff.isSpawning);
+        Assert.Equal(0, getOff.spawnMaxNum);
+        Assert.False(bus.activeSelf);
     }
 }

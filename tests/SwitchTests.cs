@@ -101,9 +101,12 @@ public class SwitchTests
 
         Assert.StartsWith("clicked", Commands.Click("Canvas_BtnScene/BtnScene/Worlds"));
         Assert.StartsWith("clicked", Commands.Click("Canvas_ChangeScene/Top/Reset"));
-        Assert.Null(Record("InGameData.settings"));
         Assert.Null(Record("InGameData.settings2"));
+        Assert.Equal(0, Record("InGameData.settings").guideStepId);
 
+        // The game goes on from the loading screen, saves and quits: still a fresh game.
+        Engine.Run(12);
+        Engine.Quit();
         Play.Start(data);
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
         Assert.Equal(0, GameDataManager.instance.Domain.guideStepId);

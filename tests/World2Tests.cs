@@ -5,6 +5,7 @@ using System.Linq;
 using System.Numerics;
 using Core.Utilities;
 using Doozy.Engine;
+using Doozy.Engine.UI;
 using MelroNia;
 using PassengerTransportTycoon;
 using UnityEngine;
@@ -116,5 +117,24 @@ public class World2Tests
         Assert.Equal(window.transform.position, train.transform.position);
         Assert.True(RunUntil(() => !window.IsReached, window.LimitTime + 2));
         Assert.True(RunUntil(() => train.transform.position.z > window.transform.position.z, 5));
+    }
+
+    [Fact]
+    public void VipBusOfferSendsABusWhoseVisitorsGetOffForTheTicketOffice()
+    {
+        Engine.Run(1);
+        Find<AIPoolAuto>("CarSpawner").gameObject.SetActive(false);
+        Find<AIPoolAuto>("PassengerSpawner").gameObject.SetActive(false);
+        Func<EZAILerp[]> passengers = () => UnityEngine.Object.FindObjectsOfType<EZAILerp>().Where(ai => ai.name.Contains("Passenger")).ToArray();
+        int before = passengers().Length;
+        UIPopupManager.ShowPopup("Popup_Vip", true).GetComponent<Popup_Vip>().Init(VipType.Bus, 5);
+        Engine.Step();
+        Assert.StartsWith("clicked", Commands.Click("MasterCanvas/Popup_Vip(Clone)/WatchBtn"));
+
+        EZAILerp bus = null;
+        Assert.True(RunUntil(() => (bus = UnityEngine.Object.FindObjectsOfType<EZAILerp>().FirstOrDefault(ai => ai.name.Contains("BusVip"))) != null, 5));
+        Assert.True(RunUntil(() => passengers().Length == before + 5, 30));
+        Assert.Contains(passengers().Last().TargetGroupList, t => t == TargetEnum.Ticket);
+        Assert.True(RunUntil(() => !bus.gameObject.activeSelf, 30));
     }
 }
