@@ -19,24 +19,9 @@ public static class BoostViews
     {
         Prefabs();
 
-        // The propaganda and property tabs: the management panel's (UnlockViews) when it is there,
-        // else views of their own on nodes of their own.
+        // The propaganda and property tabs of the management panel (UnlockViews).
         ManagementView management = Find<ManagementView>(master.transform);
-        UIView propaganda, property;
-        if (management != null)
-        {
-            propaganda = management.propagandaView;
-            property = management.propertyView;
-        }
-        else
-        {
-            propaganda = View("Propaganda", master, "Transport", "Propaganda", true);
-            property = View("Property", master, "Transport", "Property", true);
-            GoToButton("Close", propaganda.gameObject, "GoTo MainMenu");
-            GoToButton("Close", property.gameObject, "GoTo MainMenu");
-            graph.AddNode("Propaganda", ("Transport", "Propaganda"));
-            graph.AddNode("Property", ("Transport", "Property"));
-        }
+        UIView propaganda = management.propagandaView, property = management.propertyView;
         Propaganda(propaganda.gameObject);
         Property(property.gameObject);
         UIView legendary = Legendary(master);
