@@ -24,19 +24,23 @@ public static class World1
 
     static GameObject s_Passenger, s_Car, s_Vehicle;
     static GameObject s_Environment;
+    static Node s_Out;
+    static List<Node> s_AngryNodes;
 
     public static void Build()
     {
         Prefabs();
         Add<AgentManager>(Go("AgentManager"));
         s_Environment = Go("Environment");
+        s_AngryNodes = new List<Node>();
 
         // The buildings in walking order; the last one leads to the hub.
         GameObject hubRoute = Go("Hub", s_Environment);
         Node hub = Point("Hub", hubRoute, new Vector3(0f, 0f, 10f), Selector.Random);
         Add<AreaMeshCreator>(Go("Area", hub.gameObject)).size = new Vector3(6f, 0f, 6f);
         Node arrivals = Point("Arrivals", hubRoute, new Vector3(20f, 0f, 10f), Selector.Random);
-        Link(arrivals, Point("Out", hubRoute, new Vector3(40f, 0f, 10f), Selector.None));
+        s_Out = Point("Out", hubRoute, new Vector3(40f, 0f, 10f), Selector.None);
+        Link(arrivals, s_Out);
         BuildData[] buildings = GameConfigManager.instance.Config.BuidingConfig;
         Node[] entries = new Node[buildings.Length + 1];
         entries[buildings.Length] = hub;
@@ -83,6 +87,21 @@ public static class World1
             }
         }
 
+        // The garage: once the car park has more than 30 spaces, cars drive in there too; Garage lets
+        // their visitors out and later sends the cars back out.
+        GameObject garageGo = Go("Garage", carPark);
+        Garage garage = Add<Garage>(garageGo);
+        garage.ComingNode = Point("Coming", garageGo, new Vector3(-90f, 0f, -65f), Selector.Fixed);
+        garage.InNode = Point("In", garageGo, new Vector3(-90f, 0f, -55f), Selector.None);
+        Link(barrier, garage.ComingNode);
+        Link(garage.ComingNode, garage.InNode);
+        garage.personOutSp = Spawner(entries[0], 101, s_Passenger);
+        garage.personOutSp.spawnMaxNum = 0;
+        Node garageOut = Point("Out", garageGo, new Vector3(-90f, 0f, -60f), Selector.Fixed);
+        Link(garageOut, carExit);
+        garage.carOutSP = Spawner(garageOut, 105, s_Car);
+        garage.carOutSP.spawnMaxNum = 0;
+
         // The facilities of the config, in rows north of the hub; bus passengers choose between
         // the two bus stations at a junction that PathManager weights.
         Node busJunction = Point("BusJunction", hubRoute, new Vector3(0f, 0f, 20f), Selector.Random);
@@ -97,7 +116,8 @@ public static class World1
             GameObject route = Go("Route", facility);
             facility.GetComponent<FacilityCom>().BuildShowObjects.Add(route);
             Node queue = Point("Queue", route, at + new Vector3(-5f, 0f, 0f), Selector.Fixed);
-            Link(Global.isBus(id) ? busJunction : hub, queue);
+            Node door = Door(Global.isBus(id) ? busJunction : hub, GameConfigNew.FaciAngryFaceDic[id], route, at + new Vector3(-10f, 0f, -5f));
+            Link(door, queue);
             if (Global.isStation(id))
             {
                 Node start = Point("VehicleStart", route, at + new Vector3(5f, 0f, -10f), Selector.Fixed);
@@ -116,6 +136,18 @@ public static class World1
                 Link(queue, Point("Exit", route, at + new Vector3(-5f, 0f, 8f), Selector.None));
                 CounterOf(facility, queue, null);
             }
+            if (id == 15)
+            {
+                // The gas station's fuel trucks (spawner 201, counted by GameManager); NodeMonitor
+                // counts them off where they leave.
+                Node fuelIn = Point("FuelIn", route, at + new Vector3(10f, 0f, -10f), Selector.Fixed);
+                Node pump = Point("Pump", route, at + new Vector3(10f, 0f, 0f), Selector.Fixed);
+                Node fuelOut = Point("FuelOut", route, at + new Vector3(10f, 0f, 10f), Selector.None);
+                Link(fuelIn, pump);
+                Link(pump, fuelOut);
+                Spawner(fuelIn, 201, s_Car);
+                Add<NodeMonitor>(Go("FuelMonitor", facility)).TargetNode = fuelOut;
+            }
         }
 
         PathManager paths = Add<PathManager>(Go("PathManager"));
@@ -128,6 +160,7 @@ public static class World1
             }
         };
         AdViews.World1(s_Environment);
+        ExtraViews.World1(s_AngryNodes.ToArray());
     }
 
     // A building: a queue and counter per machine slot, from its entry to the next building's.
@@ -139,11 +172,12 @@ public static class World1
         BuildingCom com = Add<BuildingCom>(building);
         com.ConfigID = id;
         com.CounterList = new List<GameObject>();
+        Node door = Door(entry, GameConfigNew.BuildAngryFaceDic[id], building, at + new Vector3(0f, 0f, -5f));
         for (int m = 0; m < Config.Building_Machine_Max; m++)
         {
             GameObject machine = Go("Machine_" + m, building);
             Node queue = Point("Queue", machine, at + new Vector3(-7.5f + 3f * m, 0f, 0f), Selector.Fixed);
-            Link(entry, queue);
+            Link(door, queue);
             Link(queue, next);
             Counter counter = Add<Counter>(Go("Counter", machine));
             counter.passengerNode = queue;
@@ -176,6 +210,22 @@ public static class World1
         counter.transportNode = transport;
         counter.baseCom = facility.GetComponent<FacilityCom>();
         facility.GetComponent<FacilityCom>().CounterList.Add(counter.gameObject);
+    }
+
+    // The way in to queues: a door that sends passengers on to a queue with room, else to an angry
+    // node (weight 0, so only then) named for the face that ExpressionManager shows; they walk out.
+    static Node Door(Node from, string face, GameObject parent, Vector3 at)
+    {
+        if (System.Array.IndexOf(AngryPicName.nameArr, face) < 0)
+            return from;
+        Node door = Point("Door", parent, at, Selector.Random);
+        Link(from, door);
+        Node angry = Point("Angry_" + face, parent, at + new Vector3(0f, 0f, -4f), Selector.Random);
+        angry.weight = 0f;
+        Link(door, angry);
+        Link(angry, s_Out);
+        s_AngryNodes.Add(angry);
+        return door;
     }
 
     enum Selector { None, Fixed, Random, Minimum }

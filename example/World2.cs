@@ -70,6 +70,7 @@ public static class World2
 
         Park(ticket);
         AdViews.World2(paths);
+        ExtraViews.World2(facilities);
     }
 
     // PathFinder/<AIEnum name><n>, as AIPoolBase registers them: 12 passengers, 10 cars, buses and ships.
