@@ -7,6 +7,7 @@
 //   key NAME              a key pressed for one frame (e.g. Space)
 //   screen                the texts of the visible views (and where the camera looks)
 //   pause | resume        the app goes to background and back
+//   type digit|phone CHARS  characters typed into an input field with that TextMeshPro validator
 //   quit                  the app quits
 using System;
 using System.Collections.Generic;
@@ -75,6 +76,9 @@ public static class Commands
             case "resume":
                 Engine.Pause(false);
                 Engine.Step();
+                break;
+            case "type":
+                output.WriteLine(ExtraViews.Type(words.Length > 1 ? words[1] : "", words.Length > 2 ? words[2] : ""));
                 break;
             case "quit":
                 Engine.Quit();

@@ -66,19 +66,13 @@ public static class Game
         var statics = new List<(FieldInfo, object, object[])>();
         foreach (Type type in types)
         {
+            if (type == typeof(KingTool))
+                continue; // its initializer reads the running game's EffectsManager: it runs when first used
             foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 if (field.IsLiteral)
                     continue;
-                object value;
-                try
-                {
-                    value = field.GetValue(null);
-                }
-                catch (Exception e) when (e is TargetInvocationException || e is TypeInitializationException)
-                {
-                    break; // an initializer that needs the running game (KingTool's): it runs when first used
-                }
+                object value = field.GetValue(null);
                 object[] items = null;
                 if (value is IDictionary dictionary)
                 {

@@ -56,6 +56,29 @@ public class ReportTests : IDisposable
     }
 
     [Fact]
+    public void ClaimedDiamondTaskPostsDiamondReport()
+    {
+        string folder = Play.NewDataFolder();
+        Play.Start(folder, url);
+        GameDataManager.instance.Domain.guideStepId = -2;
+        Engine.Quit();
+        Play.Start(folder, url);
+        Engine.Run(2);
+        while (Global.FacilitySeat(1) < 8)
+            GameDataManager.instance.LvUpFacilityById(1, 1);             // more seats: task 3 (10 diamonds)
+        Commands.Click("MainMenu/BottomGroup/Task");
+        Engine.Run(1);
+        string des = GameConfigManager.instance.GetTaskById(3).des;
+        UnityEngine.Object.FindObjectsOfType<TaskItem>().First(r => r.desText.text == des).button.ExecuteClick();
+        for (int frame = 0; frame < 300 && Reports("/report/count/cost").Length == 0; frame++)
+        {
+            Engine.Step();
+            System.Threading.Thread.Sleep(5);
+        }
+        Assert.Contains("\"type\":1,\"opt\":1", Assert.Single(Reports("/report/count/cost")));  // diamonds got
+    }
+
+    [Fact]
     public void WithoutServerAtMostFiveStartRetries()
     {
         var output = new StringWriter();

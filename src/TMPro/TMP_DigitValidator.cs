@@ -23,8 +23,9 @@ namespace TMPro
         {
             if (ch >= '0' && ch <= '9')
             {
-                // Advances the caret past the accepted digit. Any other character returns the null
-                // character, which rejects it.
+                // Adds the accepted digit and advances the caret past it. Any other character returns
+                // the null character, which rejects it.
+                text += ch;
                 pos += 1;
                 return ch;
             }

@@ -8,6 +8,8 @@ namespace com.ralrilor
     {
         static NativeBridge s_Instance;
 
+        bool m_RewardAdLoaded;
+
         public static NativeBridge getInstance() { return s_Instance ?? (s_Instance = new NativeBridge()); }
 
         public string getChannel() { return AndroidDevice.Channel; }
@@ -31,11 +33,12 @@ namespace com.ralrilor
         // No address is configured on this side.
         public string GetUrl() { return ""; }
 
-        public bool isReady() { return true; }
+        // A rewarded ad is ready once loaded, until it is shown.
+        public bool isReady() { return m_RewardAdLoaded; }
 
-        public void loadRewardAd() { Debug.Log("NativeBridge: loadRewardAd"); }
+        public void loadRewardAd() { Debug.Log("NativeBridge: loadRewardAd"); m_RewardAdLoaded = true; }
 
-        public void showRewardAd() { Debug.Log("NativeBridge: showRewardAd"); }
+        public void showRewardAd() { Debug.Log("NativeBridge: showRewardAd"); m_RewardAdLoaded = false; }
 
         public string getUa() { return AndroidDevice.UserAgent; }
 
