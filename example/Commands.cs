@@ -2,6 +2,7 @@
 //   wait SECONDS          run frames for that long
 //   click PATH            a UI button or toggle at that hierarchy path (or a path ending so)
 //   tap NAME | tap X Y    a tap in the world: on the named object, or at a screen point
+//   hold PATH SECONDS     a UI button at that path pressed and held that long, then released
 //   drag X1 Y1 X2 Y2      a drag over the screen
 //   zoom N                the mouse wheel by N
 //   key NAME              a key pressed for one frame (e.g. Space)
@@ -54,6 +55,10 @@ public static class Commands
                     Tap(new Vector3(x, Number(words, 2), 0f));
                 else
                     output.WriteLine(TapObject(rest));
+                break;
+            case "hold":
+                output.WriteLine(words.Length < 3 ? "hold: PATH SECONDS"
+                    : Hold(rest.Substring(0, rest.LastIndexOf(' ')), Number(words, words.Length - 1)));
                 break;
             case "drag":
                 Drag(new Vector3(Number(words, 1), Number(words, 2), 0f), new Vector3(Number(words, 3), Number(words, 4), 0f));
@@ -156,13 +161,31 @@ public static class Commands
         return "clicked " + PathOf(go.transform);
     }
 
-    // A press on one frame and the release on the next, at a screen point.
+    // A press on one frame and the release on the next, at a screen point; then a frame more, so
+    // that what the tap opened has started and the next command can click it.
     public static void Tap(Vector3 point)
     {
         InputFeed.SetMouse(point, true);
         Engine.Step();
         InputFeed.SetMouse(point, false);
         Engine.Step();
+        Engine.Step();
+    }
+
+    // A press held over frames on a button (its pointer-down and pointer-up actions), e.g. to repeat a buy.
+    public static string Hold(string path, float seconds)
+    {
+        GameObject go = Find(path);
+        UIButton button = go != null && go.activeInHierarchy ? go.GetComponent<UIButton>() : null;
+        if (button == null)
+            return "hold: no button visible at " + path;
+        if (!button.Interactable)
+            return "hold: " + path + " is disabled";
+        button.OnPointerDown.OnTrigger.Event.Invoke();
+        Engine.Run(seconds);
+        button.OnPointerUp.OnTrigger.Event.Invoke();
+        Engine.Step();
+        return "held " + PathOf(go.transform) + " for " + seconds.ToString(CultureInfo.InvariantCulture) + " s";
     }
 
     public static string TapObject(string name)

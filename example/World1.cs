@@ -118,6 +118,12 @@ public static class World1
             }
         }
 
+        // The office beside the buildings: a tap on it opens the management panel (OfficeCom).
+        GameObject office = Go("Office", s_Environment);
+        office.transform.position = new Vector3(-25f, 0f, 10f);
+        Add<BoxCollider>(office).size = new Vector3(10f, 5f, 8f);
+        Add<OfficeCom>(office);
+
         PathManager paths = Add<PathManager>(Go("PathManager"));
         paths.judgeConditions = new[]
         {

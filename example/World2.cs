@@ -69,6 +69,8 @@ public static class World2
         ticket.GetComponent<LinkGroupMustPass>().NextTargetGroupList.Add(hall);
 
         Park(ticket);
+        // The office: Touch3DColliderCenter opens the management panel for a "+HAO" name.
+        Child(facilities, "+HAO", new Vector3(-25, 0, 25)).AddComponent<BoxCollider>().size = new Vector3(10, 5, 8);
         AdViews.World2(paths);
     }
 

@@ -92,9 +92,20 @@ public class InputTests
         Assert.Same(facility, sent.Source);
     }
 
-    // World 2 tells its tappable objects apart by name (Touch3DColliderCenter).
     [Fact]
-    public void TapOnAWorldTwoStationOpensItsUpgradePanel()
+    public void TapOnTheOfficeOpensTheManagementPanel()
+    {
+        StartWorld();
+
+        Assert.StartsWith("tapped", Commands.TapObject("Environment/Office"));
+
+        Assert.Contains("node Facility", Play.Screen());
+    }
+
+    // World 2 tells its tappable objects apart by name (Touch3DColliderCenter); the panel a tap opens
+    // takes the next click.
+    [Fact]
+    public void TapOnAWorldTwoStationOrTheOfficeOpensItsPanel()
     {
         string data = Play.NewDataFolder();
         Play.Start(data);
@@ -107,5 +118,12 @@ public class InputTests
 
         Assert.Equal("GoTo LvUpFacility", sent.EventName);
         Assert.Same(Commands.Find("Facilities/汽车站1"), sent.Source);
+        Assert.Contains("node LvUpFacility", Play.Screen());
+        Assert.StartsWith("clicked", Commands.Click("Items/Item0/Button"));
+        Assert.Equal(2, GameDataManager.instance.GetFacilityById(1).level_1);
+
+        Commands.Click("LvUpFacilityChildTabs(Clone)/Close");
+        Commands.TapObject("Facilities/+HAO");
+        Assert.Contains("node Facility", Play.Screen());
     }
 }

@@ -95,6 +95,20 @@ public class UnlockTests
     }
 
     [Fact]
+    public void HoldingAMachineUpgradeRepeatsItUntilReleased()
+    {
+        StartPastGuide(new BigInteger(100000000));
+        OpenBuilding("Building_0");
+
+        Assert.StartsWith("held", Commands.Hold("LvUpBuildItem(Clone)/LvUp", 2f));
+        int level = GameDataManager.instance.GetBuildingLvById(0, 0);
+        Engine.Run(1f);
+
+        Assert.True(level > 3);
+        Assert.Equal(level, GameDataManager.instance.GetBuildingLvById(0, 0));
+    }
+
+    [Fact]
     public void AddingAMachineTakesItsPriceAndAddsOneAtLevelOneUpToTheMaximum()
     {
         StartPastGuide(new BigInteger(1000000));

@@ -88,6 +88,20 @@ public class UpgradeTests
     }
 
     [Fact]
+    public void HoldingARowRepeatsTheBuyUntilReleased()
+    {
+        GameDataManager.instance.AddMoney(new BigInteger(100000000));
+        GameObject page = Open("GoTo LvUpFacility", 1);
+
+        Assert.StartsWith("held", Commands.Hold(Commands.PathOf(page.transform.Find("Items/Item0/Button")), 2f));
+        int level = GameDataManager.instance.GetFacilityById(1).level_1;
+        Engine.Run(1f);
+
+        Assert.True(level > 3);
+        Assert.Equal(level, GameDataManager.instance.GetFacilityById(1).level_1);
+    }
+
+    [Fact]
     public void WithTooLittleMoneyTheRowIsDisabledAndTakesNothing()
     {
         GameObject page = Open("GoTo LvUpFacility", 1);
