@@ -128,6 +128,7 @@ public static class World1
             }
         };
         AdViews.World1(s_Environment);
+        ExtraViews.FreeMoney1(s_Environment);
     }
 
     // A building: a queue and counter per machine slot, from its entry to the next building's.

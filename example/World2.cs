@@ -70,6 +70,7 @@ public static class World2
 
         Park(ticket);
         AdViews.World2(paths);
+        ExtraViews.FreeMoney2(paths);
     }
 
     // PathFinder/<AIEnum name><n>, as AIPoolBase registers them: 12 passengers, 10 cars, buses and ships.
@@ -101,7 +102,7 @@ public static class World2
     }
 
     // A group of targets; next: where its selectors send walkers (needs a LinkGroupMustPass).
-    static TargetGroup Group(string name, string targetName, Vector3 position, TargetGroupBase next, Transform parent = null)
+    internal static TargetGroup Group(string name, string targetName, Vector3 position, TargetGroupBase next, Transform parent = null)
     {
         GameObject go = Child(parent ?? paths, name, position);
         LinkGroupMustPass mustPass = go.AddComponent<LinkGroupMustPass>();
@@ -115,7 +116,7 @@ public static class World2
         return group;
     }
 
-    static void Exits(TargetGroup group, int count)
+    internal static void Exits(TargetGroup group, int count)
     {
         for (int i = 0; i < count; i++)
         {

@@ -78,7 +78,7 @@ public class World2Tests
         }, 60));
         Assert.Equal(TargetEnum.PassengerExit1, last.Group.TargetType);
         Assert.True(served != null);
-        Assert.Equal(EZPool.Instance.PooledObectsParent[served.name.Replace("(Clone)", "")], served.transform.parent);
+        Assert.Equal(EZPool.Instance.PooledObectsParent["PathFinder/" + served.name.Replace("(Clone)", "")], served.transform.parent);
         Assert.Equal(AIStateEnum.None, served.AIState);
     }
 

@@ -82,7 +82,6 @@ namespace MelroNia
 
             GameObject obj = Instantiate(item.poolObject, PooledObectsParent[poolName]);
             obj.SetActive(false);
-            obj.name = poolName + "(Clone)";
             createdCount[poolName]++;
             objectPoolNames.Add(obj, poolName);
             return obj;
