@@ -166,7 +166,8 @@ public static class World1
             }
         };
         AdViews.World1(s_Environment);
-        ExtraViews.World1(s_AngryNodes.ToArray());
+        ExtraViews.Faces1(s_AngryNodes.ToArray());
+        ExtraViews.FreeMoney1(s_Environment);
     }
 
     // A building: a queue and counter per machine slot, from its entry to the next building's.
