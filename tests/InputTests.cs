@@ -39,6 +39,21 @@ public class InputTests
         Assert.True(floorMoved.magnitude > 10f);
     }
 
+    // As after an unlock's pan, which the guide manager counts as done once the rig faces its target.
+    [Fact]
+    public void ADragTakesOverFromAPanStillUnderWay()
+    {
+        CameraRig rig = StartWorld();
+        rig.SmoothTo(new Vector3(100f, 0f, 100f), 0.5f);
+        Engine.Step();
+
+        Commands.Do("drag 500 900 300 1300", System.IO.TextWriter.Null);
+        Vector3 look = rig.lookPosition;
+        Engine.Run(1f);
+
+        Assert.Equal(look, rig.lookPosition);
+    }
+
     [Fact]
     public void WheelZoomStaysWithinTheCameraSizesAndWaitsForTheGuide()
     {
@@ -114,7 +129,9 @@ public class InputTests
         GameEventMessage sent = null;
         Message.AddListener<GameEventMessage>(m => sent = sent ?? m);
 
-        Commands.TapObject("Facilities/汽车站1");
+        // The station lies beyond the top right corner of the starting view.
+        Commands.Do("drag 1000 1700 40 230", System.IO.TextWriter.Null);
+        Assert.StartsWith("tapped Facilities/汽车站1 at 540 960", Commands.TapObject("Facilities/汽车站1"));
 
         Assert.Equal("GoTo LvUpFacility", sent.EventName);
         Assert.Same(Commands.Find("Facilities/汽车站1"), sent.Source);

@@ -2,8 +2,9 @@
  * The camera's rig. It looks at lookPosition, a point on floorPlane, from zoomDist away along its
  * own forward direction, which the scene sets and the rig never turns; Awake takes the look
  * position and distance from where the scene put the rig. PanTo and PanCamera move the look
- * position at once. SmoothTo tracks a target: each frame the look position closes speed times
- * the frame time of its gap to the floor point in line with the target, until the rig faces it.
+ * position at once and end any tracking (a drag takes over). SmoothTo tracks a target: each frame
+ * the look position closes speed times the frame time of its gap to the floor point in line with
+ * the target, until the rig faces it.
  */
 using UnityEngine;
 
@@ -68,16 +69,21 @@ namespace Core.Camera
             var step = Mathf.Clamp01(m_TrackSpeed * Time.deltaTime);
             if (gap.magnitude * (1f - step) < k_ArriveDistance)
             {
-                m_Tracking = false;
                 PanTo(m_TrackPosition);
             }
             else
             {
-                PanTo(lookPosition + gap * step);
+                MoveTo(lookPosition + gap * step);
             }
         }
 
         public void PanTo(Vector3 position)
+        {
+            m_Tracking = false;
+            MoveTo(position);
+        }
+
+        private void MoveTo(Vector3 position)
         {
             lookPosition = position;
             transform.position = position - transform.forward * zoomDist;
