@@ -32,7 +32,7 @@ namespace Doozy.Engine.UI
         public Move Move = new Move();
     }
 
-    // OnStart and OnFinished run as a show or hide begins and ends (both at once here).
+    // OnStart and OnFinished run as a show or hide begins and ends (a show's both at once here).
     [Serializable]
     public class UIViewBehavior
     {
@@ -41,7 +41,8 @@ namespace Doozy.Engine.UI
         public UIAction OnFinished = new UIAction();
     }
 
-    // Shows and hides at once; the GameObject is active exactly while the view is visible.
+    // Shows at once; a hide (as its animation would) deactivates the GameObject at the end of the
+    // frame, unless a Show comes first. An instant hide deactivates at once.
     [RequireComponent(typeof(RectTransform))]
     public class UIView : MonoBehaviour
     {
@@ -55,12 +56,13 @@ namespace Doozy.Engine.UI
             StandInRegistry<UIView>.Add(this);
         }
 
-        public bool IsVisible { get { return gameObject.activeSelf; } }
+        bool m_Hiding;
+
+        public bool IsVisible { get { return gameObject.activeSelf && !m_Hiding; } }
 
         public bool IsHidden { get { return !gameObject.activeSelf; } }
 
-        // Hiding takes no time here.
-        public bool IsHiding { get { return false; } }
+        public bool IsHiding { get { return m_Hiding; } }
 
         // The views of that category and name in the scene, hidden ones included.
         public static List<UIView> GetViews(string viewCategory, string viewName)
@@ -70,6 +72,7 @@ namespace Doozy.Engine.UI
 
         public void Show(bool instantAction = false)
         {
+            m_Hiding = false;
             gameObject.SetActive(true);
             ShowBehavior.OnStart.Event.Invoke();
             ShowBehavior.OnFinished.Event.Invoke();
@@ -78,6 +81,24 @@ namespace Doozy.Engine.UI
         public void Hide(bool instantAction = false)
         {
             HideBehavior.OnStart.Event.Invoke();
+            if (instantAction || !gameObject.activeSelf)
+            {
+                m_Hiding = true;
+                FinishHide();
+            }
+            else if (!m_Hiding)
+            {
+                m_Hiding = true;
+                UnityEngine.StandIn.Engine.FrameUpdate += FinishHide;
+            }
+        }
+
+        void FinishHide()
+        {
+            UnityEngine.StandIn.Engine.FrameUpdate -= FinishHide;
+            if (this == null || !m_Hiding)
+                return;
+            m_Hiding = false;
             gameObject.SetActive(false);
             HideBehavior.OnFinished.Event.Invoke();
         }
