@@ -91,14 +91,18 @@ public class GuideTests
         Assert.Equal(101, Step);
         Assert.Contains(TextManager.instance.getString("text_300211"), Play.Screen());
 
-        // The guide opens the management panel; buying facility 2 there ends the guide once the
+        // The guide opens the management panel and buys facility 2 there; the guide ends once the
         // camera has panned to it.
         Assert.StartsWith("clicked", Commands.Click("MasterCanvas/Guide"));
         Engine.Step();
         Assert.StartsWith("clicked", Commands.Click("MasterCanvas/Guide"));
         Engine.Step();
         Assert.Equal(103, Step);
-        Assert.StartsWith("clicked", Commands.Click("MasterCanvas/ManagementPanel/Facility/Scroll View/Viewport/Content/Unlock_2/Button"));
+        // Step 103 points at facility 2's buy button (registered as the panel showed its tab); once
+        // the finger is there, a click on the guide clicks the button.
+        Engine.Run(2);
+        Assert.Same(Commands.Find("MasterCanvas/ManagementPanel/Facility/Scroll View/Viewport/Content/Unlock_2/Button"), GuideManager.instance.FingerGoDic[103]);
+        Assert.StartsWith("clicked", Commands.Click("MasterCanvas/Guide"));
         for (int frame = 0; frame < 600 && Step != -2; frame++)
             Engine.Step();
         Assert.Equal(-2, Step);
