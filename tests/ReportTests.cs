@@ -79,6 +79,25 @@ public class ReportTests : IDisposable
     }
 
     [Fact]
+    public void InterstitialAtVendingMachineIsReported()
+    {
+        string folder = Play.NewDataFolder();
+        Play.Start(folder, url);
+        GameDataManager.instance.Domain.guideStepId = -2;
+        Engine.Quit();
+        Play.Start(folder, url);
+        Engine.Run(Config.Vending_Interval + 5);
+        Config.AdPossibility = 100;                                          // always an ad after the pay
+        Commands.TapObject("VendingMachine");
+        for (int frame = 0; frame < 300 && Reports("/report/count/adv").Length == 0; frame++)
+        {
+            Engine.Step();
+            System.Threading.Thread.Sleep(5);
+        }
+        Assert.Contains("\"loc\":1,\"type\":4", Assert.Single(Reports("/report/count/adv")));
+    }
+
+    [Fact]
     public void WithoutServerAtMostFiveStartRetries()
     {
         var output = new StringWriter();

@@ -151,5 +151,12 @@ namespace AnyThinkAds.Api
         {
             ATFrames.Later(1, () => m_Listener?.onInterstitialAdLoad(placementId));
         }
+        // Shows on the next frame and closes on the one after.
+        public void showInterstitialAd(string placementId)
+        {
+            ATCallbackInfo info = new ATCallbackInfo();
+            ATFrames.Later(1, () => m_Listener?.onInterstitialAdShow(placementId, info));
+            ATFrames.Later(2, () => m_Listener?.onInterstitialAdClose(placementId, info));
+        }
     }
 }

@@ -122,6 +122,10 @@ namespace Core.Utilities
         }
         public void showInterstitialAd(InterstitialIDCallback callback)
         {
+            if (!isInsAdLoaded)
+                return;
+            IDcallback = callback;
+            ATInterstitialAd.Instance.showInterstitialAd(InterstitialAdID);
         }
         #region NativetoUnity
         public void NativeToUnityOnThread(string msg)
