@@ -43,7 +43,7 @@ public static class ExtraViews
     }
 
     // World 1: the angry nodes that ExpressionManager watches; a progress circle over each counter's
-    // clerk; a dotted line with its mesh.
+    // clerk; a dotted line with its mesh and a blank box (DottedLine and BoxBlank act in the editor only).
     public static void Faces1(Node[] angryNodes)
     {
         Add<ExpressionManager>(Go("ExpressionManager")).angryNodesList = angryNodes;
