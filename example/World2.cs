@@ -69,7 +69,11 @@ public static class World2
         ticket.GetComponent<LinkGroupMustPass>().NextTargetGroupList.Add(hall);
 
         Park(ticket);
+        // The office: Touch3DColliderCenter opens the management panel for a "+HAO" name.
+        Child(facilities, "+HAO", new Vector3(-25, 0, 25)).AddComponent<BoxCollider>().size = new Vector3(10, 5, 8);
         AdViews.World2(paths);
+        ExtraViews.Faces2(facilities);
+        ExtraViews.FreeMoney2(paths);
     }
 
     // PathFinder/<AIEnum name><n>, as AIPoolBase registers them: 12 passengers, 10 cars, buses and ships.
@@ -101,7 +105,7 @@ public static class World2
     }
 
     // A group of targets; next: where its selectors send walkers (needs a LinkGroupMustPass).
-    static TargetGroup Group(string name, string targetName, Vector3 position, TargetGroupBase next, Transform parent = null)
+    internal static TargetGroup Group(string name, string targetName, Vector3 position, TargetGroupBase next, Transform parent = null)
     {
         GameObject go = Child(parent ?? paths, name, position);
         LinkGroupMustPass mustPass = go.AddComponent<LinkGroupMustPass>();
@@ -115,7 +119,7 @@ public static class World2
         return group;
     }
 
-    static void Exits(TargetGroup group, int count)
+    internal static void Exits(TargetGroup group, int count)
     {
         for (int i = 0; i < count; i++)
         {

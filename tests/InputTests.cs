@@ -39,6 +39,21 @@ public class InputTests
         Assert.True(floorMoved.magnitude > 10f);
     }
 
+    // As after an unlock's pan, which the guide manager counts as done once the rig faces its target.
+    [Fact]
+    public void ADragTakesOverFromAPanStillUnderWay()
+    {
+        CameraRig rig = StartWorld();
+        rig.SmoothTo(new Vector3(100f, 0f, 100f), 0.5f);
+        Engine.Step();
+
+        Commands.Do("drag 500 900 300 1300", System.IO.TextWriter.Null);
+        Vector3 look = rig.lookPosition;
+        Engine.Run(1f);
+
+        Assert.Equal(look, rig.lookPosition);
+    }
+
     [Fact]
     public void WheelZoomStaysWithinTheCameraSizesAndWaitsForTheGuide()
     {
@@ -92,9 +107,20 @@ public class InputTests
         Assert.Same(facility, sent.Source);
     }
 
-    // World 2 tells its tappable objects apart by name (Touch3DColliderCenter).
     [Fact]
-    public void TapOnAWorldTwoStationOpensItsUpgradePanel()
+    public void TapOnTheOfficeOpensTheManagementPanel()
+    {
+        StartWorld();
+
+        Assert.StartsWith("tapped", Commands.TapObject("Environment/Office"));
+
+        Assert.Contains("node Facility", Play.Screen());
+    }
+
+    // World 2 tells its tappable objects apart by name (Touch3DColliderCenter); the panel a tap opens
+    // takes the next click.
+    [Fact]
+    public void TapOnAWorldTwoStationOrTheOfficeOpensItsPanel()
     {
         string data = Play.NewDataFolder();
         Play.Start(data);
@@ -103,9 +129,18 @@ public class InputTests
         GameEventMessage sent = null;
         Message.AddListener<GameEventMessage>(m => sent = sent ?? m);
 
-        Commands.TapObject("Facilities/汽车站1");
+        // The station lies beyond the top right corner of the starting view.
+        Commands.Do("drag 1000 1700 40 230", System.IO.TextWriter.Null);
+        Assert.StartsWith("tapped Facilities/汽车站1 at 540 960", Commands.TapObject("Facilities/汽车站1"));
 
         Assert.Equal("GoTo LvUpFacility", sent.EventName);
         Assert.Same(Commands.Find("Facilities/汽车站1"), sent.Source);
+        Assert.Contains("node LvUpFacility", Play.Screen());
+        Assert.StartsWith("clicked", Commands.Click("Items/Item0/Button"));
+        Assert.Equal(2, GameDataManager.instance.GetFacilityById(1).level_1);
+
+        Commands.Click("LvUpFacilityChildTabs(Clone)/Close");
+        Commands.TapObject("Facilities/+HAO");
+        Assert.Contains("node Facility", Play.Screen());
     }
 }
