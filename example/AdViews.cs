@@ -45,9 +45,7 @@ public static class AdViews
 
     static GameObject VipPopup()
     {
-        GameObject root = Engine.Prefab("Popup_Vip");
-        Add<RectTransform>(root);
-        Add<UIPopup>(root);
+        GameObject root = Popup("Popup_Vip");
         Popup_Vip popup = Add<Popup_Vip>(root);
         popup.TitleText = Text("Title", root);
         popup.IconImg = Image("Icon", root);
@@ -77,9 +75,7 @@ public static class AdViews
 
     static GameObject OfflinePopup()
     {
-        GameObject root = Engine.Prefab("Popup_Offline");
-        Add<RectTransform>(root);
-        Add<UIPopup>(root);
+        GameObject root = Popup("Popup_Offline");
         Popup_Offline popup = Add<Popup_Offline>(root);
         popup.desText = Text("Des", root);
         popup.offLineMoneyText = Text("Money", root);

@@ -93,8 +93,7 @@ public static class BoostViews
         if (s_PopupLegend != null)
             return;
 
-        s_LegendaryItem = Engine.Prefab("LegendaryItem");
-        Add<RectTransform>(s_LegendaryItem);
+        s_LegendaryItem = UiPrefab("LegendaryItem");
         LegendaryItem item = Add<LegendaryItem>(s_LegendaryItem);
         item.title = Text("Title", s_LegendaryItem);
         item.Icon = Image("Icon", s_LegendaryItem);
@@ -106,8 +105,7 @@ public static class BoostViews
         item.freeBtn = Button("Free", s_LegendaryItem, item, "LvUpByVedio");
         Text("Free/Text", s_LegendaryItem, "Free");
 
-        s_FacilityInfoItem = Engine.Prefab("FacilityInfoItem");
-        Add<RectTransform>(s_FacilityInfoItem);
+        s_FacilityInfoItem = UiPrefab("FacilityInfoItem");
         FacilityInfoItem info = Add<FacilityInfoItem>(s_FacilityInfoItem);
         info.levelText = Text("Level", s_FacilityInfoItem);
         info.iconImage = Image("Icon", s_FacilityInfoItem);
@@ -120,9 +118,7 @@ public static class BoostViews
         info.bestGO = Ui("Best", s_FacilityInfoItem);
         Text("Best/Text", s_FacilityInfoItem, "Best");
 
-        s_PopupLegend = Engine.Prefab("Popup_Legend");
-        Add<RectTransform>(s_PopupLegend);
-        Add<UIPopup>(s_PopupLegend);
+        s_PopupLegend = Popup("Popup_Legend");
         Popup_Legend popup = Add<Popup_Legend>(s_PopupLegend);
         popup.scroll = Add<ScrollRect>(Ui("Scroll", s_PopupLegend));
         popup.scroll.content = Ui("Scroll/Content", s_PopupLegend).GetComponent<RectTransform>();

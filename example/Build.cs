@@ -100,6 +100,21 @@ public static class Build
         return Add<Doozy.Engine.Progress.Progressor>(Ui(path, parent));
     }
 
+    // A UI prefab: an asset with a RectTransform; a popup prefab has a UIPopup too.
+    public static GameObject UiPrefab(string name)
+    {
+        GameObject go = Engine.Prefab(name);
+        Add<RectTransform>(go);
+        return go;
+    }
+
+    public static GameObject Popup(string name)
+    {
+        GameObject go = UiPrefab(name);
+        Add<UIPopup>(go);
+        return go;
+    }
+
     public static GameObject Off(GameObject go)
     {
         go.SetActive(false);

@@ -33,8 +33,7 @@ public static class ExtraViews
         foreach (string face in AngryPicName.nameArr)
             Engine.RegisterResource("Expression/" + face, new Texture2D(64, 64) { name = face });
 
-        s_Progress = Engine.Prefab("CircleProgress");
-        Add<RectTransform>(s_Progress);
+        s_Progress = UiPrefab("CircleProgress");
         Add<Progressor>(s_Progress);
         CircleProgress circle = Add<CircleProgress>(s_Progress);
         circle.progressBg = Image("Bg", s_Progress).gameObject;

@@ -38,8 +38,7 @@ public static class GuideViews
     // Popup_Option: a toggle each for sound (0) and music (1) with its on and off images, and close.
     static GameObject OptionPopup()
     {
-        GameObject popup = Engine.Prefab("Popup_Option");
-        Add<RectTransform>(popup);
+        GameObject popup = UiPrefab("Popup_Option");
         UIPopup ui = Add<UIPopup>(popup);
         Popup_Option option = Add<Popup_Option>(popup);
         option.soundToggle = Toggle("Sound", popup, option, 0, out option.soundOnImg, out option.soundOffImg);

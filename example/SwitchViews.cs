@@ -89,8 +89,7 @@ public static class SwitchViews
 
     static void Items()
     {
-        s_Sel = Engine.Prefab("ItemSel");
-        Add<RectTransform>(s_Sel);
+        s_Sel = UiPrefab("ItemSel");
         SceneItemSelUI sel = Add<SceneItemSelUI>(s_Sel);
         sel.title = Text("Title", s_Sel);
         sel.des = Text("Des", s_Sel);
@@ -99,8 +98,7 @@ public static class SwitchViews
         sel.youAreHere = Text("YouAreHere", s_Sel);
         sel.pic = Image("Pic", s_Sel);
 
-        s_NoBuy = Engine.Prefab("ItemNoBuy");
-        Add<RectTransform>(s_NoBuy);
+        s_NoBuy = UiPrefab("ItemNoBuy");
         SceneItemNoBuyUI noBuy = Add<SceneItemNoBuyUI>(s_NoBuy);
         noBuy.title = Text("Title", s_NoBuy);
         noBuy.des = Text("Des", s_NoBuy);
@@ -114,8 +112,7 @@ public static class SwitchViews
         noBuy.costVal = Text("Buy/Cost", s_NoBuy);
         noBuy.grayMat = new Material((Shader)null);
 
-        s_Buyed = Engine.Prefab("ItemBuyed");
-        Add<RectTransform>(s_Buyed);
+        s_Buyed = UiPrefab("ItemBuyed");
         SceneItemBuyedUI buyed = Add<SceneItemBuyedUI>(s_Buyed);
         buyed.pic = Image("Pic", s_Buyed);
         buyed.title = Text("Title", s_Buyed);
@@ -127,13 +124,11 @@ public static class SwitchViews
         buyed.btnGoto = Button("GoTo", s_Buyed);
         buyed.btnGotoName = buyed.btnGoto.GetComponentInChildren<Text>();
 
-        s_Lock = Engine.Prefab("ItemLock");
-        Add<RectTransform>(s_Lock);
+        s_Lock = UiPrefab("ItemLock");
         SceneItemLockUI locked = Add<SceneItemLockUI>(s_Lock);
         locked.title = Text("Title", s_Lock);
         locked.des = Text("Des", s_Lock);
 
-        s_Split = Engine.Prefab("ItemSplit");
-        Add<RectTransform>(s_Split);
+        s_Split = UiPrefab("ItemSplit");
     }
 }

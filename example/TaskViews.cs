@@ -41,8 +41,7 @@ public static class TaskViews
 
     static GameObject TaskItem()
     {
-        GameObject row = Engine.Prefab("TaskItem");
-        Add<RectTransform>(row);
+        GameObject row = UiPrefab("TaskItem");
         TaskItem item = Add<TaskItem>(row);
         item.nameText = Text("Name", row);
         item.desText = Text("Des", row);
@@ -58,9 +57,7 @@ public static class TaskViews
 
     static GameObject TimeLimitedPopup()
     {
-        GameObject popup = Engine.Prefab("Popup_TimeLimited");
-        Add<RectTransform>(popup);
-        Add<UIPopup>(popup);
+        GameObject popup = Popup("Popup_TimeLimited");
         Popup_TimeLimited limited = Add<Popup_TimeLimited>(popup);
         limited.TimeText = Text("TimeText", popup);
         limited.TaskText = Text("TaskText", popup);

@@ -102,8 +102,7 @@ public static class UnlockViews
     // One facility card: buy button (with the cost), check mark, or locked label.
     static GameObject FacilityItem()
     {
-        GameObject item = Engine.Prefab("NewFacilityItem");
-        Add<RectTransform>(item);
+        GameObject item = UiPrefab("NewFacilityItem");
         NewFacilityItem card = Add<NewFacilityItem>(item);
         card.iconImage = Image("Icon", item);
         card.titleText = Text("Title", item);
@@ -119,8 +118,7 @@ public static class UnlockViews
     // One machine row: level, service speed, queue, and the upgrade button (click, or hold to repeat).
     static GameObject BuildItem()
     {
-        GameObject item = Engine.Prefab("LvUpBuildItem");
-        Add<RectTransform>(item);
+        GameObject item = UiPrefab("LvUpBuildItem");
         LvUpBuildItem row = Add<LvUpBuildItem>(item);
         row.idText = Text("Id", item);
         row.lvText = Text("Lv", item);
@@ -140,8 +138,7 @@ public static class UnlockViews
     // The add-a-machine row.
     static GameObject NewBuildItem()
     {
-        GameObject item = Engine.Prefab("NewBuildItem");
-        Add<RectTransform>(item);
+        GameObject item = UiPrefab("NewBuildItem");
         NewBuildItem row = Add<NewBuildItem>(item);
         row.idText = Text("Id", item);
         row.iconImage = Image("Icon", item);

@@ -143,8 +143,7 @@ public static class UpgradeViews
         info.TitleText = Text("Title", popup);
         info.Container = Ui("Container", popup).transform;
         UIButton("Close", popup, ui, "Hide");
-        GameObject row = Engine.Prefab("Info_item");
-        Add<RectTransform>(row);
+        GameObject row = UiPrefab("Info_item");
         Text("title", row);
         Image("Icon_bg/Icon", row);
         Text("add/add_text", row);
