@@ -6,7 +6,7 @@
 //   drag X1 Y1 X2 Y2      a drag over the screen
 //   zoom N                the mouse wheel by N
 //   key NAME              a key pressed for one frame (e.g. Space)
-//   screen                the texts of the visible views (and where the camera looks)
+//   screen                the texts of the visible views, the faces in the world (and where the camera looks)
 //   pause | resume        the app goes to background and back
 //   type digit|phone CHARS  characters typed into an input field with that TextMeshPro validator
 //   quit                  the app quits
@@ -232,6 +232,10 @@ public static class Commands
                 rig.lookPosition.x, rig.lookPosition.z, rig.cachedCamera.orthographicSize));
         foreach (GameObject go in Engine.AllGameObjects)
         {
+            // The faces shown over people's heads in the world.
+            Renderer face = go.GetComponent<Renderer>();
+            if (face != null && go.activeInHierarchy && face.material?.mainTexture is Texture2D picture && Array.IndexOf(AngryPicName.nameArr, picture.name) >= 0)
+                output.WriteLine(PathOf(go.transform) + ": face " + picture.name);
             Text text = go.GetComponent<Text>();
             if (text == null || !text.enabled || !go.activeInHierarchy || string.IsNullOrEmpty(text.text))
                 continue;
