@@ -49,7 +49,7 @@ namespace DG.Tweening
 
         static DOTween()
         {
-            Engine.FrameUpdate += Tick;
+            Engine.DefaultOrderUpdate += Tick;
             Engine.Resetting += s_Active.Clear;
         }
 

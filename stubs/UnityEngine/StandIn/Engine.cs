@@ -40,6 +40,10 @@ namespace UnityEngine.StandIn
 
         public static event Action FrameUpdate;
 
+        // Among the Updates, after the scripts of the default order (0) and before later ones: where a
+        // component that a library makes at run time updates (DOTween ticks here).
+        public static event Action DefaultOrderUpdate;
+
         // Other stand-ins in this assembly (DOTween, Doozy, the ad SDK) forget their running state here.
         internal static event Action Resetting;
 
@@ -127,7 +131,7 @@ namespace UnityEngine.StandIn
             while (Time.NextFixedStep())
                 SendAll("FixedUpdate");
             Time.EndFixedSteps();
-            SendAll("Update");
+            SendAll("Update", DefaultOrderUpdate);
             RunCoroutines();
             FrameUpdate?.Invoke();
             SendAll("LateUpdate");
@@ -420,13 +424,19 @@ namespace UnityEngine.StandIn
             return s_Ordered;
         }
 
-        static void SendAll(string message)
+        static void SendAll(string message, Action atDefaultOrder = null)
         {
             foreach (Component c in Ordered())
             {
+                if (atDefaultOrder != null && OrderOf(c.GetType()) > 0)
+                {
+                    atDefaultOrder();
+                    atDefaultOrder = null;
+                }
                 if (c.m_Started && c.m_EnabledState && !c.m_Destroyed)
                     Send(c, message);
             }
+            atDefaultOrder?.Invoke();
         }
 
         // The most derived method of that name, of any access; message methods take no argument but OnApplicationPause.
