@@ -12,6 +12,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using static Build;
+using static World1;
 
 public static class AdViews
 {
@@ -97,9 +98,9 @@ public static class AdViews
     {
         GameObject tuhaoRoute = Go("VipTuHao", environment);
         VipTuHao tuhao = Add<VipTuHao>(tuhaoRoute);
-        tuhao.startNode = Point("Start", tuhaoRoute, new Vector3(100f, 0f, -60f), true);
-        tuhao.stopNode = Point("Stop", tuhaoRoute, new Vector3(100f, 0f, -20f), true);
-        tuhao.endNode = Point("End", tuhaoRoute, new Vector3(100f, 0f, 20f), false);
+        tuhao.startNode = Point("Start", tuhaoRoute, new Vector3(100f, 0f, -60f), Selector.Fixed);
+        tuhao.stopNode = Point("Stop", tuhaoRoute, new Vector3(100f, 0f, -20f), Selector.Fixed);
+        tuhao.endNode = Point("End", tuhaoRoute, new Vector3(100f, 0f, 20f), Selector.None);
         tuhao.startNode.linkedNodes.Add(tuhao.stopNode);
         tuhao.stopNode.linkedNodes.Add(tuhao.endNode);
         tuhao.VipTuHaoPrefab = Engine.Prefab("VipTuHaoMan");
@@ -113,11 +114,11 @@ public static class AdViews
 
         GameObject carRoute = Go("VipCarPath", environment);
         VipCarPath car = Add<VipCarPath>(carRoute);
-        car.startNode = Point("Start", carRoute, new Vector3(80f, 0f, -200f), true);
-        car.stopNode = Point("Stop", carRoute, new Vector3(80f, 0f, -70f), true);
+        car.startNode = Point("Start", carRoute, new Vector3(80f, 0f, -200f), Selector.Fixed);
+        car.stopNode = Point("Stop", carRoute, new Vector3(80f, 0f, -70f), Selector.Fixed);
         car.endGo = Go("End", carRoute);
         car.startNode.linkedNodes.Add(car.stopNode);
-        car.stopNode.linkedNodes.Add(Point("Exit", car.endGo, new Vector3(100f, 0f, -70f), false));
+        car.stopNode.linkedNodes.Add(Point("Exit", car.endGo, new Vector3(100f, 0f, -70f), Selector.None));
         car.VipCarPrefab = Engine.Prefab("Car_vip");
         Add<BoxCollider>(car.VipCarPrefab).size = new Vector3(4f, 3f, 6f);
         Add<Agent>(car.VipCarPrefab).speed = 15f;
@@ -126,10 +127,10 @@ public static class AdViews
         // The ad bus (AdManager.ADBusSpawner): none until the offer is taken, then one bus that
         // stops and lets its visitors out, who walk into the station.
         GameObject busRoute = Go("ADBus", environment);
-        Node busStart = Point("Start", busRoute, new Vector3(-100f, 0f, -200f), true);
-        Node busStop = Point("Stop", busRoute, new Vector3(-100f, 0f, -30f), true);
+        Node busStart = Point("Start", busRoute, new Vector3(-100f, 0f, -200f), Selector.Fixed);
+        Node busStop = Point("Stop", busRoute, new Vector3(-100f, 0f, -30f), Selector.Fixed);
         busStart.linkedNodes.Add(busStop);
-        busStop.linkedNodes.Add(Point("Exit", busRoute, new Vector3(-100f, 0f, 20f), false));
+        busStop.linkedNodes.Add(Point("Exit", busRoute, new Vector3(-100f, 0f, 20f), Selector.None));
         GameObject passenger = System.Array.Find(environment.GetComponentsInChildren<InitialSpawnPoint>(), s => s.id == 101).Prefabs[0];
         GameObject bus = Engine.Prefab("ADBusCar");
         Add<BoxCollider>(bus);
@@ -152,17 +153,6 @@ public static class AdViews
         spawner.GetOffTransportNode = busStop;
         spawner.GetOffPassengerNode = environment.transform.Find("Hub/Entry_0").GetComponent<Node>();
         Object.FindObjectOfType<AdManager>().ADBusSpawner = spawner;
-    }
-
-    // A node; without a selector, agents that reach it are removed.
-    static Node Point(string name, GameObject parent, Vector3 at, bool selector)
-    {
-        GameObject go = Go(name, parent);
-        go.transform.position = at;
-        Node node = Add<Node>(go);
-        if (selector)
-            Add<FixedNodeSelector>(go);
-        return node;
     }
 
     // World 2's VIP car and rich visitor: a pool sends one to its waiting point, where it waits for

@@ -14,6 +14,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using static Build;
+using static World1;
 
 public static class ExtraViews
 {
@@ -102,10 +103,10 @@ public static class ExtraViews
         Add<VendingMachine>(vending).GetEffect = Off(Go("GetEffect", vending));
 
         GameObject route = Go("CourierRoute", environment);
-        Node start = Point("Start", route, new Vector3(25f, 0f, -150f), true);
-        Node stop = Point("Stop", route, new Vector3(25f, 0f, 20f), true);
+        Node start = Point("Start", route, new Vector3(25f, 0f, -150f), Selector.Fixed);
+        Node stop = Point("Stop", route, new Vector3(25f, 0f, 20f), Selector.Fixed);
         start.linkedNodes.Add(stop);
-        stop.linkedNodes.Add(Point("Exit", route, new Vector3(25f, 0f, 80f), false));
+        stop.linkedNodes.Add(Point("Exit", route, new Vector3(25f, 0f, 80f), Selector.None));
         GameObject van = Engine.Prefab("Van");
         Add<BoxCollider>(van).size = new Vector3(3f, 3f, 6f);
         Add<Poolable>(van);
@@ -132,16 +133,6 @@ public static class ExtraViews
                     Go("models/" + skin, ticket.gameObject);
             }
         }
-    }
-
-    static Node Point(string name, GameObject parent, Vector3 at, bool selector)
-    {
-        GameObject go = Go(name, parent);
-        go.transform.position = at;
-        Node node = Add<Node>(go);
-        if (selector)
-            Add<FixedNodeSelector>(go);
-        return node;
     }
 
     // World 2's free money: a vending machine (tapped through Touch3DColliderCenter by its name) and

@@ -235,10 +235,10 @@ public static class World1
         return door;
     }
 
-    enum Selector { None, Fixed, Random, Minimum }
+    internal enum Selector { None, Fixed, Random, Minimum }
 
     // A node; without a selector, agents that reach it are removed.
-    static Node Point(string name, GameObject parent, Vector3 at, Selector selector)
+    internal static Node Point(string name, GameObject parent, Vector3 at, Selector selector)
     {
         GameObject go = Go(name, parent);
         go.transform.position = at;
