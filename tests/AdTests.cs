@@ -13,15 +13,9 @@ using Xunit;
 
 public class AdTests
 {
-    // A game past the tutorial: the first start, the guide marked done, quit, the next start.
     static string StartPastGuide(Action beforeRestart = null)
     {
-        string data = Play.NewDataFolder();
-        Play.Start(data);
-        GameDataManager.instance.Domain.guideStepId = -2;
-        Engine.Quit();
-        beforeRestart?.Invoke();
-        Play.Start(data);
+        string data = Play.StartPastGuide(Play.NoServer, beforeRestart);
         Engine.Run(1);
         return data;
     }

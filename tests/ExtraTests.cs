@@ -11,13 +11,6 @@ using Xunit;
 
 public class ExtraTests
 {
-    static bool RunUntil(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += 1f / 30f)
-            Engine.Step();
-        return done();
-    }
-
     // The angry effect now following a walker, with the face it shows.
     static string FaceShown()
     {
@@ -38,7 +31,7 @@ public class ExtraTests
         foreach (Counter counter in UnityEngine.Object.FindObjectsOfType<Counter>().Where(c => c.baseCom == ticket))
             counter.billTime = 10000;
 
-        Assert.True(RunUntil(() => FaceShown() != null, 240));
+        Assert.True(Play.RunUntil(() => FaceShown() != null, 240));
         Assert.Equal("售票生气", FaceShown());
     }
 
@@ -61,10 +54,10 @@ public class ExtraTests
         StartWorldTwo(7);
         TargetQueueBase queue = (TargetQueueBase)EZPath.Instance.GetTargetGroup(TargetEnum.FastFood).TargetList[0];
         queue.LinkSelector.DelayTime = 10000;
-        Assert.True(RunUntil(() => queue.OrderCount > 0, 300));   // a walker on its way
+        Assert.True(Play.RunUntil(() => queue.OrderCount > 0, 300));   // a walker on its way
         queue.LimitCount = queue.AIQueue.Count;                  // finds the queue full
 
-        Assert.True(RunUntil(() => FaceShown() != null, 60));
+        Assert.True(Play.RunUntil(() => FaceShown() != null, 60));
         Assert.Equal("简餐店生气", FaceShown());
     }
 
@@ -76,7 +69,7 @@ public class ExtraTests
         SkinManager skins = plane.GetComponent<SkinManager>();
         plane.IntervalTime = 60;   // from its next trip on it stands a while between trips
         Func<int, bool> shown = i => plane.transform.Find("Skin" + i).gameObject.activeSelf;
-        Assert.True(RunUntil(() => plane.isMoving, 120));
+        Assert.True(Play.RunUntil(() => plane.isMoving, 120));
         Assert.True(shown(0));
 
         GameDataManager.instance.GetFacilityById(13).level_1 = 10;   // the second tier
@@ -86,7 +79,7 @@ public class ExtraTests
             Engine.Step();
         }
         Assert.Equal(1, skins.movingSkinIndex);
-        Assert.True(RunUntil(() => shown(1), 2));
+        Assert.True(Play.RunUntil(() => shown(1), 2));
         Assert.False(shown(0));
         Assert.False(plane.isMoving);
     }

@@ -13,23 +13,6 @@ using Xunit;
 
 public class FreeMoneyTests
 {
-    // A game past the tutorial: the first start, the guide marked done, quit, the next start.
-    static void StartPastGuide()
-    {
-        string data = Play.NewDataFolder();
-        Play.Start(data);
-        GameDataManager.instance.Domain.guideStepId = -2;
-        Engine.Quit();
-        Play.Start(data);
-    }
-
-    static bool RunUntil(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += 1f / 30f)
-            Engine.Step();
-        return done();
-    }
-
     // The money a tap on the named object brings.
     static BigInteger Tap(string name, bool stopTime = true)
     {
@@ -43,13 +26,13 @@ public class FreeMoneyTests
     [Fact]
     public void ReadyVendingMachinePaysAndWaitsItsIntervalAgain()
     {
-        StartPastGuide();
+        Play.StartPastGuide();
         GameObject ready = Commands.Find("VendingMachine/GetEffect");
         Engine.Run(Config.Vending_Interval - 5);
         Assert.False(ready.activeSelf);
         Assert.Equal(BigInteger.Zero, Tap("VendingMachine"));
 
-        Assert.True(RunUntil(() => ready.activeSelf, 10));
+        Assert.True(Play.RunUntil(() => ready.activeSelf, 10));
         Assert.True(Tap("VendingMachine") >= Global.GetOfflineMoney(14));
         Engine.Step();
         Assert.False(ready.activeSelf);
@@ -60,14 +43,14 @@ public class FreeMoneyTests
     [Fact]
     public void CourierVanAtItsStopPaysOnceThenDrivesOn()
     {
-        StartPastGuide();
-        Assert.True(RunUntil(() => Commands.Find("Courier_0")?.transform.Find("jinbi").gameObject.activeSelf == true, 60));
+        Play.StartPastGuide();
+        Assert.True(Play.RunUntil(() => Commands.Find("Courier_0")?.transform.Find("jinbi").gameObject.activeSelf == true, 60));
         GameObject van = Commands.Find("Courier_0");
         Vector3 stop = van.transform.position;
 
         Assert.True(Tap("Courier_0") >= Global.GetOfflineMoney(5));
         Assert.Equal(BigInteger.Zero, Tap("Courier_0"));
-        Assert.True(RunUntil(() => !van.transform.Find("jinbi").gameObject.activeSelf, 5));
+        Assert.True(Play.RunUntil(() => !van.transform.Find("jinbi").gameObject.activeSelf, 5));
         Assert.NotEqual(stop, van.transform.position);
     }
 
@@ -82,18 +65,18 @@ public class FreeMoneyTests
 
         GameObject vendingMoney = Commands.Find("售货机/Money");
         Assert.Equal(BigInteger.Zero, Tap("售货机"));
-        Assert.True(RunUntil(() => vendingMoney.activeSelf, Config.Vending_Interval + 1));
+        Assert.True(Play.RunUntil(() => vendingMoney.activeSelf, Config.Vending_Interval + 1));
         Assert.True(Tap("售货机") >= Global.GetOfflineMoney(22));
         Assert.False(vendingMoney.activeSelf);
         Assert.Equal(BigInteger.Zero, Tap("售货机"));
 
         EZAILerp van = null;
-        Assert.True(RunUntil(() => (van = UnityEngine.Object.FindObjectsOfType<EZAILerp>().FirstOrDefault(ai => ai.name.StartsWith("Express"))) != null
+        Assert.True(Play.RunUntil(() => (van = UnityEngine.Object.FindObjectsOfType<EZAILerp>().FirstOrDefault(ai => ai.name.StartsWith("Express"))) != null
             && van.transform.Find("Money").gameObject.activeSelf, 60));
         // With time running: the van leaves the frame after the tap.
         Assert.True(Tap(van.name, false) >= Global.GetOfflineMoney(5));
         Assert.False(van.transform.Find("Money").gameObject.activeSelf);
-        Assert.True(RunUntil(() => van.canMove, 1));
+        Assert.True(Play.RunUntil(() => van.canMove, 1));
         Assert.Equal(BigInteger.Zero, Tap(van.name));
     }
 }

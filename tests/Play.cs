@@ -26,6 +26,26 @@ public static class Play
             throw new TimeoutException("the world did not load: " + SceneManager.GetActiveScene().name);
     }
 
+    // A game past the tutorial: the first start, the guide marked done, quit, the next start.
+    public static string StartPastGuide(string reportServer = NoServer, Action beforeRestart = null)
+    {
+        string data = NewDataFolder();
+        Start(data, reportServer);
+        GameDataManager.instance.Domain.guideStepId = -2;
+        Engine.Quit();
+        beforeRestart?.Invoke();
+        Start(data, reportServer);
+        return data;
+    }
+
+    // Frames until done, for at most that many seconds; whether it is done.
+    public static bool RunUntil(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 1f / 30f)
+            Engine.Step();
+        return done();
+    }
+
     // Opens the world panel (the button Canvas_BtnSceneUI wires); a tap on the world guide's
     // overlay when it covers the panel.
     public static void OpenWorldPanel()

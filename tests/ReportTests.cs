@@ -58,11 +58,7 @@ public class ReportTests : IDisposable
     [Fact]
     public void ClaimedDiamondTaskPostsDiamondReport()
     {
-        string folder = Play.NewDataFolder();
-        Play.Start(folder, url);
-        GameDataManager.instance.Domain.guideStepId = -2;
-        Engine.Quit();
-        Play.Start(folder, url);
+        Play.StartPastGuide(url);
         Engine.Run(2);
         while (Global.FacilitySeat(1) < 8)
             GameDataManager.instance.LvUpFacilityById(1, 1);             // more seats: task 3 (10 diamonds)
@@ -81,11 +77,7 @@ public class ReportTests : IDisposable
     [Fact]
     public void InterstitialAtVendingMachineIsReported()
     {
-        string folder = Play.NewDataFolder();
-        Play.Start(folder, url);
-        GameDataManager.instance.Domain.guideStepId = -2;
-        Engine.Quit();
-        Play.Start(folder, url);
+        Play.StartPastGuide(url);
         Engine.Run(Config.Vending_Interval + 5);
         Config.AdPossibility = 100;                                          // always an ad after the pay
         Commands.TapObject("VendingMachine");

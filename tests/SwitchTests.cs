@@ -9,14 +9,9 @@ using Xunit;
 
 public class SwitchTests
 {
-    // A game past the tutorial: the first start, the guide marked done, quit, the next start.
     static string StartPastGuide()
     {
-        string data = Play.NewDataFolder();
-        Play.Start(data);
-        GameDataManager.instance.Domain.guideStepId = -2;
-        Engine.Quit();
-        Play.Start(data);
+        string data = Play.StartPastGuide();
         Engine.Run(1);
         return data;
     }

@@ -19,11 +19,7 @@ public class TaskTests
     // A saved game past the guide, started again: the main menu is up.
     void StartPastGuide()
     {
-        string folder = Play.NewDataFolder();
-        Play.Start(folder);
-        GameDataManager.instance.Domain.guideStepId = -2;
-        Engine.Quit();
-        Play.Start(folder);
+        Play.StartPastGuide();
         Engine.Run(2);
         data = GameDataManager.instance;
     }

@@ -39,13 +39,6 @@ public class World2Tests
         Engine.Run(1);
     }
 
-    static bool RunUntil(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += 1f / 30f)
-            Engine.Step();
-        return done();
-    }
-
     [Fact]
     public void WalkerQueuesAtShopPaysThePriceAndGoesBackToThePoolAtTheExit()
     {
@@ -66,12 +59,12 @@ public class World2Tests
             paid = GameDataManager.instance.GetMoney() - before;
         };
 
-        Assert.True(RunUntil(() => served != null, 120));
+        Assert.True(Play.RunUntil(() => served != null, 120));
         Assert.True(wasInQueue);
         Assert.Equal(Global.FacilityPrice(2), paid);
 
         TargetBase last = null;
-        Assert.True(RunUntil(() =>
+        Assert.True(Play.RunUntil(() =>
         {
             if (served.gameObject.activeSelf)
                 last = served.CurTarget;
@@ -95,14 +88,14 @@ public class World2Tests
         spawner.SpawnTime = 0.5f;
         Func<int> passengers = () => UnityEngine.Object.FindObjectsOfType<EZAILerp>().Count(ai => ai.name.Contains("Passenger"));
 
-        Assert.True(RunUntil(() => ticket.IsFull, 60));
+        Assert.True(Play.RunUntil(() => ticket.IsFull, 60));
         int count = passengers();
         Engine.Run(10);
         Assert.Equal(count, passengers());
 
         foreach (TargetBase machine in ticket.TargetList)
             machine.LinkSelector.DelayTime = 0.5f;
-        Assert.True(RunUntil(() => passengers() > count, 20));
+        Assert.True(Play.RunUntil(() => passengers() > count, 20));
     }
 
     [Fact]
@@ -113,10 +106,10 @@ public class World2Tests
         LinkGetOnNotify window = UnityEngine.Object.FindObjectsOfType<LinkGetOnNotify>().First(w => w.transform.parent.name == "Rail4");
         Assert.Same(train, window.AIPointGetOnNotify);
 
-        Assert.True(RunUntil(() => window.IsReached, 60));
+        Assert.True(Play.RunUntil(() => window.IsReached, 60));
         Assert.Equal(window.transform.position, train.transform.position);
-        Assert.True(RunUntil(() => !window.IsReached, window.LimitTime + 2));
-        Assert.True(RunUntil(() => train.transform.position.z > window.transform.position.z, 5));
+        Assert.True(Play.RunUntil(() => !window.IsReached, window.LimitTime + 2));
+        Assert.True(Play.RunUntil(() => train.transform.position.z > window.transform.position.z, 5));
     }
 
     [Fact]
@@ -132,9 +125,9 @@ public class World2Tests
         Assert.StartsWith("clicked", Commands.Click("MasterCanvas/Popup_Vip(Clone)/WatchBtn"));
 
         EZAILerp bus = null;
-        Assert.True(RunUntil(() => (bus = UnityEngine.Object.FindObjectsOfType<EZAILerp>().FirstOrDefault(ai => ai.name.Contains("BusVip"))) != null, 5));
-        Assert.True(RunUntil(() => passengers().Length == before + 5, 30));
+        Assert.True(Play.RunUntil(() => (bus = UnityEngine.Object.FindObjectsOfType<EZAILerp>().FirstOrDefault(ai => ai.name.Contains("BusVip"))) != null, 5));
+        Assert.True(Play.RunUntil(() => passengers().Length == before + 5, 30));
         Assert.Contains(passengers().Last().TargetGroupList, t => t == TargetEnum.Ticket);
-        Assert.True(RunUntil(() => !bus.gameObject.activeSelf, 30));
+        Assert.True(Play.RunUntil(() => !bus.gameObject.activeSelf, 30));
     }
 }
