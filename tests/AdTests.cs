@@ -225,10 +225,7 @@ public class AdTests
     [Fact]
     public void VipCarAndRichVisitorOfWorldTwoPayThroughTheirOffers()
     {
-        string data = Play.NewDataFolder();
-        Play.Start(data);
-        MultiSceneDataManager.Instance.InitSceneDomainDatas(2);
-        Play.Start(data);
+        string data = Play.StartWorldTwo();
         GameDataManager.instance.Domain.guideStepId = -2;
         Engine.Quit();
         Play.Start(data);

@@ -39,10 +39,7 @@ public class ExtraTests
     // then a facility unlocked as the management panel does it.
     static void StartWorldTwo(int unlock)
     {
-        string data = Play.NewDataFolder();
-        Play.Start(data);
-        MultiSceneDataManager.Instance.InitSceneDomainDatas(2);
-        Play.Start(data);
+        Play.StartWorldTwo();
         GameDataManager.instance.UnlockFacilityById(unlock);
         GameEventMessage.SendEvent("LvUpFacility_" + unlock);
         Engine.Run(1);

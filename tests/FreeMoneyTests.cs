@@ -58,10 +58,7 @@ public class FreeMoneyTests
     [Fact]
     public void WorldTwosVendingMachineAndExpressVanPayWhenTheirMoneyIsUp()
     {
-        string data = Play.NewDataFolder();
-        Play.Start(data);
-        MultiSceneDataManager.Instance.InitSceneDomainDatas(2);
-        Play.Start(data);
+        Play.StartWorldTwo();
 
         GameObject vendingMoney = Commands.Find("售货机/Money");
         Assert.Equal(BigInteger.Zero, Tap("售货机"));

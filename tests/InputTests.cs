@@ -122,10 +122,7 @@ public class InputTests
     [Fact]
     public void TapOnAWorldTwoStationOrTheOfficeOpensItsPanel()
     {
-        string data = Play.NewDataFolder();
-        Play.Start(data);
-        MultiSceneDataManager.Instance.InitSceneDomainDatas(2);
-        Play.Start(data);
+        Play.StartWorldTwo();
         GameEventMessage sent = null;
         Message.AddListener<GameEventMessage>(m => sent = sent ?? m);
 

@@ -38,6 +38,16 @@ public static class Play
         return data;
     }
 
+    // A first start (world 1), the switch to world 2 as the game saves it, the next start in world 2.
+    public static string StartWorldTwo()
+    {
+        string data = NewDataFolder();
+        Start(data);
+        MultiSceneDataManager.Instance.InitSceneDomainDatas(2);
+        Start(data);
+        return data;
+    }
+
     // Frames until done, for at most that many seconds; whether it is done.
     public static bool RunUntil(Func<bool> done, float seconds)
     {

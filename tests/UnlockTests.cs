@@ -135,10 +135,7 @@ public class UnlockTests
     [Fact]
     public void WorldTwoUnlocksAFacilityAndUpgradesAMachineFromThePanels()
     {
-        string data = Play.NewDataFolder();
-        Play.Start(data);
-        MultiSceneDataManager.Instance.InitSceneDomainDatas(2);
-        Play.Start(data);
+        Play.StartWorldTwo();
         GameDataManager.instance.AddMoney(new BigInteger(1000000) - GameDataManager.instance.GetMoney());
         Engine.Step();
 

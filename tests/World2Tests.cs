@@ -19,10 +19,7 @@ public class World2Tests
     // which opens the saved world.
     public World2Tests()
     {
-        string data = Play.NewDataFolder();
-        Play.Start(data);
-        MultiSceneDataManager.Instance.InitSceneDomainDatas(2);
-        Play.Start(data);
+        Play.StartWorldTwo();
         Assert.Equal("GameScene02", SceneManager.GetActiveScene().name);
     }
 
