@@ -200,6 +200,8 @@ public static class Commands
         Collider collider = go.GetComponentInChildren<Collider>();
         Vector3 world = collider != null ? collider.bounds.center : go.transform.position;
         Vector3 point = Camera.main.WorldToScreenPoint(world);
+        if (point.x < 0 || point.y < 0 || point.x > UnityEngine.Screen.width || point.y > UnityEngine.Screen.height)
+            return "tap: " + name + " is off the screen, at " + (int)point.x + " " + (int)point.y;
         Tap(point);
         return "tapped " + PathOf(go.transform) + " at " + (int)point.x + " " + (int)point.y;
     }

@@ -96,12 +96,13 @@ public class InputTests
     [Fact]
     public void TapOnAFacilityOpensItsUpgradePanel()
     {
-        StartWorld();
+        CameraRig rig = StartWorld();
         GameEventMessage sent = null;
         Message.AddListener<GameEventMessage>(m => sent = sent ?? m);
         GameObject facility = Commands.Find("Environment/Facility_1");
+        rig.PanTo(facility.transform.position);                          // it lies off the starting view
 
-        Commands.TapObject("Environment/Facility_1");
+        Assert.StartsWith("tapped", Commands.TapObject("Environment/Facility_1"));
 
         Assert.Equal("GoTo LvUpFacility", sent.EventName);
         Assert.Same(facility, sent.Source);
@@ -137,7 +138,8 @@ public class InputTests
         Assert.Equal(2, GameDataManager.instance.GetFacilityById(1).level_1);
 
         Commands.Click("LvUpFacilityChildTabs(Clone)/Close");
-        Commands.TapObject("Facilities/+HAO");
+        Commands.Do("drag 40 230 1000 1700", System.IO.TextWriter.Null);
+        Assert.StartsWith("tapped", Commands.TapObject("Facilities/+HAO"));
         Assert.Contains("node Facility", Play.Screen());
     }
 }
