@@ -20,6 +20,15 @@ public class AdTests
         return data;
     }
 
+    // The app in the background for that long (the save's offline time moved back), then back.
+    static void AwayFor(long seconds)
+    {
+        Engine.Pause(true);
+        GameDataManager.instance.Domain.offLineSecond -= seconds;
+        Engine.Pause(false);
+        Engine.Step();
+    }
+
     static void Click(string path)
     {
         Assert.StartsWith("clicked", Commands.Click(path));
@@ -99,16 +108,10 @@ public class AdTests
     public void OfflinePopupAfterALongPausePaysOnceOrThreeTimesAfterAnAd()
     {
         StartPastGuide();
-        Engine.Pause(true);
-        GameDataManager.instance.Domain.offLineSecond -= Config.Offline_Award_Interval - 60; // too short
-        Engine.Pause(false);
-        Engine.Step();
+        AwayFor(Config.Offline_Award_Interval - 60); // too short
         Assert.Null(Commands.Find("MasterCanvas/Popup_Offline(Clone)"));
 
-        Engine.Pause(true);
-        GameDataManager.instance.Domain.offLineSecond -= 3600;
-        Engine.Pause(false);
-        Engine.Step();
+        AwayFor(3600);
         Assert.InRange(GameDataManager.instance.OfflineInterval, 3600, 3601);
         BigInteger award = OfflineAward();
         Assert.Contains("Popup_Offline(Clone)/Money: " + Global.serializeNumber(award), Play.Screen());
@@ -118,10 +121,7 @@ public class AdTests
         Engine.Step();
         Assert.Null(Commands.Find("MasterCanvas/Popup_Offline(Clone)"));
 
-        Engine.Pause(true);
-        GameDataManager.instance.Domain.offLineSecond -= 3600;
-        Engine.Pause(false);
-        Engine.Step();
+        AwayFor(3600);
         money = GameDataManager.instance.GetMoney();
         Click("MasterCanvas/Popup_Offline(Clone)/AdGetButton");
         Engine.Run(0.5f);

@@ -38,15 +38,21 @@ public class ReportTests : IDisposable
         return File.ReadAllLines(log).Where(l => l.StartsWith(path + " ")).ToArray();
     }
 
-    [Fact]
-    public void StartReportsAndReadsRemoteSettings()
+    // Frames, giving the server time to answer, until a report on that path is recorded.
+    void RunUntilReported(string path)
     {
-        Play.Start(Play.NewDataFolder(), url);
-        for (int frame = 0; frame < 300 && Reports("/report/count/data").Length == 0; frame++)
+        for (int frame = 0; frame < 300 && Reports(path).Length == 0; frame++)
         {
             Engine.Step();
             System.Threading.Thread.Sleep(5);
         }
+    }
+
+    [Fact]
+    public void StartReportsAndReadsRemoteSettings()
+    {
+        Play.Start(Play.NewDataFolder(), url);
+        RunUntilReported("/report/count/data");
         Engine.Run(2);
         Assert.Single(Reports("/report/count/start"));
         string money = GameDataManager.instance.Domain.currency.money;
@@ -66,11 +72,7 @@ public class ReportTests : IDisposable
         Engine.Run(1);
         string des = GameConfigManager.instance.GetTaskById(3).des;
         UnityEngine.Object.FindObjectsOfType<TaskItem>().First(r => r.desText.text == des).button.ExecuteClick();
-        for (int frame = 0; frame < 300 && Reports("/report/count/cost").Length == 0; frame++)
-        {
-            Engine.Step();
-            System.Threading.Thread.Sleep(5);
-        }
+        RunUntilReported("/report/count/cost");
         Assert.Contains("\"type\":1,\"opt\":1", Assert.Single(Reports("/report/count/cost")));  // diamonds got
     }
 
@@ -81,11 +83,7 @@ public class ReportTests : IDisposable
         Engine.Run(Config.Vending_Interval + 5);
         Config.AdPossibility = 100;                                          // always an ad after the pay
         Commands.TapObject("VendingMachine");
-        for (int frame = 0; frame < 300 && Reports("/report/count/adv").Length == 0; frame++)
-        {
-            Engine.Step();
-            System.Threading.Thread.Sleep(5);
-        }
+        RunUntilReported("/report/count/adv");
         Assert.Contains("\"loc\":1,\"type\":4", Assert.Single(Reports("/report/count/adv")));
     }
 
