@@ -67,12 +67,14 @@ public static class Build
         return Add<Image>(path, parent);
     }
 
+    // A view; as in Doozy, one not shown at the start stays active and starts hidden.
     public static UIView View(string path, GameObject parent, string category, string name, bool visible = false)
     {
         UIView view = Add<UIView>(Ui(path, parent));
         view.ViewCategory = category;
         view.ViewName = name;
-        view.gameObject.SetActive(visible);
+        if (!visible)
+            view.InstantHide();
         return view;
     }
 

@@ -11,7 +11,7 @@ public static class TaskViews
     public static void Build(GameObject master, GraphController graph)
     {
         // The list: a row per shown task, the completed count, a close button back to the main menu.
-        UIView view = View("Task", master, "Transport", "Task", true);
+        UIView view = View("Task", master, "Transport", "Task");
         TaskView tasks = Add<TaskView>(view.gameObject);
         EventWiring.AddPersistentListener(view.ShowBehavior.OnStart.Event, tasks, "OnShow");
         tasks.completeText = Text("Complete", view.gameObject);
@@ -25,16 +25,6 @@ public static class TaskViews
         open.OnClick.OnTrigger.GameEvents.Add("GoTo Task");
         open.SetLabelText("Tasks");
         Text("MainMenu/TaskTip", master, "!");                           // a task can be claimed
-
-        // As Doozy hides a view at start: the view's scripts start on the first frame, then it hides.
-        Action hide = null;
-        hide = () =>
-        {
-            Engine.FrameUpdate -= hide;
-            if (view != null)
-                view.InstantHide();
-        };
-        Engine.FrameUpdate += hide;
 
         UIPopupManager.RegisterPopup("Popup_TimeLimited", TimeLimitedPopup());
     }

@@ -84,7 +84,7 @@ public class GuideTests
         Assert.StartsWith("clicked", Commands.Click("MasterCanvas/Guide"));
         Engine.Step();
         Assert.Equal(-1, Step);
-        Assert.False(Commands.Find("MasterCanvas/Guide").activeSelf);
+        Assert.True(Commands.Find("MasterCanvas/Guide").GetComponent<UIView>().IsHidden);
 
         GameDataManager.instance.AddMoney(System.Numerics.BigInteger.Parse(GameConfigManager.instance.GetFacilityById(2).newCost));
         Engine.Run(0.5f);

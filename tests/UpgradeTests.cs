@@ -69,6 +69,26 @@ public class UpgradeTests
         Assert.Contains("Level/Min: Lv.2", screen);
     }
 
+    // Pages are made hidden: the one of a facility unlocked later opens first, and Next and Pre step
+    // between the pages, each showing its own facility.
+    [Fact]
+    public void ALaterFacilitysPageOpensFirstAndPagesStep()
+    {
+        GameDataManager.instance.UnlockFacilityById(2);
+        Engine.Run(0.5f);
+        Open("GoTo LvUpFacility", 2);
+        Assert.Contains("LvUpFacilityChild(Clone)/Title: " + GameConfigManager.instance.GetFacilityById(2).name, Play.Screen());
+
+        Assert.StartsWith("clicked", Commands.Click("LvUpFacility/panel/Next"));
+        Engine.Run(0.5f);
+        string screen = Play.Screen();
+        Assert.Contains("LvUpFacilityChild(Clone)/Title: " + GameConfigManager.instance.GetFacilityById(1).name, screen);
+        Assert.DoesNotContain("LvUpFacilityChild(Clone)/Title: " + GameConfigManager.instance.GetFacilityById(2).name, screen);
+        Assert.StartsWith("clicked", Commands.Click("LvUpFacility/panel/Pre"));
+        Engine.Run(0.5f);
+        Assert.Contains("LvUpFacilityChild(Clone)/Title: " + GameConfigManager.instance.GetFacilityById(2).name, Play.Screen());
+    }
+
     [Fact]
     public void SeatAndIntervalLevelsChangeSeatsAndInterval()
     {
@@ -153,7 +173,7 @@ public class UpgradeTests
         Engine.Run(0.5f);
         BigInteger cost = BigInteger.Parse(GameConfigManager.instance.GetFacilityById(27).newCost);
         Assert.Contains("Item0/Button/Cost: " + Global.serializeNumber(cost), Play.Screen());
-        Assert.False(page.transform.Find("Items/Item1").gameObject.activeSelf);
+        Assert.True(page.transform.Find("Items/Item1").GetComponent<UIView>().IsHidden);
 
         GameDataManager.instance.AddMoney(cost);
         Engine.Step();

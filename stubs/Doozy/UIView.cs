@@ -41,8 +41,10 @@ namespace Doozy.Engine.UI
         public UIAction OnFinished = new UIAction();
     }
 
-    // Shows at once; a hide (as its animation would) deactivates the GameObject at the end of the
-    // frame, unless a Show comes first. An instant hide deactivates at once.
+    // Shows at once; a hide (as its animation would) finishes at the end of the frame, unless a Show
+    // comes first. An instant hide finishes at once. As in Doozy, a hidden view keeps its GameObject
+    // active (its scripts run); only its own flag says it is hidden. A view whose GameObject is
+    // inactive counts as hidden too.
     [RequireComponent(typeof(RectTransform))]
     public class UIView : MonoBehaviour
     {
@@ -56,11 +58,11 @@ namespace Doozy.Engine.UI
             StandInRegistry<UIView>.Add(this);
         }
 
-        bool m_Hiding;
+        bool m_Hidden, m_Hiding;
 
-        public bool IsVisible { get { return gameObject.activeSelf && !m_Hiding; } }
+        public bool IsVisible { get { return gameObject.activeSelf && !m_Hidden && !m_Hiding; } }
 
-        public bool IsHidden { get { return !gameObject.activeSelf; } }
+        public bool IsHidden { get { return m_Hidden || !gameObject.activeSelf; } }
 
         public bool IsHiding { get { return m_Hiding; } }
 
@@ -73,6 +75,7 @@ namespace Doozy.Engine.UI
         public void Show(bool instantAction = false)
         {
             m_Hiding = false;
+            m_Hidden = false;
             gameObject.SetActive(true);
             ShowBehavior.OnStart.Event.Invoke();
             ShowBehavior.OnFinished.Event.Invoke();
@@ -81,7 +84,7 @@ namespace Doozy.Engine.UI
         public void Hide(bool instantAction = false)
         {
             HideBehavior.OnStart.Event.Invoke();
-            if (instantAction || !gameObject.activeSelf)
+            if (instantAction || IsHidden)
             {
                 m_Hiding = true;
                 FinishHide();
@@ -99,7 +102,7 @@ namespace Doozy.Engine.UI
             if (this == null || !m_Hiding)
                 return;
             m_Hiding = false;
-            gameObject.SetActive(false);
+            m_Hidden = true;
             HideBehavior.OnFinished.Event.Invoke();
         }
 

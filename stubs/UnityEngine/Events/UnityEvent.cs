@@ -58,15 +58,28 @@ namespace UnityEngine.Events
                 Type type = call.m_Target.GetType();
                 MethodInfo method = argType == null ? null : type.GetMethod(call.m_MethodName, new[] { argType });
                 if (call.m_HasIntArgument && (method = type.GetMethod(call.m_MethodName, new[] { typeof(int) })) != null)
-                    method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, new object[] { call.m_IntArgument }, null);
+                    Call(() => method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, new object[] { call.m_IntArgument }, null));
                 else if (method != null)
-                    method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, new[] { arg }, null);
+                    Call(() => method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, new[] { arg }, null));
                 else if ((method = type.GetMethod(call.m_MethodName, Type.EmptyTypes)) != null)
-                    method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, null, null);
+                    Call(() => method.Invoke(call.m_Target, BindingFlags.DoNotWrapExceptions, null, null, null));
                 else
                     Debug.LogError("Missing method " + call.m_MethodName + " on " + call.m_Target);
             }
             return m_Calls.ToArray();
+        }
+
+        // Calls one listener: as in Unity, an exception it throws is logged and the others still run.
+        internal static void Call(Action call)
+        {
+            try
+            {
+                call();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
     }
 
@@ -80,7 +93,7 @@ namespace UnityEngine.Events
         public void Invoke()
         {
             foreach (Delegate call in InvokePersistent(null, null))
-                ((UnityAction)call)();
+                Call(() => ((UnityAction)call)());
         }
     }
 
@@ -94,7 +107,7 @@ namespace UnityEngine.Events
         public void Invoke(T0 arg0)
         {
             foreach (Delegate call in InvokePersistent(typeof(T0), arg0))
-                ((UnityAction<T0>)call)(arg0);
+                Call(() => ((UnityAction<T0>)call)(arg0));
         }
     }
 }
