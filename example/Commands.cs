@@ -1,8 +1,9 @@
 // The typed commands, one a line: they do what Unity's player input and screen would.
 //   wait SECONDS          run frames for that long
-//   click PATH            a UI button or toggle at that hierarchy path (or a path ending so)
+//   click PATH            a UI button or toggle at that hierarchy path (or a path ending so);
+//                         PATH#N takes the N-th that matches (e.g. the second row of a list)
 //   tap NAME | tap X Y    a tap in the world: on the named object, or at a screen point
-//   hold PATH SECONDS     a UI button at that path pressed and held that long, then released
+//   hold PATH SECONDS     a UI button at that path (PATH#N as for click) pressed and held that long, then released
 //   drag X1 Y1 X2 Y2      a drag over the screen
 //   zoom N                the mouse wheel by N
 //   key NAME              a key pressed for one frame (e.g. Space)
@@ -17,6 +18,7 @@ using System.IO;
 using System.Linq;
 using Doozy.Engine.Nody;
 using Doozy.Engine.UI;
+using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -69,7 +71,12 @@ public static class Commands
                 Engine.Step();
                 break;
             case "key":
-                InputFeed.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                if (!Enum.TryParse(rest, true, out KeyCode key) || !Enum.IsDefined(key))
+                {
+                    output.WriteLine("key: " + rest + " is not a key");
+                    break;
+                }
+                InputFeed.PressKey(key);
                 Engine.Step();
                 break;
             case "screen":
@@ -100,19 +107,35 @@ public static class Commands
         return float.Parse(words[index], CultureInfo.InvariantCulture);
     }
 
-    // The live object at that hierarchy path, or the first whose path ends with it.
+    // The live object at that hierarchy path, or else one whose path ends with it: a shown one
+    // first, then in hierarchy order (the order rows are laid out). PATH#N takes the N-th of them.
     public static GameObject Find(string path)
     {
-        GameObject match = null;
-        foreach (GameObject go in Engine.AllGameObjects)
+        int hash = path.LastIndexOf('#');
+        int n = 1;
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out int nth))
         {
-            string full = PathOf(go.transform);
-            if (full == path)
-                return go;
-            if (match == null && (full.EndsWith("/" + path) || go.name == path))
-                match = go;
+            n = nth;
+            path = path.Substring(0, hash);
         }
-        return match;
+        List<GameObject> matches = Engine.AllGameObjects
+            .Where(go => PathOf(go.transform) == path || PathOf(go.transform).EndsWith("/" + path))
+            .OrderBy(go => Shown(go) ? 0 : 1).ThenBy(go => PathOf(go.transform) == path ? 0 : 1).ToList();
+        return n >= 1 && n <= matches.Count ? matches[n - 1] : null;
+    }
+
+    // Active and under no hidden view (a hidden Doozy view keeps its GameObject active).
+    static bool Shown(GameObject go)
+    {
+        if (!go.activeInHierarchy)
+            return false;
+        for (Transform t = go.transform; t != null; t = t.parent)
+        {
+            UIView view = t.GetComponent<UIView>();
+            if (view != null && view.IsHidden)
+                return false;
+        }
+        return true;
     }
 
     static bool UnderCanvas(Transform t)
@@ -133,7 +156,7 @@ public static class Commands
     public static string Click(string path)
     {
         GameObject go = Find(path);
-        if (go == null || !go.activeInHierarchy)
+        if (go == null || !Shown(go))
             return "click: nothing visible at " + path;
         UIButton uiButton = go.GetComponent<UIButton>();
         Button button = go.GetComponent<Button>();
@@ -180,7 +203,7 @@ public static class Commands
     public static string Hold(string path, float seconds)
     {
         GameObject go = Find(path);
-        UIButton button = go != null && go.activeInHierarchy ? go.GetComponent<UIButton>() : null;
+        UIButton button = go != null && Shown(go) ? go.GetComponent<UIButton>() : null;
         if (button == null)
             return "hold: no button visible at " + path;
         if (!button.Interactable)
@@ -222,7 +245,8 @@ public static class Commands
         Engine.Step();
     }
 
-    // What a player sees: the graph's node, then every visible text under a canvas.
+    // What a player sees: the graph's node, then every visible text under a canvas, and the
+    // TextMeshPro texts in the world.
     public static void Screen(TextWriter output)
     {
         GraphController graph = GraphController.Get("TransportGraphController");
@@ -236,14 +260,16 @@ public static class Commands
         {
             // The faces shown over people's heads in the world.
             Renderer face = go.GetComponent<Renderer>();
-            if (face != null && go.activeInHierarchy && face.material?.mainTexture is Texture2D picture && Array.IndexOf(AngryPicName.nameArr, picture.name) >= 0)
+            if (face != null && Shown(go) && face.material?.mainTexture is Texture2D picture && Array.IndexOf(AngryPicName.nameArr, picture.name) >= 0)
                 output.WriteLine(PathOf(go.transform) + ": face " + picture.name);
             Text text = go.GetComponent<Text>();
-            if (text == null || !text.enabled || !go.activeInHierarchy || string.IsNullOrEmpty(text.text))
+            TMP_Text tmp = go.GetComponent<TMP_Text>();
+            string shown = text != null && text.enabled ? text.text : tmp != null && tmp.enabled ? tmp.text : null;
+            if (string.IsNullOrEmpty(shown) || !Shown(go))
                 continue;
-            if (!UnderCanvas(go.transform))
+            if (!(tmp is TextMeshPro) && !UnderCanvas(go.transform))
                 continue;
-            output.WriteLine(PathOf(go.transform) + ": " + text.text.Replace("\n", " "));
+            output.WriteLine(PathOf(go.transform) + ": " + shown.Replace("\n", " "));
         }
     }
 }

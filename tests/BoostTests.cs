@@ -58,11 +58,17 @@ public class BoostTests
     {
         Play.Start(Play.NewDataFolder());
         GameDataManager data = GameDataManager.instance;
-        data.AddDiamond(25);
+        data.AddDiamond(45);
         GameEventMessage.SendEvent("GoTo Legendary");
         Engine.Step();
         LegendaryItem[] items = Commands.Find("MasterCanvas/Legendary/Scroll/Content").GetComponentsInChildren<LegendaryItem>();
         string first = "MasterCanvas/Legendary/Scroll/Content/LegendaryItem(Clone)/";
+
+        // The second row (PATH#2) alone: item 2 costs 20 at level 0.
+        Commands.Click(first + "Diamond#2");
+        Assert.Equal(1, data.GetLegendaryDomainById(2).lv);
+        Assert.Equal(0, data.GetLegendaryDomainById(1).lv);
+        Assert.Equal(25, data.GetDiamond());
 
         // Item 1 costs 20 at level 0, then 30: the first buy takes 20, the second finds too few.
         Commands.Click(first + "Diamond");

@@ -28,6 +28,7 @@ public class ExtraAidsTests
         GameDataManager data = GameDataManager.instance;
         int diamonds = data.GetDiamond();
         int task = data.Domain.newTask.id;
+        Assert.Equal("key: Escape is not a key", Typed("key Escape"));
         Typed("key Space");
         Assert.Equal(diamonds + 10, data.GetDiamond());
         Assert.Contains(task, data.Domain.completedNewTaskIds);

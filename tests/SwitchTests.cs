@@ -95,6 +95,7 @@ public class SwitchTests
         Assert.True(GameDataManager.instance.IsSceneDomainExist(2));
 
         Assert.StartsWith("clicked", Commands.Click("Canvas_BtnScene/BtnScene/Worlds"));
+        Assert.Contains("Canvas_ChangeScene/Root/Keyun/Offline/HaveMoney: ", Play.Screen());
         Assert.StartsWith("clicked", Commands.Click("Canvas_ChangeScene/Top/Reset"));
         Assert.Null(Record("InGameData.settings2"));
         Assert.Equal(0, Record("InGameData.settings").guideStepId);
