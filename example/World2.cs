@@ -172,6 +172,7 @@ public static class World2
     static TargetGroup Building(int id, string targetName, string tapName, Vector3 position, TargetGroupBase next)
     {
         TargetGroup group = Group(targetName, targetName, position, next);
+        group.AngryTarget = angryExit;
         ConfigID configId = group.gameObject.AddComponent<ConfigID>();
         configId.BuildingType = BuildingEnum.Building;
         configId.ID = id;

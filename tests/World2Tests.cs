@@ -96,6 +96,24 @@ public class World2Tests
     }
 
     [Fact]
+    public void WalkersTurnedAwayWhileEveryAngryExitIsTakenLeaveLaterAndGoBackToThePool()
+    {
+        // Busy lines: the ticket office serves no one and a car comes every half second.
+        TargetGroupBase ticket = EZPath.Instance.GetTargetGroup(TargetEnum.Ticket);
+        foreach (TargetBase machine in ticket.TargetList)
+            machine.LinkSelector.DelayTime = 10000;
+        AIPoolAuto cars = Find<AIPoolAuto>("CarSpawner");
+        cars.SpawnTime = 0.5f;
+        Engine.Run(15);
+        Assert.All(EZPath.Instance.GetTargetGroup(TargetEnum.HallAngry).TargetList, exit => Assert.False(exit.IsEmpty));
+
+        cars.gameObject.SetActive(false);
+        Func<int> notQueued = () => UnityEngine.Object.FindObjectsOfType<EZAILerp>().Count(ai => ai.TargetGroupList.Contains(TargetEnum.Ticket)
+            && !ticket.TargetList.Any(q => ((TargetQueueBase)q).AIQueue.Contains(ai)));
+        Assert.True(Play.RunUntil(() => notQueued() == 0, 60));
+    }
+
+    [Fact]
     public void TrainOpensItsBoardingWindowAtTheStop()
     {
         Unlock(4);

@@ -145,7 +145,9 @@ namespace MelroNia
 
         /// <summary>
         /// Goes to a target of the first angry group; the route index stays, so the angry
-        /// target's links add the next group where the route goes on.
+        /// target's links add the next group where the route goes on. With none free the angry
+        /// group goes into the route there (as LinkGroupSelector.WaitingAngryAction does), so
+        /// MoveToNextTarget heads for it once a target is free.
         /// </summary>
         public void MoveToAngryTarget()
         {
@@ -153,6 +155,10 @@ namespace MelroNia
             if (AngryTargetGroupList.Count > 0)
             {
                 target = EZPath.Instance.GetTargetGroup(AngryTargetGroupList[0]).GetNextAngryTarget();
+                if (!target)
+                {
+                    TargetGroupList.Insert(curTargetGroupIndex, AngryTargetGroupList[0]);
+                }
             }
 
             if (target)
