@@ -169,7 +169,7 @@ public static class AdViews
         GameObject carWait = Waiting(paths, "VipCarWait", "VipCarMP1", new Vector3(120f, 0f, -40f));
         ActionVIPCarWaitting carWaitting = Add<ActionVIPCarWaitting>(carWait);
         carWaitting.vipCarPool = vipCarPool;
-        carWaitting.TouchCollider = Go("TouchCollider", carWait);
+        carWaitting.TouchCollider = Go("VIP车", carWait);
         Add<BoxCollider>(carWaitting.TouchCollider);
 
         GameObject man = Engine.Prefab("PassengerVip1");
@@ -188,7 +188,7 @@ public static class AdViews
         GameObject manWait = Waiting(paths, "PassengerVipMP", "PassengerVipMPEixt", new Vector3(140f, 0f, 0f));
         ActionTuhaoWaitting manWaitting = Add<ActionTuhaoWaitting>(manWait);
         manWaitting.VipTuhaoNew = tuhao;
-        manWaitting.TouchCollider = Go("TouchCollider", manWait);
+        manWaitting.TouchCollider = Go("VIP土豪", manWait);
         Add<BoxCollider>(manWaitting.TouchCollider);
 
         // The VIP bus: sent by the bus offer, it stops at its waiting point, where the offer's

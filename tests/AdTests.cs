@@ -222,8 +222,8 @@ public class AdTests
         Assert.Equal(100 - Config.Ad_Cost_Diamond, GameDataManager.instance.Domain.currency.diamond);
     }
 
-    [Fact]
-    public void VipCarAndRichVisitorOfWorldTwoPayThroughTheirOffers()
+    // World 2 past its guide, run until the VIP car and the rich visitor wait at their points.
+    static void StartWorldTwoUntilTheVipsWait()
     {
         string data = Play.StartWorldTwo();
         GameDataManager.instance.Domain.guideStepId = -2;
@@ -232,6 +232,12 @@ public class AdTests
         Assert.Equal("GameScene02", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         GameDataManager.instance.Domain.currency.diamond = 100;
         Engine.Run(70);
+    }
+
+    [Fact]
+    public void VipCarAndRichVisitorOfWorldTwoPayThroughTheirOffers()
+    {
+        StartWorldTwoUntilTheVipsWait();
         MainMenuView menu = UIView.GetViews("Transport", "MainMenu")[0].GetComponent<MainMenuView>();
         Assert.True(menu.VipCarGroup.IsVisible);
         Assert.True(menu.TuHaoGroup.IsVisible);
@@ -254,6 +260,21 @@ public class AdTests
         Engine.Run(0.5f);
         paid = GameDataManager.instance.GetMoney() - money;
         Assert.InRange(paid, Global.GetOfflineMoney(240), Global.GetOfflineMoney(721));
+    }
+
+    [Fact]
+    public void TapsOnTheWaitingVipCarAndRichVisitorOfWorldTwoOpenTheirOffers()
+    {
+        StartWorldTwoUntilTheVipsWait();
+        Commands.Do("drag 1000 900 100 900", TextWriter.Null);
+        Commands.Do("drag 1000 900 100 900", TextWriter.Null);
+        Assert.StartsWith("tapped", Commands.TapObject("VipCarWait/Wait"));
+        Assert.Contains("Popup_Vip(Clone)/Title: " + TextManager.instance.getString("text_414007"), Play.Screen());
+        Click("MasterCanvas/Popup_Vip(Clone)/Close");
+        Engine.Run(1);
+
+        Assert.StartsWith("tapped", Commands.TapObject("PassengerVipMP/Wait"));
+        Assert.Contains("Popup_Vip(Clone)/Title: " + TextManager.instance.getString("text_414005"), Play.Screen());
     }
 
     [Fact]
