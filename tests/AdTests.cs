@@ -158,6 +158,19 @@ public class AdTests
         Assert.Equal(80, GameDataManager.instance.Domain.currency.diamond);
     }
 
+    [Fact]
+    public void WorldTwoBoughtAfterTimeAwayFromWorldOneOpensWithoutOfflinePopup()
+    {
+        StartPastGuide();
+        AwayFor(3600);
+        Click("MasterCanvas/Popup_Offline(Clone)/Claim");
+        Engine.Step();
+
+        Play.BuyWorldTwo();
+        Assert.Equal("GameScene02", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Null(Commands.Find("MasterCanvas/Popup_Offline(Clone)"));
+    }
+
     static string StampIn(string save)
     {
         int start = save.IndexOf("\"offLineSecond\":") + "\"offLineSecond\":".Length;

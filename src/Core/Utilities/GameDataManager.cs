@@ -273,6 +273,7 @@ namespace Core.Utilities
             }
             else
             {
+                OfflineInterval = 0;
                 if (_domain.offLineSecond != 0)
                 {
                     long now = Global.GetTimeStamp();
