@@ -119,8 +119,10 @@ public static class Commands
             path = path.Substring(0, hash);
         }
         List<GameObject> matches = Engine.AllGameObjects
-            .Where(go => PathOf(go.transform) == path || PathOf(go.transform).EndsWith("/" + path))
-            .OrderBy(go => Shown(go) ? 0 : 1).ThenBy(go => PathOf(go.transform) == path ? 0 : 1).ToList();
+            .Select(go => (go, full: PathOf(go.transform)))
+            .Where(m => m.full == path || m.full.EndsWith("/" + path))
+            .OrderBy(m => Shown(m.go) ? 0 : 1).ThenBy(m => m.full == path ? 0 : 1)
+            .Select(m => m.go).ToList();
         return n >= 1 && n <= matches.Count ? matches[n - 1] : null;
     }
 

@@ -1,5 +1,4 @@
 // The task list, the beginner task card and Popup_TimeLimited, as GameScene and GameScene02 hold them.
-using System;
 using Doozy.Engine.Nody;
 using Doozy.Engine.UI;
 using UnityEngine;
