@@ -63,7 +63,7 @@ public class BuildingComNew : MonoBehaviour {
             if (buildDomain.childrenlevels.Count > i) {
                 int lv = buildDomain.childrenlevels[i];
 
-                if (lvUpShowCount > 0) {
+                if (i < lvUpShowCount) {
                     LvUpShowList[i].SetActive(true);
                 }
                 TargetList[i].gameObject.SetActive(true);
@@ -77,7 +77,7 @@ public class BuildingComNew : MonoBehaviour {
                     LvModels[i]?.SetActive(i == buildDomain.childrenlevels.Count - 1);
                 }
             } else {
-                if (lvUpShowCount > 0) {
+                if (i < lvUpShowCount) {
                     LvUpShowList[i].SetActive(false);
                 }
                 TargetList[i].gameObject.SetActive(false);

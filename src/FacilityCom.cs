@@ -429,7 +429,7 @@ public class FacilityCom : BaseCom
                         LvModels[i].SetActive(false);
                     }
                 }
-                if (LvModels[currentFacility.id] != null)
+                if (currentFacility.id < LvModels.Count && LvModels[currentFacility.id] != null)
                 {
                     LvModels[currentFacility.id].SetActive(true);
                 }

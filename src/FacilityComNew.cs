@@ -278,7 +278,7 @@ public class FacilityComNew : MonoBehaviour {
 
             if (TargetList.Count > 0)
             {
-                TargetList[0]?.Group.AwakeManual();
+                TargetList[0]?.Group?.AwakeManual();
             }
 
             if (TargetGroupList.Count > 0)

@@ -156,4 +156,56 @@ public class UnlockTests
         Assert.Equal(money - cost, GameDataManager.instance.GetMoney());
         Assert.Equal(2, GameDataManager.instance.GetBuildingLvById(0, 0));
     }
+
+    // A facility with fewer models than tiers: past its last model the last one shows (world 1).
+    [Fact]
+    public void PastItsLastModelAFacilityShowsTheLastOne()
+    {
+        StartPastGuide(new BigInteger(1000000));
+        FacilityCom station = Object.FindObjectsOfType<FacilityCom>().First(c => c.ConfigID == 1);
+        GameObject first = new GameObject("Model0"), last = new GameObject("Model1");
+        station.LvModels = new System.Collections.Generic.List<GameObject> { first, last };
+        GameDataManager.instance.GetFacilityById(1).level_1 = GameConfigManager.instance.GetFacilityById(1).children[2].minLv;
+
+        GameEventMessage.SendEvent("LvUpFacility_1");
+        Engine.Step();
+
+        Assert.True(first == null);
+        Assert.True(last.activeSelf);
+    }
+
+    // World 2 objects as a scene may hold them: a locked shop whose queue is hidden from the start
+    // (so in no group yet), and a building with more hidden objects than machine models.
+    [Fact]
+    public void ALockedShopAndABuildingWithMoreHiddenObjectsThanModelsAreSetUp()
+    {
+        Play.StartWorldTwo();
+        GameObject queue = new GameObject("Queue");
+        queue.SetActive(false);
+        GameObject sign = new GameObject("Sign");
+        sign.SetActive(false);
+        GameObject shopGo = new GameObject("Shop2");
+        BoxCollider shopTouch = shopGo.AddComponent<BoxCollider>();
+        FacilityComNew shop = shopGo.AddComponent<FacilityComNew>();
+        shop.ConfigID = 2;
+        shop.TargetList.Add(queue.AddComponent<TargetPointBase>());
+        shop.BuildHideObjects.Add(sign);
+
+        BuildingComNew ticket = Object.FindObjectsOfType<BuildingComNew>().First(b => b.ConfigID == 0);
+        GameObject hallGo = new GameObject("TicketHall");
+        BoxCollider hallTouch = hallGo.AddComponent<BoxCollider>();
+        hallTouch.enabled = false;
+        BuildingComNew hall = hallGo.AddComponent<BuildingComNew>();
+        hall.TargetList = ticket.TargetList;
+        hall.LvUpShowList = ticket.LvUpShowList.Take(1).ToList();
+        hall.HideList = ticket.TargetList.Select(t => new GameObject("Wall")).ToList();
+        hall.HideList.ForEach(wall => wall.SetActive(false));
+        Engine.Step();
+
+        Assert.True(sign.activeSelf);
+        Assert.False(shopTouch.enabled);
+        Assert.True(hall.HideList[0] == null);
+        Assert.True(hall.HideList.Skip(1).All(wall => wall.activeSelf));
+        Assert.True(hallTouch.enabled);
+    }
 }
