@@ -30,7 +30,7 @@ public class OfficeCom : BaseCom {
         {
             if (h.collider.gameObject.GetComponent<BaseCom>())
             {
-                if (!h.collider.gameObject.GetComponent<OfficeCom>())
+                if (h.collider.gameObject.GetComponent<OfficeCom>() != this)
                     break;
                 print("点击了：：" + this.name);
                 GameEventMessage.SendEvent("GoTo Facility", gameObject);

@@ -142,4 +142,22 @@ public class InputTests
         Assert.StartsWith("tapped", Commands.TapObject("Facilities/+HAO"));
         Assert.Contains("node Facility", Play.Screen());
     }
+
+    // With a second office in the scene, a tap on one opens the panel once, for the office tapped.
+    [Fact]
+    public void TapOnOneOfTwoOfficesOpensThePanelForThatOne()
+    {
+        StartWorld();
+        GameObject office = Commands.Find("Environment/Office");
+        GameObject other = Object.Instantiate(office, office.transform.parent);
+        other.name = "Office2";
+        other.transform.position = office.transform.position + new Vector3(-30f, 0f, 0f);
+        Engine.Step();
+        var sent = new System.Collections.Generic.List<GameObject>();
+        Message.AddListener<GameEventMessage>(m => { if (m.EventName == "GoTo Facility") sent.Add(m.Source); });
+
+        Assert.StartsWith("tapped", Commands.TapObject("Environment/Office"));
+
+        Assert.Equal(new[] { office }, sent);
+    }
 }
