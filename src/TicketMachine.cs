@@ -30,7 +30,7 @@ public class TicketMachine : MonoBehaviour {
                 _modelDic[i] = _model;
             }
         }
-        if (_modelIdx == Config.Building_Skin_Total)
+        if (_modelIdx >= Config.Building_Skin_Total)
         {
             _modelIdx = Config.Building_Skin_Total - 1;
         }

@@ -48,6 +48,13 @@ public class VendingMachine : MonoBehaviour, InterstitialIDCallback
 	    }
     }
 
+    private void OnDestroy()
+    {
+        if (!Singleton<InputController>.instanceExists)
+            return;
+        InputController.instance.tapped -= OnTapped;
+    }
+
     public void OnTapped(PointerActionInfo pointer)
     {
         if (pointer.startedOverUI || _timer < Config.Vending_Interval)

@@ -54,6 +54,38 @@ public class FreeMoneyTests
         Assert.NotEqual(stop, van.transform.position);
     }
 
+    // A vending machine taken out of the scene pays no more: a tap on the one left pays once.
+    [Fact]
+    public void ARemovedVendingMachinePaysNoMore()
+    {
+        Play.StartPastGuide();
+        GameObject first = Commands.Find("VendingMachine");
+        Assert.True(Play.RunUntil(() => first.transform.Find("GetEffect").gameObject.activeSelf, Config.Vending_Interval + 1));
+        GameObject second = UnityEngine.Object.Instantiate(first, first.transform.parent);
+        second.name = "VendingMachine2";
+        second.transform.position = first.transform.position + new Vector3(-10f, 0f, 0f);
+        UnityEngine.Object.Destroy(first);
+        Engine.Step();
+        Assert.True(Play.RunUntil(() => second.transform.Find("GetEffect").gameObject.activeSelf, Config.Vending_Interval + 1));
+
+        Assert.InRange(Tap("VendingMachine2"), Global.GetOfflineMoney(14), Global.GetOfflineMoney(22));
+    }
+
+    // A ticket machine past the last skin's level shows the last skin.
+    [Fact]
+    public void ATicketMachinePastTheLastSkinsLevelShowsTheLastSkin()
+    {
+        string data = Play.NewDataFolder();
+        Play.Start(data);
+        GameDataManager.instance.GetBuildingDomainById(0).childrenlevels[0] = 12 * Config.Building_Skin_Total;
+        Engine.Quit();
+        Play.Start(data);
+        Engine.Step();
+
+        Transform models = Commands.Find("Environment/Building_0/Machine_0/models").transform;
+        Assert.True(models.Find((Config.Building_Skin_Total - 1).ToString()).gameObject.activeSelf);
+    }
+
     // World 2 as the game saves it after the switch, then a start.
     [Fact]
     public void WorldTwosVendingMachineAndExpressVanPayWhenTheirMoneyIsUp()
