@@ -136,6 +136,7 @@ public class VipCarPath : MonoBehaviour
         {
             _isUpscale =
                 UnityEngine.Random.Range(0, 100) < Config.VIP_Car_High_Award_Prob;
+            _lowTimes = _isUpscale ? 0 : _lowTimes + 1;
         }
 
         _isCanClick = false;
