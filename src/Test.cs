@@ -14,6 +14,11 @@ public class Test : MonoBehaviour
         Core.Utilities.Singleton<Core.Input.InputController>.instance.tapped += OnTapped;
         cachedCamera = GameObject.Find("Main Camera").GetComponent<Camera>();
     }
+    void OnDestroy()
+    {
+        if (Core.Utilities.Singleton<Core.Input.InputController>.instanceExists)
+            Core.Utilities.Singleton<Core.Input.InputController>.instance.tapped -= OnTapped;
+    }
     protected virtual void OnTapped(PointerActionInfo pointer)
     {
         var viewPos = cachedCamera.ScreenPointToRay(pointer.currentPosition);
