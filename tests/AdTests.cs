@@ -99,6 +99,19 @@ public class AdTests
         Assert.Equal(0f, DoubleEarn.time);
     }
 
+    [Fact]
+    public void AnAdThatFailsToPlayEndsAsAFailureAndTurnsTheSoundBackOn()
+    {
+        StartPastGuide();
+        Click("MasterCanvas/MainMenu/DoubleAdButton");
+        ATRewardedVideo.FailNextShow = true;
+        Click("MasterCanvas/Ad/WatchBtn");
+        Assert.Equal(0f, AudioListener.volume);
+        Engine.Run(0.5f);
+        Assert.Equal(1f, AudioListener.volume);
+        Assert.Equal(0, DoubleEarn.count);
+    }
+
     static BigInteger OfflineAward()
     {
         return Global.GetOfflineMoney(GameDataManager.instance.OfflineInterval) / 2;

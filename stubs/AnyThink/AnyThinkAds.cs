@@ -84,6 +84,8 @@ namespace AnyThinkAds.Api
 
         // Stand-in only: the next load fails (no fill), for trying the failure path.
         public static bool FailNextLoad;
+        // Stand-in only: the next show fails to play.
+        public static bool FailNextShow;
 
         public static ATRewardedVideo Instance
         {
@@ -118,7 +120,9 @@ namespace AnyThinkAds.Api
         // A loaded ad plays to the end: start, reward, end, close, a frame apart; it must be loaded again.
         public void showAd(string placementId)
         {
-            if (!m_Ready.Remove(placementId))
+            bool fail = FailNextShow;
+            FailNextShow = false;
+            if (!m_Ready.Remove(placementId) || fail)
             {
                 ATFrames.Later(1, () => m_Listener?.onRewardedVideoAdPlayFail(placementId, "4003", "no ad ready"));
                 return;

@@ -369,6 +369,10 @@ namespace Core.Utilities
 			*/
             public void onRewardedVideoAdPlayFail(string placementId, string code, string message)
             {
+                    // A play failure ends the show as a failure, as a load failure does.
+                    instance.isShowAding = false;
+                    instance._opt = 2;
+                    instance._errorCode = 10000;
                     adIsLoad = false;
             }
 
