@@ -125,6 +125,7 @@ public class MultiSceneDataManager : EZSingleton<MultiSceneDataManager> {
 	}
 
 	public BigInteger GetOfflineMoney(int sceneID, long second) {
+		OfflineInterval = 0;
 		if(second != 0) {
             long ss = Global.GetTimeStamp(true);
             OfflineInterval = ss - second;

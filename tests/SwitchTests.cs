@@ -88,6 +88,23 @@ public class SwitchTests
     }
 
     [Fact]
+    public void AWorldSavedWithoutAnOfflineTimeShowsNoOfflineIncomeAfterTheOtherWorldsWasShown()
+    {
+        Play.StartWorldTwo();
+        Engine.Run(1);
+        GameDataDomain first = Record("InGameData.settings");                  // world 1 left an hour ago
+        first.offLineSecond = Global.GetTimeStamp() - 3600;
+        SaveLoadManager.Save(first, "InGameData.settings", "InGameDataManager/");
+        Assert.True(MultiSceneDataManager.Instance.GetSceneUIData(1).OfflineMoney > 0);
+
+        // World 2's record earns but holds no offline time.
+        GameDataManager.instance.Domain.TotalMoneyPerS = GameDataManager.instance.GetTotalEarnTotalPerS();
+        GameDataManager.instance.Domain.offLineSecond = 0;
+        GameDataManager.instance.SaveData();
+        Assert.Equal(BigInteger.Zero, MultiSceneDataManager.Instance.GetSceneUIData(2).OfflineMoney);
+    }
+
+    [Fact]
     public void ResetDeletesBothRecordsAndTheNextStartIsAFreshGame()
     {
         string data = StartPastGuide();
