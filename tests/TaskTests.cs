@@ -156,4 +156,31 @@ public class TaskTests
         Assert.Equal(0, data.Domain.timeLimited.id);
         Assert.DoesNotContain("MainMenu/TimeLimited/TimeText", Play.Screen());
     }
+
+    sealed class TaskListener : EventListener<TaskEvent>
+    {
+        public bool stopOnEvent;
+        public List<int> taskIds = new List<int>();
+
+        public void OnEvent(TaskEvent e)
+        {
+            taskIds.Add(e.taskId);
+            if (stopOnEvent)
+                this.EventStopListening();
+        }
+    }
+
+    [Fact]
+    public void AListenerThatStopsListeningOnATaskEventLeavesTheNextOneCalled()
+    {
+        var first = new TaskListener { stopOnEvent = true };
+        var second = new TaskListener();
+        first.EventStartListening();
+        second.EventStartListening();
+        TaskEvent.Trigger(1);
+        TaskEvent.Trigger(2);
+        second.EventStopListening();
+        Assert.Equal(new[] { 1 }, first.taskIds);
+        Assert.Equal(new[] { 1, 2 }, second.taskIds);
+    }
 }

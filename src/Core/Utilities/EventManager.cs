@@ -79,10 +79,14 @@ namespace Core.Utilities
                 return;
 
             // Count is read on every pass, so a listener added to this type during dispatch is
-            // called in the same dispatch.
+            // called in the same dispatch. A listener that removes itself (or one before it)
+            // shifts the list down, so the index steps back and the next listener is not skipped.
             for (int i = 0; i < list.Count; i++)
             {
-                (list[i] as EventListener<Event>).OnEvent(newEvent);
+                EventListenerBase listener = list[i];
+                (listener as EventListener<Event>).OnEvent(newEvent);
+                if (i < list.Count && list[i] != listener)
+                    i--;
 
             }
         }
