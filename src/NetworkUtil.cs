@@ -60,6 +60,7 @@ public class NetworkUtil : MonoBehaviour
 			    activeDate += 1;
 		    
 			    PlayerPrefs.SetInt("activeDate", activeDate);
+			    PlayerPrefs.SetInt("activeDate_Time", DateTime.Today.DayOfYear);
 		    }
 	    }
     }

@@ -62,6 +62,24 @@ public class ReportTests : IDisposable
     }
 
     [Fact]
+    public void ActiveDaysCountEachDayOnce()
+    {
+        string data = Play.NewDataFolder();
+        Play.Start(data, url);                                                  // the first day: 1
+        UnityEngine.PlayerPrefs.SetInt("activeDate_Time", DateTime.Today.AddDays(-1).DayOfYear);
+        Play.Start(data, url);                                                  // the next day: 2
+        Play.Start(data, url);                                                  // that day again
+        int sent = Reports("/report/count/data").Length;
+        for (int frame = 0; frame < 300 && Reports("/report/count/data").Length == sent; frame++)
+        {
+            Engine.Step();
+            System.Threading.Thread.Sleep(5);
+        }
+        Assert.Contains("\"activeDate\":2,", Reports("/report/count/data").Last());
+        Assert.Equal(2, UnityEngine.PlayerPrefs.GetInt("activeDate", 0));
+    }
+
+    [Fact]
     public void ClaimedDiamondTaskPostsDiamondReport()
     {
         Play.StartPastGuide(url);
