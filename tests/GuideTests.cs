@@ -127,4 +127,24 @@ public class GuideTests
         Assert.True(InputController.instance.enabled);
         Assert.True(Vector3.Angle(marker.transform.position - rig.transform.position, rig.transform.forward) < 1f);
     }
+
+    // World 2: a pan a message asks for waits its delay, also after an earlier pan there.
+    [Fact]
+    public void PansInWorldTwoWaitTheirDelayEachTime()
+    {
+        Play.StartWorldTwo();
+        CameraRig rig = Object.FindObjectOfType<CameraRig>();
+        foreach (int facility in new[] { 2, 3 })
+        {
+            Engine.Run(3);
+            Vector3 look = rig.lookPosition;
+            Doozy.Engine.Message.Send(new GuideManager.CustomMessage(CameraState.Run, facility, 1));
+            Engine.Run(0.5f);
+            Assert.True(Vector3.Distance(look, rig.lookPosition) < 1f);     // not yet on its way
+            Assert.True(InputController.instance.enabled);
+            for (int frame = 0; frame < 600 && GuideManager.instance.cameraState != CameraState.Stop; frame++)
+                Engine.Step();
+            Assert.True(Vector3.Distance(look, rig.lookPosition) > 5f);
+        }
+    }
 }

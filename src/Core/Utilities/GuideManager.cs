@@ -225,6 +225,7 @@ namespace Core.Utilities
 			}
 			else
 			{
+				_timer = 0f;
 				// In scene 1, the CameraPanTo element at index 6 is shown as the buy indicator.
 				if (GameConfigNew.CurSceneIndex == 1){
 					if (CameraPanTo.Length == 0)
@@ -232,7 +233,6 @@ namespace Core.Utilities
 						return;
 					}
 					
-					_timer = 0f;
 				
 				
 					// Facility data and cost are reloaded only when the target index changes, not
