@@ -26,6 +26,7 @@ public class GameManagerNew: MonoBehaviour
 
     public void SetIconBuildActive(bool active)
     {
-        IconBuild?.SetActive(active);
+        if (IconBuild)
+            IconBuild.SetActive(active);
     }
 }

@@ -468,9 +468,9 @@ namespace PassengerTransportTycoon
             string formatTime = "";
             System.TimeSpan t = new TimeSpan(0, 0, System.Convert.ToInt32(second));
 
-            if (t.Hours > 0)
+            if ((int)t.TotalHours > 0)
             {
-                formatTime = t.Hours + SingletonBase<TextManager>.instance.getString("text_673"); //小时
+                formatTime = (int)t.TotalHours + SingletonBase<TextManager>.instance.getString("text_673"); //小时
             }
 
             if (t.Minutes > 0)
@@ -497,9 +497,9 @@ namespace PassengerTransportTycoon
             string formatTime = "";
             System.TimeSpan t = new TimeSpan(0, 0, System.Convert.ToInt32(second));
 
-            if (t.Hours > 0)
+            if ((int)t.TotalHours > 0)
             {
-                formatTime = string.Format("{0:D2}", t.Hours) + ":";
+                formatTime = string.Format("{0:D2}", (int)t.TotalHours) + ":";
                 formatTime = formatTime + string.Format("{0:D2}", t.Minutes) + ":";
                 formatTime = formatTime + string.Format("{0:D2}", t.Seconds);
             }
@@ -533,9 +533,9 @@ namespace PassengerTransportTycoon
             string formatTime = "";
             System.TimeSpan t = new TimeSpan(0, 0, System.Convert.ToInt32(second));
 
-            if (t.Hours > 0)
+            if ((int)t.TotalHours > 0)
             {
-                formatTime = string.Format("{0:D2}", t.Hours) + ":";
+                formatTime = string.Format("{0:D2}", (int)t.TotalHours) + ":";
                 formatTime = formatTime + string.Format("{0:D2}", t.Minutes) + ":";
                 formatTime = formatTime + string.Format("{0:D2}", t.Seconds);
             }

@@ -377,7 +377,7 @@ namespace Core.Utilities
                     for (int i = 0; i < domain.tasks.Length; i++)
                     {
                        
-                        if (i <= domain.tasks.Length - 1)
+                        if (i <= tasks.Length - 1)
                         {
                             tasks[i].copyData(domain.tasks[i]);
                         }

@@ -1136,7 +1136,7 @@ namespace Core.Utilities
             {
                 total += data.Value;
                 Debug.Log("total:" + total);
-                if (res <= total)
+                if (res < total)
                 {
                     resId = data.Key;
                     break;

@@ -211,7 +211,7 @@ namespace Core.Utilities
 
 		/// <summary>
 		/// Unity passes true when the application is paused; the value is forwarded unchanged, and
-		/// the start_open event is sent only for true.
+		/// the start_open event is sent only for false, when the app comes back.
 		/// </summary>
 		private void OnApplicationPause(bool focus)
 		{
@@ -221,7 +221,7 @@ namespace Core.Utilities
 				isApplicationPause = true;
 			}
 
-			if (focus)
+			if (!focus)
 			{
 				AdManager.SendUmengEvent("start_open");
 			}
