@@ -185,6 +185,12 @@ public class Canvas_ChangeSceneUI2 : MonoBehaviour
                     }
                 }
 
+                // World 2 already bought: no buy button to point at, the guide ends.
+                if (target == null)
+                {
+                    GuideViewK.InstanceK.HideGuidK();
+                    return;
+                }
                 GuideViewK.InstanceK.canMoveFinger = true;
                 GuideViewK.InstanceK.FingerPointObj(target.transform);
                 GuideViewK.InstanceK.ShowGuidK(mess);

@@ -88,6 +88,32 @@ public class SwitchTests
     }
 
     [Fact]
+    public void WorldOnesPanelOpensWhenWorldTwoWasBoughtPastTheWorldGuide()
+    {
+        StartPastGuide();
+        GameDataManager.instance.UnlockFacilityById(Config.LastFacilityID01);
+        GameDataManager.instance.AddMoney(BigInteger.Pow(10, 18), false, false);
+        Engine.Run(4);
+        // Bought with the card's own button, the world guide left untapped; world 2, then back.
+        Assert.StartsWith("clicked", Commands.Click("Canvas_BtnScene/BtnScene/btnNewScene"));
+        Engine.Step();
+        Assert.StartsWith("clicked", Commands.Click("ItemNoBuy(Clone)/Buy"));
+        Engine.Run(8);
+        Play.OpenWorldPanel();
+        Assert.StartsWith("clicked", Commands.Click("ItemBuyed(Clone)/GoTo"));
+        Engine.Run(8);
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+
+        var log = new System.IO.StringWriter();
+        Engine.Log = log;
+        Assert.StartsWith("clicked", Commands.Click("Canvas_BtnScene/BtnScene/btnNewScene"));
+        Assert.DoesNotContain("Exception", log.ToString());
+        string screen = Play.Screen();
+        Assert.Contains("ItemBuyed(Clone)/GoTo", screen);
+        Assert.DoesNotContain("GuideK/Dialog", screen);
+    }
+
+    [Fact]
     public void ResetDeletesBothRecordsAndTheNextStartIsAFreshGame()
     {
         string data = StartPastGuide();
