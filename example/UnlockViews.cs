@@ -14,7 +14,7 @@ public static class UnlockViews
     public static void Build(GameObject master, GraphController graph)
     {
         // The panel the "GoTo Facility/Propaganda/Property" nodes show; ManagementView sits on its own
-        // view, which it hides on each tab change (the graph shows it again first). The tabs are views
+        // view, which its close button hides (a tab change keeps it shown). The tabs are views
         // in the panel; PropagandaView and PropertyView are added to theirs by BoostViews.
         UIView panel = View("ManagementPanel", master, "Transport", "ManagementPanel", true);
         UIView managementView = View("Management", master, "Transport", "Management", true);

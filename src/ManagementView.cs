@@ -45,8 +45,12 @@ public class ManagementView : MonoBehaviour
             return;
         if (message.Source == null)
             return;
+        if (message.EventName != "GoTo Facility" && message.EventName != "GoTo Propaganda" && message.EventName != "GoTo Property")
+            return;
 
         HideTabs();
+        // HideTabs also hides the panel; a tab opens inside it.
+        GetComponent<UIView>().Show(false);
         switch (message.EventName)
         {
             case "GoTo Facility":

@@ -52,6 +52,21 @@ public class UnlockTests
     }
 
     [Fact]
+    public void TheManagementPanelStaysShownWhenATabOpens()
+    {
+        StartPastGuide(new BigInteger(1000000));
+        Doozy.Engine.UI.UIView management = Object.FindObjectOfType<ManagementView>().GetComponent<Doozy.Engine.UI.UIView>();
+
+        Assert.StartsWith("clicked", Commands.Click("BottomGroup/Management"));
+        Engine.Step();
+        Assert.True(management.IsVisible);
+        Assert.StartsWith("clicked", Commands.Click("ManagementPanel/PropagandaTab"));
+        Engine.Step();
+        Assert.True(management.IsVisible);
+        Assert.Contains("Propaganda/Title", Play.Screen());
+    }
+
+    [Fact]
     public void AFacilityCantBeBoughtWhileItsPredecessorIsLockedOrMoneyIsNotAboveItsCost()
     {
         StartPastGuide(Cost(2));
