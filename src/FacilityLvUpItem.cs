@@ -548,7 +548,7 @@ public class FacilityLvUpItem : MonoBehaviour
         Debug.Log(name + " OnClick");
         if (_isLock)
         {
-            if (GameDataManager.instance.GetMoney() > BigInteger.Parse(_newCost))
+            if (GameDataManager.instance.GetMoney() >= BigInteger.Parse(_newCost))
             {
 
                 GameDataManager.instance.AddMoney(-BigInteger.Parse(_newCost));

@@ -190,7 +190,7 @@ public class LvUpBuildItem : MonoBehaviour, EventListener<QueueEvent>
             return;
         }
 
-        if (GameDataManager.instance.GetMoney() > _lvUpCost)
+        if (GameDataManager.instance.GetMoney() >= _lvUpCost)
         {
             GameDataManager.instance.AddMoney(-_lvUpCost, false, true);
             GameDataManager.instance.LvUpBuildingById(_parentId, _idx);

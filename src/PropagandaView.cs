@@ -100,7 +100,7 @@ public class PropagandaView : MonoBehaviour
 
     public void StartPropaganda()
     {
-        if (GameDataManager.instance.GetMoney() > _cost)
+        if (GameDataManager.instance.GetMoney() >= _cost)
         {
 
             GameDataManager.instance.AddMoney(-_cost);
