@@ -53,6 +53,9 @@ public class PropagandaView : MonoBehaviour
         {
             button.gameObject.SetActive(false);
             runnigText.SetActive(true);
+            // The running campaign's full length, as StartPropaganda set it.
+            timeBarPro.SetMax(GameConfigManager.instance.GetPropagandaById(GameDataManager.instance.Domain.propaganda.id).duration
+                + GameConfigManager.instance.GetLegendaryDataById(8).valueBase * GameDataManager.instance.GetLegendaryDomainById(8).lv * 60);
         }
         else
         {
