@@ -121,6 +121,7 @@ public class LvUpFacilityChildView : MonoBehaviour
             FacilityChild n = GameDataManager.instance.GetFacilityNextChildIdById(_id);
             if(n.add != 0)
             {
+                addText.transform.parent.gameObject.SetActive(true);
                 addText.text = "+" + n.add *100 + "%";
             }
             else
@@ -399,6 +400,8 @@ public class LvUpFacilityChildView : MonoBehaviour
         prevChildID = c.id;
         prevViewID = _id;
         _data = GameDataManager.instance.GetFacilityById(_id);
+        // Levels of another facility: no level-up effect on the next update.
+        _isFirstUpdate = true;
         if (_data.isLock)
         {
             showOneItem();
