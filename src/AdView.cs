@@ -59,6 +59,13 @@ public class AdView : MonoBehaviour, RewardAdCallBack
             {
                 watchAdNodes[i].SetActive(false);
             }
+            if (_deDomain.count > 0)
+            {
+                for (int i = 0; i <= (_deDomain.count - 1) % 3; i++)
+                {
+                    watchAdNodes[i].SetActive(true);
+                }
+            }
          
             if (_deDomain.count % 3 == 0)
             {
