@@ -328,21 +328,14 @@ public class GuideView : MonoBehaviour
                     Vector3 fingerPos = Camera.main.WorldToScreenPoint(Finger.transform.position);//手指位置
                     Vector3 targetPos = Camera.main.WorldToScreenPoint(_fingerTarget.transform.position);//目标位置
                     float dis = Vector3.Distance(fingerPos, targetPos);//与目标点的距离
-                    if (dis < 50f)//手指距离小于50，目标已到达
+                    _isFingerArrive = dis < 50f;//手指距离小于50，目标已到达
+                    if (dis < 10f)
                     {
-                        _isFingerArrive = true;
+                        Finger.transform.position = Camera.main.ScreenToWorldPoint(targetPos);
                     }
                     else
                     {
-                        if (dis < 10f)
-                        {
-                            Finger.transform.position = Camera.main.ScreenToWorldPoint(targetPos);
-                        }
-                        else
-                        {
-                            _isFingerArrive = false;
-                            Finger.transform.position = Camera.main.ScreenToWorldPoint(Vector3.Lerp(fingerPos, targetPos, Time.deltaTime * 4f));
-                        }
+                        Finger.transform.position = Camera.main.ScreenToWorldPoint(Vector3.Lerp(fingerPos, targetPos, Time.deltaTime * 4f));
                     }
                 }
                 else
