@@ -42,7 +42,7 @@ public class Popup_Offline : MonoBehaviour, RewardAdCallBack
             
         }
 
-        if (GameDataManager.instance.Domain.currency.diamond > _diamondCost)
+        if (GameDataManager.instance.Domain.currency.diamond >= _diamondCost)
         {
             DiamondButton.EnableButton();
         }
@@ -54,7 +54,7 @@ public class Popup_Offline : MonoBehaviour, RewardAdCallBack
 
     public void costDiamond()
     {
-        if (GameDataManager.instance.Domain.currency.diamond > _diamondCost)
+        if (GameDataManager.instance.Domain.currency.diamond >= _diamondCost)
         {
             GameDataManager.instance.AddDiamond(-_diamondCost);
             NetworkUtil.Instance.PostData(NetworkUtil.TYPE_CONSUMPTION, NetworkUtil.OPT_1);

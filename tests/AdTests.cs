@@ -156,12 +156,12 @@ public class AdTests
         Assert.Equal(Config.Offline_Award_MaxTime, GameDataManager.instance.OfflineInterval);
         BigInteger award = OfflineAward();
 
-        GameDataManager.instance.Domain.currency.diamond = 20;
+        GameDataManager.instance.Domain.currency.diamond = 19;
         Engine.Step();
         BigInteger money = GameDataManager.instance.GetMoney();
         Commands.Click("MasterCanvas/Popup_Offline(Clone)/DiamondButton");
         Assert.Equal(money, GameDataManager.instance.GetMoney());
-        Assert.Equal(20, GameDataManager.instance.Domain.currency.diamond);
+        Assert.Equal(19, GameDataManager.instance.Domain.currency.diamond);
 
         GameDataManager.instance.Domain.currency.diamond = 100;
         Engine.Step();
