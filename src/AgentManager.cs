@@ -306,9 +306,12 @@ public class AgentManager : MonoBehaviour
                     hideNodes.Add(nodeEntities[node.VirtualNodeID]);
                 }
                 Debug.Log("isRemoveNode:" + isNodeRemove.ToString());
-                if (!isNodeRemove && node.gameObject.activeInHierarchy)
+                if (node.gameObject.activeInHierarchy)
                 {
-                    UnityEngine.Object.Destroy(node.gameObject);
+                    if (!isNodeRemove)
+                    {
+                        UnityEngine.Object.Destroy(node.gameObject);
+                    }
                     _hideNodes.RemoveAt(i);
                     i--;
                 }
