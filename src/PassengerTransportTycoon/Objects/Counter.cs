@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace PassengerTransportTycoon.Objects
@@ -37,6 +38,7 @@ namespace PassengerTransportTycoon.Objects
         bool _registerdDelegate = false;
         int _agentCount;
         VirtualTransportAgent _agentAtTransportNode;
+        List<VirtualTransportAgent> _agentsAtTransportNode = new List<VirtualTransportAgent>();
         int _transportCount;
 
         public void Init()
@@ -153,14 +155,21 @@ namespace PassengerTransportTycoon.Objects
         {
             _transportCount++;
             _agentAtTransportNode = (VirtualTransportAgent)agent;
+            _agentsAtTransportNode.Add(_agentAtTransportNode);
         }
 
         void onAgentAtTransportNodeLeft(VirtualAgentBase agent)
         {
             _transportCount--;
+            _agentsAtTransportNode.Remove((VirtualTransportAgent)agent);
             if (_transportCount == 0)
             {
                 _agentAtTransportNode = null;
+            }
+            else if (_agentAtTransportNode == agent)
+            {
+                // a vehicle still standing there takes the passengers
+                _agentAtTransportNode = _agentsAtTransportNode.Count > 0 ? _agentsAtTransportNode[_agentsAtTransportNode.Count - 1] : null;
             }
         }
 
@@ -302,6 +311,20 @@ namespace PassengerTransportTycoon.Objects
                 m_pNode.agentReached -= onAgentReached;
                 m_pNode.agentLeft -= onAgentLeft;
                 _registerdAgentDelegate = false;
+            }
+        }
+
+        private void OnDestroy()
+        {
+            if (_registerdDelegate)
+            {
+                m_tNode.agentReached -= onAgentAtTransportNodeReached;
+                m_tNode.agentLeft -= onAgentAtTransportNodeLeft;
+            }
+
+            if (progress)
+            {
+                Destroy(progress);
             }
         }
 
