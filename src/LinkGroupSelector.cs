@@ -32,6 +32,7 @@ public class LinkGroupSelector : LinkBase
     private TargetGroupBase        targetGroupBase;
     private TargetQueueBase        targetQueue;
     private TargetPointBase        targetPoint;
+    private WaitForSeconds         waitForSeconds = new WaitForSeconds(1);
 
     protected void Awake()
     {
@@ -85,9 +86,17 @@ public class LinkGroupSelector : LinkBase
 
         isReached = true;
 
-        TargetEnum targetEnum = isAverage ? GetNextTargetGroupAverage().TargetType : GetNextTargetGroupNormal().TargetType;
-
-        curAI.TargetGroupList.Insert(curAI.curTargetGroupIndex, targetEnum);
+        TargetGroupBase nextGroup = isAverage ? GetNextTargetGroupAverage() : GetNextTargetGroupNormal();
+        if (nextGroup)
+        {
+            curAI.TargetGroupList.Insert(curAI.curTargetGroupIndex, nextGroup.TargetType);
+        }
+        else
+        {
+            // 无路可去：原地等待，直到有组可去
+            isReached = false;
+            StartCoroutine(WaitingForNextGroup(curAI, true));
+        }
         curAI.canMove = false;
         
         if (FormatRotation)
@@ -106,8 +115,31 @@ public class LinkGroupSelector : LinkBase
     public void RunWithoutBase(EZAILerp ai)
     {
         curAI = ai;
-        TargetEnum targetEnum = isAverage ? GetNextTargetGroupAverage().TargetType : GetNextTargetGroupNormal().TargetType;
-        curAI.TargetGroupList.Insert(curAI.curTargetGroupIndex, targetEnum);
+        TargetGroupBase nextGroup = isAverage ? GetNextTargetGroupAverage() : GetNextTargetGroupNormal();
+        if (nextGroup)
+        {
+            curAI.TargetGroupList.Insert(curAI.curTargetGroupIndex, nextGroup.TargetType);
+        }
+        else
+        {
+            StartCoroutine(WaitingForNextGroup(curAI, false));
+        }
+    }
+
+    private IEnumerator WaitingForNextGroup(EZAILerp ai, bool isRun)
+    {
+        TargetGroupBase nextGroup;
+        do
+        {
+            yield return waitForSeconds;
+            nextGroup = isAverage ? GetNextTargetGroupAverage() : GetNextTargetGroupNormal();
+        } while (!nextGroup);
+
+        ai.TargetGroupList.Insert(ai.curTargetGroupIndex, nextGroup.TargetType);
+        if (isRun)
+        {
+            isReached = true;
+        }
     }
 
     public override void Next(EZAILerp ai)
@@ -192,7 +224,7 @@ public class LinkGroupSelector : LinkBase
                     {
                         minGroup = group;
                     }
-                    else
+                    else if (!group.IsFull)
                     {
                         if (group.TotalAICount == minGroup.TotalAICount)
                         {
