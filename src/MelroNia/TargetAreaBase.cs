@@ -69,9 +69,10 @@ namespace MelroNia
 
                 if (CheckChildName)
                 {
-                    // Registered under the child's TargetType, only when CheckChildName is set.
-                    EZSingletonMono<EZPath>.Instance.TargetGroupMgr.TargetGroupDic.Add(targetGroup.TargetType,
-                        targetGroup);
+                    // Registered under the child's TargetType, only when CheckChildName is set; a
+                    // rebuild registers it again in the same place.
+                    EZSingletonMono<EZPath>.Instance.TargetGroupMgr.TargetGroupDic[targetGroup.TargetType] =
+                        targetGroup;
                 }
             }
         }
