@@ -13,7 +13,7 @@ namespace MelroNia
 
         public override TargetBase GetNextTarget()
         {
-            return GetNextTargetGroup().GetNextTarget();
+            return GetNextTargetGroup()?.GetNextTarget();
         }
 
         public override TargetBase GetNextAngryTarget()
@@ -34,14 +34,14 @@ namespace MelroNia
 
                 // The first eligible group is taken. A current pick that is full, or whose
                 // dependent link is full under MustPassAll, is replaced by the next eligible group
-                // whatever its load.
+                // whatever its load; a full group never replaces a pick that is not.
                 if (!minGroup)
                     minGroup = value;
                 else if (minGroup.IsFull ||
                          minGroup.IsDepenOnConnectFull && minGroup.linkGroupMustPass.MustPassPhase ==
                          DependLinkType.MustPassAll)
                     minGroup = value;
-                else
+                else if (!value.IsFull)
                 {
                     // On equal counts the heavier group wins. Otherwise count divided by weight
                     // decides, so 4 passengers at weight 2 (2.0) beats 3 passengers at weight 1

@@ -13,7 +13,7 @@ namespace MelroNia
 
         public override TargetBase GetNextTarget()
         {
-            return GetNextTargetGroup().GetNextTarget();
+            return GetNextTargetGroup()?.GetNextTarget();
         }
 
         public override TargetBase GetNextAngryTarget()
