@@ -60,6 +60,11 @@ public class LinkTransferEnd : LinkBase
         yield return SpawnWaitForSeconds;
 
         GetNextTargetGroup();
+        while (!minGroup)
+        {
+            yield return SpawnWaitForSeconds;
+            GetNextTargetGroup();
+        }
 
         EZAILerp newAI = aiPool.CreateOneWithTargetGroup(linkTargetGroupEnum, ai.SkinIndex);
 
@@ -115,6 +120,9 @@ public class LinkTransferEnd : LinkBase
             minGroup = selfGroup.AngryTarget;
         }
 
-        linkTargetGroupEnum = minGroup.TargetType;
+        if (minGroup)
+        {
+            linkTargetGroupEnum = minGroup.TargetType;
+        }
     }
 }

@@ -29,7 +29,7 @@ public class LinkTransferStart : LinkBase
         
         GetNextTargetGroup();
 
-        endTarget = minGroup.GetNextTarget();
+        endTarget = minGroup ? minGroup.GetNextTarget() : null;
         if (endTarget)
         {
             curTransferEnd = endTarget.GetComponent<LinkTransferEnd>();
@@ -56,8 +56,12 @@ public class LinkTransferStart : LinkBase
         do
         {
             yield return waitForSeconds;
-            endTarget = minGroup.GetNextTarget();
-        } while (!endTarget);
+            if (!minGroup)
+            {
+                GetNextTargetGroup();
+            }
+            endTarget = minGroup ? minGroup.GetNextTarget() : null;
+        } while (!endTarget || endTarget.GetComponent<LinkTransferEnd>().IsSpawning);
 
         curTransferEnd = endTarget.GetComponent<LinkTransferEnd>();
         curTransferEnd.SpawnAI(ai);
