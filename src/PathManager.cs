@@ -186,12 +186,13 @@ public class PathManager : MonoBehaviour
         float serviceNum = 0;
         foreach (var VARIABLE in cond.Conditions[y].facilityIds)
         {
-            serviceNum+= Global.FacilitySeatPerS(VARIABLE);
+            float seatPerS = Global.FacilitySeatPerS(VARIABLE);
             if (VARIABLE == 1 || VARIABLE == 6)
             {
                 var curChildInfo = GameDataManager.instance.GetFacilityCurrentChildIdById(VARIABLE);
-                serviceNum = serviceNum *(curChildInfo.id / 3 + 1);
+                seatPerS = seatPerS *(curChildInfo.id / 3 + 1);
             }
+            serviceNum+= seatPerS;
         }
         cond.Conditions[y].saturation = cond.Conditions[y].agentCount/(float)(serviceNum);
     }

@@ -290,7 +290,9 @@ public class TargetQueueBase : TargetBase
             ai.MoveToNextTarget(false);
         } while (ai.AIState != AIStateEnum.ToTarget);
 
+        ai.SetUpDawnMoving(true);
         AIQueue.Dequeue();
+        LinkSelector?.QueueNumChanged();
         NotifyAIQueueCallBack();
     }
 

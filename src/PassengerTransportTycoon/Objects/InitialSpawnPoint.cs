@@ -166,7 +166,7 @@ namespace PassengerTransportTycoon.Objects
                             {
                                 if (id == 201)
                                 {
-                                    spawnInterval = 60 / Global.FacilitySeat(15);
+                                    spawnInterval = 60f / Global.FacilitySeat(15);
                                     //加油车达到7辆时暂停下一辆飞机生成
                                     if (GameManager.instance.CarJiaYouCount >= 7)
                                         return;
@@ -247,7 +247,7 @@ namespace PassengerTransportTycoon.Objects
                                 else if (id == 201)
                                 {
                                     GameManager.instance.CarJiaYouCount++;
-                                    spawnInterval = 60 / Global.FacilitySeat(15);
+                                    spawnInterval = 60f / Global.FacilitySeat(15);
                                 }
 
                                 if (TEntity.agent.GetType() == typeof(VirtualTransportAgent))

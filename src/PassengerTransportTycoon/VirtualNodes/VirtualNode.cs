@@ -455,6 +455,7 @@ namespace PassengerTransportTycoon.VirtualNodes
                             if (currentNode.m_TerminalNode == null)
                             {
                                 UnityEngine.Debug.Log("点损坏:" + currentNode.name);
+                                continue;
                             }
                             if (currentNode.m_TerminalNode.agentCount != 0 && currentNode.m_TerminalNode.m_TargetedAgents.Count >= currentNode.m_TerminalNode.agentCount) //链表结束点有人数限制，并且中断点无法再允许得下更多的人
                             {
