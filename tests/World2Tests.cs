@@ -1,6 +1,7 @@
 // World 2's simulation, started through the example's GameScene02: walkers, queues, payments,
 // spawners and the trains' boarding window.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
 using Core.Utilities;
@@ -144,5 +145,125 @@ public class World2Tests
         Assert.True(Play.RunUntil(() => passengers().Length == before + 5, 30));
         Assert.Contains(passengers().Last().TargetGroupList, t => t == TargetEnum.Ticket);
         Assert.True(Play.RunUntil(() => !bus.gameObject.activeSelf, 30));
+    }
+
+    [Fact]
+    public void WalkersWithNowhereToGoWaitAtTheHallUntilAShopOpens()
+    {
+        // The hall leads only to the burger shop, still locked: no group there has a target.
+        TargetGroupBase hall = EZPath.Instance.GetTargetGroup(TargetEnum.Hall);
+        TargetGroupBase shop = EZPath.Instance.GetTargetGroup(TargetEnum.Hamburg);
+        var next = hall.GetComponent<LinkGroupMustPass>().NextTargetGroupList;
+        next.Clear();
+        next.Add(shop);
+        LinkGroupSelector[] points = hall.TargetList.Select(t => (LinkGroupSelector)t.LinkSelector).ToArray();
+        Assert.True(Play.RunUntil(() => points.Any(p => p.curAI != null), 60));
+        EZAILerp waiting = points.First(p => p.curAI != null).curAI;
+        UnityEngine.Vector3 at = waiting.transform.position;
+        EZAILerp replanned = EZPool.Instance.Create("PathFinder/Passenger1").GetComponent<EZAILerp>();
+        replanned.TargetGroupList.Clear();
+        points.Last(p => p.curAI == null).RunWithoutBase(replanned);
+
+        Engine.Run(5);
+        Assert.DoesNotContain(TargetEnum.Hamburg, waiting.TargetGroupList);
+        Assert.Equal(at, waiting.transform.position);
+
+        Unlock(2);
+        Assert.True(Play.RunUntil(() => waiting.CurTarget.Group == shop, 20));
+        Assert.Equal(new[] { TargetEnum.Hamburg }, replanned.TargetGroupList);
+    }
+
+    [Fact]
+    public void AnAreaRegisteringItsRowsIsRebuiltAsTheParkGrows()
+    {
+        TargetAreaMin park = Find<TargetAreaMin>("CarParkMP");
+        park.CheckChildName = true;
+        FacilityDomain carPark = GameDataManager.instance.GetFacilityById(0);
+        for (int level = 2; level <= 3; level++)
+        {
+            carPark.level_1 = level;
+            GameEventMessage.SendEvent("LvUpFacility_0");
+            Engine.Run(1);
+        }
+
+        TargetGroupBase row = park.transform.GetChild(2).GetComponent<TargetGroupBase>();
+        Assert.Same(row, EZPath.Instance.GetTargetGroup(row.TargetType));
+    }
+
+    [Fact]
+    public void AreasWithNoGroupLeftToChooseHandOutNoTarget()
+    {
+        TargetAreaMin park = Find<TargetAreaMin>("CarParkMP");
+        for (int i = 0; i < park.transform.childCount; i++)
+            park.transform.GetChild(i).gameObject.SetActive(false);
+        park.AwakeManual();
+        Assert.Null(park.GetNextTarget());
+
+        TargetAreaMinAverage average = new GameObject("Average").AddComponent<TargetAreaMinAverage>();
+        Assert.Null(average.GetNextTarget());
+    }
+
+    [Fact]
+    public void ATransferEndSpawnsTheWalkersHandedInTogetherOneAfterTheOther()
+    {
+        Engine.Run(1);
+        Find<AIPoolAuto>("CarSpawner").gameObject.SetActive(false);
+        Find<AIPoolAuto>("PassengerSpawner").gameObject.SetActive(false);
+        // A transfer: two points in, one queue out that sends a new walker to the exit 3 s later.
+        TargetGroupBase exit = EZPath.Instance.GetTargetGroup(TargetEnum.PassengerExit1);
+        GameObject built = new GameObject("Transfer");
+        built.SetActive(false);
+        TargetGroup outGroup = TransferGroup(built.transform, "Out", exit);
+        GameObject outPoint = new GameObject("Out0");
+        outPoint.transform.SetParent(outGroup.transform, false);
+        outPoint.AddComponent<TargetQueueBase>();
+        outPoint.AddComponent<AIPoolBase>().SpawnType = AIEnum.Passenger;
+        LinkTransferEnd end = outPoint.AddComponent<LinkTransferEnd>();
+        end.DelayTime = 3;
+        TargetGroup inGroup = TransferGroup(built.transform, "In", outGroup);
+        var starts = new LinkTransferStart[2];
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject inPoint = new GameObject("In" + i);
+            inPoint.transform.SetParent(inGroup.transform, false);
+            inPoint.AddComponent<TargetPointBase>();
+            starts[i] = inPoint.AddComponent<LinkTransferStart>();
+        }
+        built.SetActive(true);
+        Engine.Step();
+
+        // Two walkers reach the points in together; the end is taken by the first.
+        foreach (LinkTransferStart start in starts)
+        {
+            EZAILerp walker = EZPool.Instance.Create("PathFinder/Passenger1").GetComponent<EZAILerp>();
+            walker.gameObject.SetActive(true);
+            start.Run(walker);
+        }
+        var spawned = new Dictionary<EZAILerp, float>();
+        Play.RunUntil(() =>
+        {
+            foreach (EZAILerp ai in UnityEngine.Object.FindObjectsOfType<EZAILerp>())
+            {
+                if (ai.TargetGroupList.SequenceEqual(new[] { TargetEnum.PassengerExit1 }) && !spawned.ContainsKey(ai))
+                    spawned[ai] = Time.time;
+            }
+            return spawned.Count == 2;
+        }, 15);
+
+        Assert.Equal(2, spawned.Count);
+        // The second spawn starts once the first is done (3 s later), not while it runs.
+        Assert.InRange(spawned.Values.Max() - spawned.Values.Min(), end.DelayTime - 0.5f, 15);
+    }
+
+    static TargetGroup TransferGroup(Transform parent, string name, TargetGroupBase next)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        LinkGroupMustPass mustPass = go.AddComponent<LinkGroupMustPass>();
+        mustPass.DependOnNext = false;
+        mustPass.NextTargetGroupList.Add(next);
+        TargetGroup group = go.AddComponent<TargetGroup>();
+        group.TargetName = "None";
+        return group;
     }
 }
