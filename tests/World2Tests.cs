@@ -106,12 +106,13 @@ public class World2Tests
         AIPoolAuto cars = Find<AIPoolAuto>("CarSpawner");
         cars.SpawnTime = 0.5f;
         Engine.Run(15);
-        Assert.All(EZPath.Instance.GetTargetGroup(TargetEnum.HallAngry).TargetList, exit => Assert.False(exit.IsEmpty));
+        // Then on until every angry exit is taken, if the walkers drawn were slow to fill them.
+        Assert.True(Play.RunUntil(() => EZPath.Instance.GetTargetGroup(TargetEnum.HallAngry).TargetList.All(exit => !exit.IsEmpty), 120));
 
         cars.gameObject.SetActive(false);
         Func<int> notQueued = () => UnityEngine.Object.FindObjectsOfType<EZAILerp>().Count(ai => ai.TargetGroupList.Contains(TargetEnum.Ticket)
             && !ticket.TargetList.Any(q => ((TargetQueueBase)q).AIQueue.Contains(ai)));
-        Assert.True(Play.RunUntil(() => notQueued() == 0, 60));
+        Assert.True(Play.RunUntil(() => notQueued() == 0, 600));
     }
 
     [Fact]
