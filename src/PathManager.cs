@@ -184,17 +184,17 @@ public class PathManager : MonoBehaviour
         var cond = m_judgeConditions[x];
         cond.Conditions[y].agentCount += 1;
         float serviceNum = 0;
-        foreach (var VARIABLE in cond.Conditions[y].facilityIds)
+        foreach (var facilityId in cond.Conditions[y].facilityIds)
         {
-            float seatPerS = Global.FacilitySeatPerS(VARIABLE);
-            if (VARIABLE == 1 || VARIABLE == 6)
+            float seatPerS = Global.FacilitySeatPerS(facilityId);
+            if (facilityId == 1 || facilityId == 6)
             {
-                var curChildInfo = GameDataManager.instance.GetFacilityCurrentChildIdById(VARIABLE);
+                var curChildInfo = GameDataManager.instance.GetFacilityCurrentChildIdById(facilityId);
                 seatPerS = seatPerS *(curChildInfo.id / 3 + 1);
             }
             serviceNum+= seatPerS;
         }
-        cond.Conditions[y].saturation = cond.Conditions[y].agentCount/(float)(serviceNum);
+        cond.Conditions[y].saturation = cond.Conditions[y].agentCount/serviceNum;
     }
 
     void JudgeNodeCallBack(int x)
