@@ -131,8 +131,7 @@ public class NetworkUtil : MonoBehaviour
 			{
 				if (www.responseCode == 200)
 				{
-					string str = www.downloadHandler.text;
-					Debug.Log("砖石 发送成功:" + str);
+					Debug.Log("砖石 发送成功:" + www.downloadHandler.text);
 				}
 			}
 		}
@@ -176,8 +175,7 @@ public class NetworkUtil : MonoBehaviour
 			{
 				if (www.responseCode == 200)
 				{
-					string str = www.downloadHandler.text;
-					Debug.Log("Start 发送成功:" + str);
+					Debug.Log("Start 发送成功:" + www.downloadHandler.text);
 					AdManager.SendUmengEvent("start_success");
 					isStarting = false;
 					isStartSuccess = true;
@@ -282,8 +280,7 @@ public class NetworkUtil : MonoBehaviour
 			{
 				if (www.responseCode == 200)
 				{
-					string str = www.downloadHandler.text;
-					Debug.Log("游戏数据 发送成功:" + str);
+					Debug.Log("游戏数据 发送成功:" + www.downloadHandler.text);
 				}
 			} 
 		}
@@ -423,11 +420,11 @@ public class NetworkUtil : MonoBehaviour
 	{
 		public int busCode;
 		public string busMsg;
-		public papam param;
+		public AdConfigParam param;
 	}
 
 	[Serializable]
-	public struct papam
+	public struct AdConfigParam
 	{
 		public string banner;
 		public int check;
