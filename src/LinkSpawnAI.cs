@@ -30,7 +30,7 @@ public class LinkSpawnAI : LinkBase
         foreach (AIPoolBase pool in poolList)
         {
             pool.RestorePool();
-            pool.Create(DosAutoGoAway);
+            pool.Create(DoAutoGoAway);
         }
     }
 
@@ -52,7 +52,7 @@ public class LinkSpawnAI : LinkBase
 
     private List<AIPoolBase> poolList = new List<AIPoolBase>();
 
-    private void DosAutoGoAway()
+    private void DoAutoGoAway()
     {
         if (AutoGoAway)
         {

@@ -64,7 +64,7 @@ public class VIPTuhaoNew : MonoBehaviour
     {
         this.TuHaoPoolAuto.SpawnCount = 1;
     }
-    private void ResetHolicopter()
+    private void ResetHelicopter()
     {
         isFlying = false;
         isDown = false;
@@ -88,7 +88,7 @@ public class VIPTuhaoNew : MonoBehaviour
         copterAnimator = this.Helicopter.GetComponent<Animator>();
         feijiAnimator = this.Helicopter.transform.Find("fj").GetComponent<Animator>();
 
-        ResetHolicopter();
+        ResetHelicopter();
     }
     private void Helicopter_ComeOn()
     {
@@ -124,7 +124,7 @@ public class VIPTuhaoNew : MonoBehaviour
 
     private void Helicopter_Disapear()
     {
-        ResetHolicopter();
+        ResetHelicopter();
     }
 
 

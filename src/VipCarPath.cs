@@ -100,12 +100,12 @@ public class VipCarPath : MonoBehaviour
             {
                 _timer = 0;
                 _isTiming = false;
-                creatNewVipCar();
+                createNewVipCar();
             }
         }
     }
 
-    void creatNewVipCar()
+    void createNewVipCar()
     {
         _curCar = Instantiate(VipCarPrefab, transform);
         _curCar.transform.position = startVirtualNode.position;
@@ -148,8 +148,8 @@ public class VipCarPath : MonoBehaviour
         if (pointer.startedOverUI || !_isCanClick)
             return;
 
-        RaycastHit[] ray = Physics.RaycastAll(Camera.main.ScreenPointToRay(pointer.currentPosition));
-        foreach (var h in ray)
+        RaycastHit[] hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(pointer.currentPosition));
+        foreach (var h in hits)
         {
             if(h.transform.name.StartsWith("Car_vip"))
             {
@@ -178,8 +178,8 @@ public class VipCarPath : MonoBehaviour
 			if (message.Num > 0)
 			{
 				EffectsManager.instance.SpawnBoomAward(BoomAwardType.Money);
-				var n = GameDataManager.instance.AddMoney(message.Num);
-                EffectsManager.instance.SpawnParticleEffect(_curCar.transform, ParticleName.MoneyBlast, false, n.serializeNumber());
+				var addedMoney = GameDataManager.instance.AddMoney(message.Num);
+                EffectsManager.instance.SpawnParticleEffect(_curCar.transform, ParticleName.MoneyBlast, false, addedMoney.serializeNumber());
             }
             _isTiming = true;
 

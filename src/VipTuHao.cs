@@ -99,7 +99,7 @@ public class VipTuHao : MonoBehaviour
             {
                 _timer = 0;
                 _isTiming = false;
-                creatNewVipCar();
+                createNewTuHao();
             }
         }
 
@@ -130,23 +130,23 @@ public class VipTuHao : MonoBehaviour
         }
     }
 
-    void creatNewVipCar()
+    void createNewTuHao()
     {
         GameObject curTuHao = Instantiate(VipTuHaoPrefab, transform);
         curTuHao.transform.position = startVirtualNode.position;
-        PassagerEntity carEntity = AgentManager.Instance.CreatePassager(curTuHao);
+        PassagerEntity tuHaoEntity = AgentManager.Instance.CreatePassager(curTuHao);
 
         var agent = curTuHao.GetComponentInChildren<PassengerTransportTycoon.Agents.Agent>();
-        carEntity.agent.turnSpeed = agent.turnSpeed;
-        carEntity.agent.speed = agent.speed;
-        carEntity.agent.currentNode = startVirtualNode;
-        carEntity.agent.enablePitch = agent.enablePitch;
-        carEntity.agent.nodeWeightScale = agent.nodeWeightScale;
-        carEntity.agent.isAnimatorControlMove = agent.isAnimatorControlMove;
+        tuHaoEntity.agent.turnSpeed = agent.turnSpeed;
+        tuHaoEntity.agent.speed = agent.speed;
+        tuHaoEntity.agent.currentNode = startVirtualNode;
+        tuHaoEntity.agent.enablePitch = agent.enablePitch;
+        tuHaoEntity.agent.nodeWeightScale = agent.nodeWeightScale;
+        tuHaoEntity.agent.isAnimatorControlMove = agent.isAnimatorControlMove;
         agent.enabled = false;
 
         stopVirtualNode.virtualNodeSelectorBase.enabled = false;
-        carEntity.agent.Initialize();
+        tuHaoEntity.agent.Initialize();
 
         Plane.SetActive(true);
         Plane.GetComponent<Animator>().SetBool("ComeOn", true);
@@ -175,8 +175,8 @@ public class VipTuHao : MonoBehaviour
             if (message.Num > 0)
             {
                 EffectsManager.instance.SpawnBoomAward(BoomAwardType.Money);
-                var n = GameDataManager.instance.AddMoney(message.Num);
-                EffectsManager.instance.SpawnParticleEffect(Plane.transform, ParticleName.MoneyBlast, false, n.serializeNumber());
+                var addedMoney = GameDataManager.instance.AddMoney(message.Num);
+                EffectsManager.instance.SpawnParticleEffect(Plane.transform, ParticleName.MoneyBlast, false, addedMoney.serializeNumber());
             }
             _isTiming = true;
 
