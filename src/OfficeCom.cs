@@ -25,8 +25,8 @@ public class OfficeCom : BaseCom {
         if (pointer.startedOverUI || Global.isGuideRuning(true))
             return;
 
-        RaycastHit[] ray = Physics.RaycastAll(Camera.main.ScreenPointToRay(pointer.currentPosition));
-        foreach (var h in ray)
+        RaycastHit[] hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(pointer.currentPosition));
+        foreach (var h in hits)
         {
             if (h.collider.gameObject.GetComponent<BaseCom>())
             {

@@ -12,7 +12,7 @@ public class VendingMachine : MonoBehaviour, InterstitialIDCallback
 
     public int Vending_Id;
 
-    private int adPossbility = 30;
+    private int adPossibility = 30;
 
     private float _timer;
 
@@ -60,8 +60,8 @@ public class VendingMachine : MonoBehaviour, InterstitialIDCallback
         if (pointer.startedOverUI || _timer < Config.Vending_Interval)
             return;
 
-        RaycastHit[] ray = Physics.RaycastAll(Camera.main.ScreenPointToRay(pointer.currentPosition));
-        foreach (var h in ray)
+        RaycastHit[] hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(pointer.currentPosition));
+        foreach (var h in hits)
         {
             if (h.collider.gameObject.GetComponent<VendingMachine>())
             {
@@ -78,7 +78,7 @@ public class VendingMachine : MonoBehaviour, InterstitialIDCallback
     void GetAward()
     {
         _timer = 0;
-        BigInteger offlinerMoney = Global.GetOfflineMoney(UnityEngine.Random.Range(14, 22));
+        BigInteger awardMoney = Global.GetOfflineMoney(UnityEngine.Random.Range(14, 22));
         //任务数据
         GameDataManager.instance.UpdateTaskValue(2,0,2,1);
         //新手任务任务
@@ -86,18 +86,18 @@ public class VendingMachine : MonoBehaviour, InterstitialIDCallback
         //限时任务
         GameDataManager.instance.UpdateTimeLimitedTaskValue(4, 1);
 
-        offlinerMoney = Global.GetLegendaryEarnTotal(offlinerMoney, 101);
+        awardMoney = Global.GetLegendaryEarnTotal(awardMoney, 101);
 
-        var n = GameDataManager.instance.AddMoney(offlinerMoney);
-        EffectsManager.instance.SpawnParticleEffect(GetEffect.transform, ParticleName.MoneyBlast, false, n.serializeNumber());
+        var addedMoney = GameDataManager.instance.AddMoney(awardMoney);
+        EffectsManager.instance.SpawnParticleEffect(GetEffect.transform, ParticleName.MoneyBlast, false, addedMoney.serializeNumber());
     }
 
     void InterstitialAd()
     {
-        adPossbility = Config.AdPossibility;
+        adPossibility = Config.AdPossibility;
         var random = UnityEngine.Random.Range(1, 101);
-        Debug.Log("random = "+ random + "config = " + adPossbility);
-        if (random <= adPossbility)
+        Debug.Log("random = "+ random + "config = " + adPossibility);
+        if (random <= adPossibility)
         {
             AdManager.instance.showInterstitialAd(this);
         }
