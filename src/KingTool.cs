@@ -9,8 +9,8 @@ public class KingTool {
         if (sceneCam != null)
         {
             float theDistance;
-            Vector3 theVector3 = sceneCam.WorldToScreenPoint(mousePos);
-            Ray theRay = sceneCam.ScreenPointToRay(theVector3);
+            Vector3 screenPoint = sceneCam.WorldToScreenPoint(mousePos);
+            Ray theRay = sceneCam.ScreenPointToRay(screenPoint);
             if (floorplane.Raycast(theRay, out theDistance))
             {
                 return (theRay.GetPoint(theDistance));

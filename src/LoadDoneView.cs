@@ -40,8 +40,8 @@ public class LoadDoneView : MonoBehaviour
     protected void setOption()
     {
         // 根据屏幕对角线尺寸判断是否为平板
-        double aspectRadio = Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height) / Screen.dpi;
-        if (aspectRadio >= 7f)
+        double screenInches = Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height) / Screen.dpi;
+        if (screenInches >= 7f)
         {
             Debug.Log("安卓平板");
             Screen.orientation = ScreenOrientation.LandscapeLeft;

@@ -33,7 +33,7 @@ public class LoadView : MonoBehaviour
     /// <summary>
     /// 需要达到的百分比数
     /// </summary>
-    int num;
+    int targetNumber;
 
     void Start()
     {
@@ -58,8 +58,8 @@ public class LoadView : MonoBehaviour
     private void setOption()
     {
         // 根据屏幕对角线尺寸判断是否为平板
-        double aspectRadio = Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height) / Screen.dpi;
-        if (aspectRadio >= 7f)
+        double screenInches = Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height) / Screen.dpi;
+        if (screenInches >= 7f)
         {
             Debug.Log("安卓平板");
             Screen.orientation = ScreenOrientation.LandscapeLeft;
@@ -117,8 +117,8 @@ public class LoadView : MonoBehaviour
         while (asyncLoad.progress < 0.9f)
         {
             //进度条百分比，需要达到这个百分比数
-            num = (int)((asyncLoad.progress * 100));
-            while (number < num)
+            targetNumber = (int)((asyncLoad.progress * 100));
+            while (number < targetNumber)
             {
                 //百分比+1
                 number++;
@@ -129,8 +129,8 @@ public class LoadView : MonoBehaviour
             yield return null;
         }
         //进度条百分比为90
-        num = 90;
-        while (number < num)
+        targetNumber = 90;
+        while (number < targetNumber)
         {
             //百分比+1
             number++;

@@ -127,8 +127,8 @@ public class MultiSceneDataManager : EZSingleton<MultiSceneDataManager> {
 	public BigInteger GetOfflineMoney(int sceneID, long second) {
 		OfflineInterval = 0;
 		if(second != 0) {
-            long ss = Global.GetTimeStamp(true);
-            OfflineInterval = ss - second;
+            long now = Global.GetTimeStamp(true);
+            OfflineInterval = now - second;
             if (OfflineInterval >= Config.Offline_Award_MaxTime) {
                 OfflineInterval = Config.Offline_Award_MaxTime;
             }
