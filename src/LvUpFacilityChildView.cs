@@ -192,19 +192,19 @@ public class LvUpFacilityChildView : MonoBehaviour
                 prevChildID = c.id;
             }
 
-            Text t1 = valueGo1.transform.Find("num").GetComponent<Text>();
-            Text t2 = valueGo2.transform.Find("num").GetComponent<Text>();
-            Text t3 = valueGo3.transform.Find("num").GetComponent<Text>();
-            Text t4 = valueGo4.transform.Find("num").GetComponent<Text>();
+            Text priceText = valueGo1.transform.Find("num").GetComponent<Text>();
+            Text seatText = valueGo2.transform.Find("num").GetComponent<Text>();
+            Text queueText = valueGo3.transform.Find("num").GetComponent<Text>();
+            Text intervalText = valueGo4.transform.Find("num").GetComponent<Text>();
 
-            t1.text = Global.serializeNumber(Global.FacilityPrice(_id));
-            t2.text = Global.FacilitySeat(_id).ToString();
-            t3.text = Global.FacilityQueueNum(_id).ToString();
-            t4.text = Global.FacilityInterval(_id) + "S";
+            priceText.text = Global.serializeNumber(Global.FacilityPrice(_id));
+            seatText.text = Global.FacilitySeat(_id).ToString();
+            queueText.text = Global.FacilityQueueNum(_id).ToString();
+            intervalText.text = Global.FacilityInterval(_id) + "S";
 
             if (_id == 15)
             {
-                t2.text += SingletonBase<TextManager>.instance.getString("text_665");
+                seatText.text += SingletonBase<TextManager>.instance.getString("text_665");
             }
 
             _unUpdateLv1 = _data.level_1;
@@ -232,25 +232,25 @@ public class LvUpFacilityChildView : MonoBehaviour
 
     private int ResetId(int id)
     {
-        int planeId = id;
+        int firstId = id;
         if (planeIds.Contains(id))
         {
-            planeId = planeIds[0];
+            firstId = planeIds[0];
         }
         else if (busIds.Contains(id))
         {
-            planeId = busIds[0];
+            firstId = busIds[0];
         }
         else if (trainIds.Contains(id))
         {
-            planeId = trainIds[0];
+            firstId = trainIds[0];
         }
         else if(shipIds.Contains(id))
         {
-            planeId = shipIds[0];
+            firstId = shipIds[0];
         }
 
-        return planeId;
+        return firstId;
     }
 
     public void OnShow(float delayTime = 0, int id = -1)
@@ -342,42 +342,42 @@ public class LvUpFacilityChildView : MonoBehaviour
         lvPro.SetMax(c.maxLv);
         lvPro.SetValue(_data.level_1);
 
-        Text t1 = valueGo1.transform.Find("title").GetComponent<Text>();
-        Text t2 = valueGo1.transform.Find("num").GetComponent<Text>();
-        Text t3 = valueGo2.transform.Find("title").GetComponent<Text>();
-        Text t4 = valueGo2.transform.Find("num").GetComponent<Text>();
-        Text t5 = valueGo3.transform.Find("title").GetComponent<Text>();
-        Text t6 = valueGo3.transform.Find("num").GetComponent<Text>();
-        Text t7 = valueGo4.transform.Find("title").GetComponent<Text>();
-        Text t8 = valueGo4.transform.Find("num").GetComponent<Text>();
+        Text priceTitle = valueGo1.transform.Find("title").GetComponent<Text>();
+        Text priceText = valueGo1.transform.Find("num").GetComponent<Text>();
+        Text seatTitle = valueGo2.transform.Find("title").GetComponent<Text>();
+        Text seatText = valueGo2.transform.Find("num").GetComponent<Text>();
+        Text queueTitle = valueGo3.transform.Find("title").GetComponent<Text>();
+        Text queueText = valueGo3.transform.Find("num").GetComponent<Text>();
+        Text intervalTitle = valueGo4.transform.Find("title").GetComponent<Text>();
+        Text intervalText = valueGo4.transform.Find("num").GetComponent<Text>();
 
         if (Global.isStation(id))
         {
-            t1.text = SingletonBase<TextManager>.instance.getString("text_667");
-            t7.text = SingletonBase<TextManager>.instance.getString("text_684");
+            priceTitle.text = SingletonBase<TextManager>.instance.getString("text_667");
+            intervalTitle.text = SingletonBase<TextManager>.instance.getString("text_684");
             valueGo2.SetActive(true);
         }
         else if (id == 15)
         {
-            t1.text = SingletonBase<TextManager>.instance.getString("text_700");
-            t3.text = SingletonBase<TextManager>.instance.getString("text_679");
-            t7.text = SingletonBase<TextManager>.instance.getString("text_701");
+            priceTitle.text = SingletonBase<TextManager>.instance.getString("text_700");
+            seatTitle.text = SingletonBase<TextManager>.instance.getString("text_679");
+            intervalTitle.text = SingletonBase<TextManager>.instance.getString("text_701");
             valueGo3.SetActive(false);
 
         }
         else
         {
-            t1.text = SingletonBase<TextManager>.instance.getString("text_700");
-            t7.text = SingletonBase<TextManager>.instance.getString("text_701");
+            priceTitle.text = SingletonBase<TextManager>.instance.getString("text_700");
+            intervalTitle.text = SingletonBase<TextManager>.instance.getString("text_701");
             valueGo2.SetActive(false);
         }
-        t2.text = Global.serializeNumber(Global.FacilityPrice(_id));
-        t4.text = Global.FacilitySeat(_id).ToString();
-        t6.text = Global.FacilityQueueNum(_id).ToString();
-        t8.text = Global.FacilityInterval(_id) + "S";
+        priceText.text = Global.serializeNumber(Global.FacilityPrice(_id));
+        seatText.text = Global.FacilitySeat(_id).ToString();
+        queueText.text = Global.FacilityQueueNum(_id).ToString();
+        intervalText.text = Global.FacilityInterval(_id) + "S";
         if(id == 15)
         {
-            t4.text += SingletonBase<TextManager>.instance.getString("text_665");
+            seatText.text += SingletonBase<TextManager>.instance.getString("text_665");
         }
 
 
@@ -459,12 +459,12 @@ public class LvUpFacilityChildView : MonoBehaviour
 
     private bool _GetUpLevelIsLock( List<int> ids)
     {
-        int tIndex = ids.IndexOf(_id);
-        if (tIndex != 0 && tIndex != 1)
+        int index = ids.IndexOf(_id);
+        if (index != 0 && index != 1)
         {
-            int tId = ids[(tIndex - 1)];
-            FacilityDomain tD = GameDataManager.instance.GetFacilityById(tId);
-            if (tD.isLock == true)
+            int prevId = ids[(index - 1)];
+            FacilityDomain prevFacility = GameDataManager.instance.GetFacilityById(prevId);
+            if (prevFacility.isLock == true)
             {
                 return true;
             }
