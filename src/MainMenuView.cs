@@ -521,22 +521,22 @@ public class MainMenuView : MonoBehaviour
         Popup_Vip pop = Doozy.Engine.UI.UIPopupManager.ShowPopup("Popup_Vip", true).GetComponent<Popup_Vip>();
         if (_curVipType == VipType.Bus)
         {
-            float n = Global.PersonPerMinute();
-            if (n < 10)
+            float personCount = Global.PersonPerMinute();
+            if (personCount < 10)
             {
-                n *= 3;
+                personCount *= 3;
             }
-            else if (n < 30)
+            else if (personCount < 30)
             {
-                n *= 2;
-                n = Mathf.Clamp(n, 30f, 60f);
+                personCount *= 2;
+                personCount = Mathf.Clamp(personCount, 30f, 60f);
             }
             else
             {
-                n *= 1;
-                n = Mathf.Clamp(n, 60f, 100f);
+                personCount *= 1;
+                personCount = Mathf.Clamp(personCount, 60f, 100f);
             }
-            pop.Init(_curVipType, (int)n);
+            pop.Init(_curVipType, (int)personCount);
         }
         else
         {
@@ -613,11 +613,11 @@ public class MainMenuView : MonoBehaviour
 
     public void resetLegend()
     {
-        LegendDomain[] tmpLegend = SingletonBase<GameDataManager>.instance.Domain.legends;
-        for (int i = 0; i < tmpLegend.Length; i++)
+        LegendDomain[] legends = SingletonBase<GameDataManager>.instance.Domain.legends;
+        for (int i = 0; i < legends.Length; i++)
         {
-            tmpLegend[i].isGet = false;
-            tmpLegend[i].watchVideoCount = 0;
+            legends[i].isGet = false;
+            legends[i].watchVideoCount = 0;
         }
     }
 }

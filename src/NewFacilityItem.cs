@@ -65,8 +65,8 @@ public class NewFacilityItem : MonoBehaviour
             if (SingletonBase<GameConfigManager>.instance.Config.FacilityConfig[i].id == _id)
             {
                 //如果遇到bus部分 该id的config上一级id lock了
-                var prevId = GetPrevConfig(i);
-                if (SingletonBase<GameDataManager>.instance.IsLockFacilityById(prevId.id))
+                var prevConfig = GetPrevConfig(i);
+                if (SingletonBase<GameDataManager>.instance.IsLockFacilityById(prevConfig.id))
                 {
                     //如果当前部分已经unlock
                     if (!SingletonBase<GameDataManager>.instance.IsLockFacilityById(_id))
@@ -126,8 +126,8 @@ public class NewFacilityItem : MonoBehaviour
             if (SingletonBase<GameConfigManager>.instance.Config.FacilityConfig[i].id == _id)
             {
                 //如果遇到bus部分 该id的config上一级id lock了
-                var prevId = GetPrevConfig(i);
-                if (SingletonBase<GameDataManager>.instance.IsLockFacilityById(prevId.id))
+                var prevConfig = GetPrevConfig(i);
+                if (SingletonBase<GameDataManager>.instance.IsLockFacilityById(prevConfig.id))
                 {
                     //如果当前部分已经unlock
                     if (!SingletonBase<GameDataManager>.instance.IsLockFacilityById(_id))
@@ -216,32 +216,28 @@ public class NewFacilityItem : MonoBehaviour
 
                 if (isBus(_id))
                 {
-                    var busIds = GetBusIDs();
-                    foreach (var id in busIds)
+                    foreach (var id in GetBusIDs())
                     {
                         GameEventMessage.SendEvent("LvUpFacility_" + id);
                     }
                 }
                 else if (isTrain(_id))
                 {
-                    var trainIds = GetTrainIDs();
-                    foreach (var id in trainIds)
+                    foreach (var id in GetTrainIDs())
                     {
                         GameEventMessage.SendEvent("LvUpFacility_" + id);
                     }
                 }
                 else if (isShip(_id))
                 {
-                    var shipIds = GetShipIDs();
-                    foreach (var id in shipIds)
+                    foreach (var id in GetShipIDs())
                     {
                         GameEventMessage.SendEvent("LvUpFacility_" + id);
                     }
                 }
                 else if (isPlane(_id))
                 {
-                    var planeIds = GetPlaneIDs();
-                    foreach (var id in planeIds)
+                    foreach (var id in GetPlaneIDs())
                     {
                         GameEventMessage.SendEvent("LvUpFacility_" + id);
                     }

@@ -107,13 +107,13 @@ public class PropagandaView : MonoBehaviour
         {
 
             GameDataManager.instance.AddMoney(-_cost);
-            int valueBase = GameConfigManager.instance.GetPropagandaById(_config[_index].id).duration;
+            int duration = GameConfigManager.instance.GetPropagandaById(_config[_index].id).duration;
             LegendaryData data = GameConfigManager.instance.GetLegendaryDataById(8);
             LegendaryDomain domain = GameDataManager.instance.GetLegendaryDomainById(8);
-            valueBase += data.valueBase * domain.lv * 60;
-            timeBarPro.SetMax(valueBase);
-            timeBarPro.SetValue(valueBase);
-            GameDataManager.instance.StartPropaganda(_config[_index].id, valueBase);
+            duration += data.valueBase * domain.lv * 60;
+            timeBarPro.SetMax(duration);
+            timeBarPro.SetValue(duration);
+            GameDataManager.instance.StartPropaganda(_config[_index].id, duration);
             button.gameObject.SetActive(false);
             runnigText.SetActive(true);
         }

@@ -54,13 +54,13 @@ public class PropertyView : MonoBehaviour
         passengerText.text = Global.PersonPerMinute() + TextManager.instance.getString("text_665");
         capacityText.text = (GameDataManager.instance.GetFacilitySeatTotalPerS() * 60f) + TextManager.instance.getString("text_665");
 
-        int num = 0;
+        int queueCount = 0;
         //设施队列
         foreach (KeyValuePair<int, List<int>> item in GameManager.instance.facilityQueueDic)
         {
             foreach (int value in item.Value)
             {
-                num += value;
+                queueCount += value;
             }
         }
         //建造队列
@@ -68,10 +68,10 @@ public class PropertyView : MonoBehaviour
         {
             foreach (int value in item.Value)
             {
-                num += value;
+                queueCount += value;
             }
         }
-        queueText.text = num.ToString();
+        queueText.text = queueCount.ToString();
 
         for (int i = 1; i < GameDataManager.instance.Domain.facilities.Length; i++)
         {
@@ -97,13 +97,13 @@ public class PropertyView : MonoBehaviour
     {
         //资产窗口打开的时候，更新队列总数
         if (GetComponent<Doozy.Engine.UI.UIView>().IsHidden) return;
-        int num = 0;
+        int queueCount = 0;
         //设施队列
         foreach (KeyValuePair<int, List<int>> item in GameManager.instance.facilityQueueDic)
         {
             foreach (int value in item.Value)
             {
-                num += value;
+                queueCount += value;
             }
         }
         //建造队列
@@ -111,9 +111,9 @@ public class PropertyView : MonoBehaviour
         {
             foreach (int value in item.Value)
             {
-                num += value;
+                queueCount += value;
             }
         }
-        queueText.text = num.ToString();
+        queueText.text = queueCount.ToString();
     }
 }

@@ -67,8 +67,8 @@ public class SkinManager : MonoBehaviour {
             curChild = GameDataManager.instance.GetFacilityCurrentChildIdById(ConfigID);
             curSkinIndex = curChild.id / SkinInterval;
 
-            foreach (var tmp in IndexSkinDic.Values)
-                tmp.SetActive(false);
+            foreach (var skin in IndexSkinDic.Values)
+                skin.SetActive(false);
 
             if (Global.isPlane(ConfigID))
             {

@@ -11,7 +11,7 @@ public class TargetGroupWeightAdjust : MonoBehaviour
 
     private TargetGroupBase targetGroupBase;
     private float originWeight;
-    private float addWeight;
+    private float totalWeight;
     private int connectCount;
 
     private void Start()
@@ -25,16 +25,16 @@ public class TargetGroupWeightAdjust : MonoBehaviour
     {
         if (Time.frameCount % 100 == 0)
         {
-            addWeight = originWeight;
+            totalWeight = originWeight;
             for (int i = 0; i < connectCount; i++)
             {
                 if (ConnectObjects[i].activeInHierarchy)
                 {
-                    addWeight += ConnectWeights[i];
+                    totalWeight += ConnectWeights[i];
                 }
             }
 
-            targetGroupBase.Weight = addWeight;
+            targetGroupBase.Weight = totalWeight;
         }
     }
 }
