@@ -19,15 +19,15 @@ public class TicketMachine : MonoBehaviour {
 
         for (int i = 0; i < Config.Building_Skin_Total; i++)
         {
-            Transform _model = transform.Find("models").Find(i.ToString());
-            if (_model != null && !_modelDic.ContainsKey(i))
+            Transform model = transform.Find("models").Find(i.ToString());
+            if (model != null && !_modelDic.ContainsKey(i))
             {
-                _modelDic.Add(i, _model);
-                _model.gameObject.SetActive(false);
+                _modelDic.Add(i, model);
+                model.gameObject.SetActive(false);
             }
             else if(_modelDic.ContainsKey(i))
             {
-                _modelDic[i] = _model;
+                _modelDic[i] = model;
             }
         }
         if (_modelIdx >= Config.Building_Skin_Total)
@@ -43,11 +43,11 @@ public class TicketMachine : MonoBehaviour {
         if (Time.frameCount%30 == 0)
         {
 
-            if (_modelIdx != GameDataManager.instance.GetBuildingLvById(ParentId, Index) / 10 && _modelIdx < Config.Building_Skin_Total - 1)
+            if (_modelIdx != GameDataManager.instance.GetBuildingLvById(ParentId, Index) / Config.Building_Skin_Total && _modelIdx < Config.Building_Skin_Total - 1)
             {
                 _modelDic[_modelIdx].gameObject.SetActive(false);
 
-                _modelIdx = GameDataManager.instance.GetBuildingLvById(ParentId, Index) / 10;
+                _modelIdx = GameDataManager.instance.GetBuildingLvById(ParentId, Index) / Config.Building_Skin_Total;
                 if (_modelIdx > Config.Building_Skin_Total - 1)
                 {
                     _modelIdx = Config.Building_Skin_Total - 1;
