@@ -53,8 +53,7 @@ public class SceneItemNoBuyUI : MonoBehaviour
     {
         var need = BigInteger.Parse(SingletonBase<GameConfigManager>.instance.Config.FacilityConfig[Config.LastFacilityID01].newCost);
         need *= 2;
-        var needCost = Global.serializeNumber(need);
-        this.costVal.text = needCost;
+        this.costVal.text = Global.serializeNumber(need);
         if (SingletonBase<GameDataManager>.instance.GetMoney() >= need 
             && MultiSceneDataManager.Instance.IsScene01UnlockAllFacilities())
         {

@@ -16,13 +16,13 @@ public class SceneItemSelUI : MonoBehaviour
 
 	public Image pic;
 
-	public void UpdateUI(SceneChangeData data3)
+	public void UpdateUI(SceneChangeData data)
 	{
-		title.text = data3.title;
-		des.text = data3.des;
-		shouyiT.text = data3.shouyiT;
-		shouyiVal.text = data3.shouyiVal;
-		youAreHere.text = data3.youAreHereBtn;
-		pic.sprite = data3.pic;
+		title.text = data.title;
+		des.text = data.des;
+		shouyiT.text = data.shouyiT;
+		shouyiVal.text = data.shouyiVal;
+		youAreHere.text = data.youAreHereBtn;
+		pic.sprite = data.pic;
 	}
 }

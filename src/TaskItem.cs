@@ -38,12 +38,12 @@ public class TaskItem : MonoBehaviour
     {
         _id = id;
         var data = SingletonBase<GameConfigManager>.instance.GetTaskById(id);
-        var taskData = SingletonBase<GameDataManager>.instance.GetTaskId(id);
+        var taskDomain = SingletonBase<GameDataManager>.instance.GetTaskId(id);
         nameText.text = data.name;
         desText.text = data.des;
         awardText.text = serializeNumber(data.awardNum);
         valuePro.SetMax(data.taskValue);
-        valuePro.SetValue(taskData.value);
+        valuePro.SetValue(taskDomain.value);
 
         // awardType 0 shows the first icon (paid as coins in OnClick) and 1 the second (paid as
         // diamonds); any other type leaves both icons as the prefab set them.
@@ -60,8 +60,8 @@ public class TaskItem : MonoBehaviour
 
         // Shown progress is clamped to the goal, so a value of 12 against a goal of 10 reads
         // 10/10; the button enables once the value reaches the goal.
-        valueText.text = Mathf.Clamp(taskData.value, 0, data.taskValue) + "/" + data.taskValue;
-        if (taskData.value >= data.taskValue)
+        valueText.text = Mathf.Clamp(taskDomain.value, 0, data.taskValue) + "/" + data.taskValue;
+        if (taskDomain.value >= data.taskValue)
         {
             button.EnableButton();
         }
@@ -74,10 +74,10 @@ public class TaskItem : MonoBehaviour
     private void updateUI()
     {
         var data = SingletonBase<GameConfigManager>.instance.GetTaskById(_id);
-        var taskData = SingletonBase<GameDataManager>.instance.GetTaskId(_id);
-        valuePro.SetValue(taskData.value);
-        valueText.text = Mathf.Clamp(taskData.value, 0, data.taskValue) + "/" + data.taskValue;
-        if (taskData.value >= data.taskValue)
+        var taskDomain = SingletonBase<GameDataManager>.instance.GetTaskId(_id);
+        valuePro.SetValue(taskDomain.value);
+        valueText.text = Mathf.Clamp(taskDomain.value, 0, data.taskValue) + "/" + data.taskValue;
+        if (taskDomain.value >= data.taskValue)
         {
             button.EnableButton();
         }

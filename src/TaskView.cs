@@ -59,15 +59,15 @@ public class TaskView : MonoBehaviour, EventListener<TaskEvent>
     public void CreateNewTask()
     {
         var totalCount = SingletonBase<GameConfigManager>.instance.Config.TaskConfig.Length;
-        var domainids = SingletonBase<GameDataManager>.instance.Domain.completedTaskIds;
+        var completedIds = SingletonBase<GameDataManager>.instance.Domain.completedTaskIds;
 
-        completeText.text = domainids.Count + "/" + totalCount;
+        completeText.text = completedIds.Count + "/" + totalCount;
 
         // Early exit when fewer tasks remain than Task_Max_Show_Count and all of them are already
         // shown: with 20 tasks, 18 completed and 2 rows, nothing is added.
-        if (totalCount - domainids.Count < PassengerTransportTycoon.Config.Task_Max_Show_Count)
+        if (totalCount - completedIds.Count < PassengerTransportTycoon.Config.Task_Max_Show_Count)
         {
-            if (_itemDic.Count >= totalCount - domainids.Count)
+            if (_itemDic.Count >= totalCount - completedIds.Count)
             {
                 return;
             }
@@ -77,13 +77,13 @@ public class TaskView : MonoBehaviour, EventListener<TaskEvent>
         // itself does not stop at Task_Max_Show_Count.
         for (int i = 0; i < SingletonBase<GameDataManager>.instance.Domain.tasks.Length; i++)
         {
-            var taskId = SingletonBase<GameDataManager>.instance.Domain.tasks[i];
-            if (!domainids.Contains(taskId.id) && !_itemDic.ContainsKey(taskId.id))
+            var task = SingletonBase<GameDataManager>.instance.Domain.tasks[i];
+            if (!completedIds.Contains(task.id) && !_itemDic.ContainsKey(task.id))
             {
                 var g = Instantiate(itemPrefab, itemContent.transform);
                 var item = g.GetComponent<TaskItem>();
-                item.Init(taskId.id);
-                _itemDic.Add(taskId.id, item);
+                item.Init(task.id);
+                _itemDic.Add(task.id, item);
             }
         }
     }

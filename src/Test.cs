@@ -21,8 +21,8 @@ public class Test : MonoBehaviour
     }
     protected virtual void OnTapped(PointerActionInfo pointer)
     {
-        var viewPos = cachedCamera.ScreenPointToRay(pointer.currentPosition);
-        var hits = Physics.RaycastAll(viewPos);
+        var ray = cachedCamera.ScreenPointToRay(pointer.currentPosition);
+        var hits = Physics.RaycastAll(ray);
         foreach (var hit in hits)
         {
             Debug.Log(hit.collider.gameObject.name);
