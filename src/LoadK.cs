@@ -67,7 +67,7 @@ public class LoadK : MonoBehaviour
 		progressValue = 0f;
 		progressor.value = progressValue / 100f;
 		oldLoad = GameObject.Find("CanvasLoad");
-		if ((bool)oldLoad)
+		if (oldLoad)
 		{
 			oldLoad.SetActive(false);
 		}

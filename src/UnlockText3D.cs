@@ -55,16 +55,15 @@ public class UnlockText3D : MonoBehaviour
 			Name.enabled = true;
 			EnableText.enabled = false;
 			UnEnableText.enabled = true;
-			TextMeshPro unEnableText = UnEnableText;
 			string prefix = SingletonBase<TextManager>.instance.getString("text_200001");
 			FacilityData? readyUnlockFacilityConfig = SingletonBase<GameDataManager>.instance.GetReadyUnlockFacilityConfig();
-			unEnableText.text = prefix + (readyUnlockFacilityConfig.HasValue ? readyUnlockFacilityConfig.GetValueOrDefault().name : null);
+			UnEnableText.text = prefix + (readyUnlockFacilityConfig.HasValue ? readyUnlockFacilityConfig.GetValueOrDefault().name : null);
 		}
 	}
 
 	private void OnMessage(GameEventMessage message)
 	{
-		Debug.Log((object)"UnlockText3D: 建造按钮点击");
+		Debug.Log("UnlockText3D: 建造按钮点击");
 		UpdateSelf();
 	}
 

@@ -38,18 +38,18 @@ public class itemSceneUI : MonoBehaviour
 	{
 		btnBuy.onClick.AddListener(Btn_Buy_Click);
 		btnGoTo.onClick.AddListener(Btn_Goto_Click);
-		imgBtnBuy = ((Component)btnBuy).GetComponent<Image>();
+		imgBtnBuy = btnBuy.GetComponent<Image>();
 		if (GameConfigNew.CurSceneIndex >= sceneNum)
 		{
-			((Component)btnBuy).gameObject.SetActive(false);
+			btnBuy.gameObject.SetActive(false);
 		}
 		if (SingletonBase<GameDataManager>.instance.IsSceneDomainExist(sceneNum))
 		{
-			((Component)btnBuy).gameObject.SetActive(false);
+			btnBuy.gameObject.SetActive(false);
 		}
 		if (UnityEngine.Application.loadedLevelName == sceneName)
 		{
-			((Component)btnGoTo).gameObject.SetActive(false);
+			btnGoTo.gameObject.SetActive(false);
 		}
 		ShowOfflineGet();
 	}
@@ -61,11 +61,11 @@ public class itemSceneUI : MonoBehaviour
 
 	private void Btn_Buy_Click()
 	{
-		BigInteger bigInteger = BigInteger.Parse(SingletonBase<GameConfigManager>.instance.Config.FacilityConfig[Config.LastFacilityID01].newCost);
-		bigInteger *= (BigInteger)2;
-		if (SingletonBase<GameDataManager>.instance.GetMoney() >= bigInteger)
+		BigInteger cost = BigInteger.Parse(SingletonBase<GameConfigManager>.instance.Config.FacilityConfig[Config.LastFacilityID01].newCost);
+		cost *= 2;
+		if (SingletonBase<GameDataManager>.instance.GetMoney() >= cost)
 		{
-			SingletonBase<GameDataManager>.instance.AddMoney(-bigInteger, false, true);
+			SingletonBase<GameDataManager>.instance.AddMoney(-cost, false, true);
 			Canvas_ChangeSceneUI.Instance.Btn_Buy_Click(sceneNum);
 		}
 	}
@@ -81,7 +81,7 @@ public class itemSceneUI : MonoBehaviour
 
 	private void ShowOfflineGet()
 	{
-		if (!((Component)btnBuy).gameObject.activeSelf && ((Component)btnGoTo).gameObject.activeSelf)
+		if (!btnBuy.gameObject.activeSelf && btnGoTo.gameObject.activeSelf)
 		{
 			offlineObj.SetActive(true);
 		}
@@ -110,13 +110,13 @@ public class itemSceneUI : MonoBehaviour
 	{
 		if (val)
 		{
-			((Behaviour)btnBuy).enabled = true;
-			((Graphic)imgBtnBuy).material = null;
+			btnBuy.enabled = true;
+			imgBtnBuy.material = null;
 		}
 		else
 		{
-			((Behaviour)btnBuy).enabled = false;
-			((Graphic)imgBtnBuy).material = grayMat;
+			btnBuy.enabled = false;
+			imgBtnBuy.material = grayMat;
 		}
 	}
 }
