@@ -1,8 +1,7 @@
 /*
  * Phase of a must-pass link group (LinkGroupMustPass.MustPassPhase). InputPhase: the group first
  * reserves room in its next groups before handing out a target. NotPass: a group whose dependent
- * link is full is skipped when choosing. MPPhase and DependLinkType are the names some scripts
- * compare the same field with.
+ * link is full is skipped when choosing.
  */
 namespace MelroNia
 {
@@ -11,15 +10,5 @@ namespace MelroNia
         Middle = 0,
         InputPhase = 1,
         NotPass = 2,
-    }
-
-    public static class MPPhase
-    {
-        public const MustPassPhaseEnum InputPhase = MustPassPhaseEnum.InputPhase;
-    }
-
-    public static class DependLinkType
-    {
-        public const MustPassPhaseEnum MustPassAll = MustPassPhaseEnum.NotPass;
     }
 }

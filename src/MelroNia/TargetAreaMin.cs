@@ -33,13 +33,13 @@ namespace MelroNia
                     continue;
 
                 // The first eligible group is taken. A current pick that is full, or whose
-                // dependent link is full under MustPassAll, is replaced by the next eligible group
+                // dependent link is full under NotPass, is replaced by the next eligible group
                 // whatever its load; a full group never replaces a pick that is not.
                 if (!minGroup)
                     minGroup = value;
                 else if (minGroup.IsFull ||
                          minGroup.IsDepenOnConnectFull && minGroup.linkGroupMustPass.MustPassPhase ==
-                         DependLinkType.MustPassAll)
+                         MustPassPhaseEnum.NotPass)
                     minGroup = value;
                 else if (!value.IsFull)
                 {

@@ -72,7 +72,7 @@ namespace MelroNia
         public override TargetBase GetNextTarget()
         {
             TargetBase minTarget = null;
-            if (hasLinkTargetGroup && DependOnNext && linkGroupMustPass.MustPassPhase == MPPhase.InputPhase)
+            if (hasLinkTargetGroup && DependOnNext && linkGroupMustPass.MustPassPhase == MustPassPhaseEnum.InputPhase)
             {
                 // Reading IsLinkFullAndMark has a side effect: it marks a candidate target, which
                 // GetEmptyOrMinTarget then prefers.
