@@ -24,7 +24,7 @@ namespace MelroNia
         /// Running best candidate while scanning for the LinkGetOnNotify target with the largest
         /// linked AI count.
         /// </summary>
-        private TargetBase curMinTarget;
+        private TargetBase curMaxTarget;
         /// <summary>
         /// Reused scratch lists that avoid allocating on every pick: empty targets, and the subset
         /// of them already marked IsConnectFull.
@@ -144,22 +144,22 @@ namespace MelroNia
                     //获得通知 单独处理
                     if (notFullTargetList[0].LinkObject is LinkGetOnNotify)
                     {
-                        curMinTarget = null;
+                        curMaxTarget = null;
                         foreach (var item in notFullTargetList)
                         {
-                            if (!curMinTarget)
+                            if (!curMaxTarget)
                             {
-                                curMinTarget = item;
+                                curMaxTarget = item;
                                 continue;
                             }
                             // Keeps the candidate whose LinkTarget holds the most AI. On a tie the
                             // earlier one stays, because the comparison is strict.
-                            if (item.LinkTarget.TotalAICount > curMinTarget.LinkTarget.TotalAICount)
+                            if (item.LinkTarget.TotalAICount > curMaxTarget.LinkTarget.TotalAICount)
                             {
-                                curMinTarget = item;
+                                curMaxTarget = item;
                             }
                         }
-                        curMinTarget.IsConnectFull = true;
+                        curMaxTarget.IsConnectFull = true;
                     }
                     else
                     {
