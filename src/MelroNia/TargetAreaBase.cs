@@ -96,9 +96,9 @@ namespace MelroNia
         protected override bool IsLinkGroupFullAndMark()
         {
             // With no children, this check and the two below return true.
-            foreach (var value in TargetGroupList)
+            foreach (var targetGroup in TargetGroupList)
             {
-                if (!value.IsLinkFullAndMark)
+                if (!targetGroup.IsLinkFullAndMark)
                     return false;
             }
 
@@ -107,9 +107,9 @@ namespace MelroNia
 
         protected override bool IsDependConnectFull()
         {
-            foreach (var value in TargetGroupList)
+            foreach (var targetGroup in TargetGroupList)
             {
-                if (!value.IsDepenOnConnectFull)
+                if (!targetGroup.IsDepenOnConnectFull)
                     return false;
             }
 
@@ -118,9 +118,9 @@ namespace MelroNia
 
         protected override bool IsGroupFull()
         {
-            foreach (var value in TargetGroupList)
+            foreach (var targetGroup in TargetGroupList)
             {
-                if (!value.IsFull)
+                if (!targetGroup.IsFull)
                     return false;
             }
 

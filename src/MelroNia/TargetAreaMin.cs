@@ -26,35 +26,35 @@ namespace MelroNia
         {
             minGroup = null;
 
-            foreach (var value in TargetGroupList)
+            foreach (var group in TargetGroupList)
             {
                 // Groups that have no targets, or that are inactive themselves, are never chosen.
-                if (value.TargetList.Count <= 0 || !value.gameObject.activeSelf)
+                if (group.TargetList.Count <= 0 || !group.gameObject.activeSelf)
                     continue;
 
                 // The first eligible group is taken. A current pick that is full, or whose
                 // dependent link is full under NotPass, is replaced by the next eligible group
                 // whatever its load; a full group never replaces a pick that is not.
                 if (!minGroup)
-                    minGroup = value;
+                    minGroup = group;
                 else if (minGroup.IsFull ||
                          minGroup.IsDepenOnConnectFull && minGroup.linkGroupMustPass.MustPassPhase ==
                          MustPassPhaseEnum.NotPass)
-                    minGroup = value;
-                else if (!value.IsFull)
+                    minGroup = group;
+                else if (!group.IsFull)
                 {
                     // On equal counts the heavier group wins. Otherwise count divided by weight
                     // decides, so 4 passengers at weight 2 (2.0) beats 3 passengers at weight 1
                     // (3.0).
-                    if (value.TotalAICount == minGroup.TotalAICount)
+                    if (group.TotalAICount == minGroup.TotalAICount)
                     {
-                        if (value.Weight > minGroup.Weight)
-                            minGroup = value;
+                        if (group.Weight > minGroup.Weight)
+                            minGroup = group;
                     }
-                    else if (value.TotalAICount / value.Weight <
+                    else if (group.TotalAICount / group.Weight <
                              minGroup.TotalAICount / minGroup.Weight)
                     {
-                        minGroup = value;
+                        minGroup = group;
                     }
                 }
             }

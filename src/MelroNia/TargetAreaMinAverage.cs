@@ -28,28 +28,28 @@ namespace MelroNia
         public override TargetGroupBase GetNextTargetGroup()
         {
             minGroup = null;
-            foreach (var value in TargetGroupList)
+            foreach (var group in TargetGroupList)
             {
-                if (value.TargetList.Count <= 0 || !value.gameObject.activeSelf) continue;
+                if (group.TargetList.Count <= 0 || !group.gameObject.activeSelf) continue;
                 if (!minGroup)
                 {
-                    minGroup = value;
+                    minGroup = group;
                 }
-                else if (value.TotalAICount * 1.0f / value.TargetListCount ==
+                else if (group.TotalAICount * 1.0f / group.TargetListCount ==
                          minGroup.TotalAICount * 1.0f / minGroup.TargetListCount)
                 {
                     // The tie test compares the raw averages without weight; on a tie the heavier
                     // group wins.
-                    if (value.Weight > minGroup.Weight)
-                        minGroup = value;
+                    if (group.Weight > minGroup.Weight)
+                        minGroup = group;
                 }
-                else if (value.TotalAICount * 1.0f / value.TargetListCount / value.Weight <
+                else if (group.TotalAICount * 1.0f / group.TargetListCount / group.Weight <
                          minGroup.TotalAICount * 1.0f / minGroup.TargetListCount / minGroup.Weight)
                 {
                     // With 6 passengers over 3 slots at weight 1 the value is 2.0, and with 4 over
                     // 4 at weight 2 it is 0.5, so the second group is chosen. Full state is not
                     // consulted here.
-                    minGroup = value;
+                    minGroup = group;
                 }
             }
 
