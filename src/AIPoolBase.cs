@@ -39,7 +39,7 @@ public class AIPoolBase : MonoBehaviour
     /// <summary>
     /// Number of skin variants, set by InitAISkin according to SpawnType.
     /// </summary>
-    int AICount;//AI数量
+    int skinCount;//AI皮肤数量
     WaitForSeconds waitForSeconds;
     WaitForSeconds delayWaitForSeconds;
     Coroutine spawnCoroutine;
@@ -56,11 +56,11 @@ public class AIPoolBase : MonoBehaviour
     {
         aiName = SpawnType.ToString();
         aiName = "PathFinder/" + aiName;
-        // Must run before the loop below, which uses AICount as its bound.
+        // Must run before the loop below, which uses skinCount as its bound.
         InitAISkin();
         // Variants are numbered from 1, so passengers register the paths PathFinder/Passenger1
         // through PathFinder/Passenger12, each with a pool size of 2.
-        for (int i = 1; i < AICount + 1; i++)
+        for (int i = 1; i < skinCount + 1; i++)
         {
             //EZPool注册
             EZPool.Instance.Regist(aiName + i, EZResource.Instance.LoadRes<GameObject>(aiName + i), 2, true);
@@ -89,15 +89,15 @@ public class AIPoolBase : MonoBehaviour
     {
         switch (SpawnType)
         {
-            case AIEnum.Passenger: AICount = 12; break;
-            case AIEnum.Car: AICount = 10; break;
+            case AIEnum.Passenger: skinCount = PassengerTransportTycoon.Config.Passenger_Skin_Total; break;
+            case AIEnum.Car: skinCount = PassengerTransportTycoon.Config.Car_Skin_Total; break;
             case AIEnum.Bus:
-                AICount = 10;
+                skinCount = 10;
                 break;
             case AIEnum.Ship:
-                AICount = 10;
+                skinCount = 10;
                 break;
-            default: AICount = 1; break;
+            default: skinCount = 1; break;
         }
     }
 
@@ -180,7 +180,7 @@ public class AIPoolBase : MonoBehaviour
         }
         else
         {
-            pooledAI = EZPool.Instance.Create(aiName + Random.Range(1, AICount + 1));
+            pooledAI = EZPool.Instance.Create(aiName + Random.Range(1, skinCount + 1));
         }
         pooledAI.transform.position = transform.position;
         curAI = pooledAI.GetComponent<EZAILerp>();
@@ -211,7 +211,7 @@ public class AIPoolBase : MonoBehaviour
         // 1.
         if (skinIndex == -1)
         {
-            pooledAI = EZPool.Instance.Create(aiName + Random.Range(1, AICount + 1));
+            pooledAI = EZPool.Instance.Create(aiName + Random.Range(1, skinCount + 1));
         }
         else
         {
