@@ -32,9 +32,9 @@ public class AngryManager : MonoBehaviour
         }
     }
 
-    public Texture GetTexureByName(string name1)
+    public Texture GetTexureByName(string picName)
     {
-        return angryPicDict[name1];
+        return angryPicDict[picName];
     }
 
     public string GetPicNameByNodeName(string nodeName)

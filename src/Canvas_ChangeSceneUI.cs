@@ -50,9 +50,9 @@ public class Canvas_ChangeSceneUI : MonoBehaviour
     itemSceneUI ky;
     itemSceneUI newWorld;
 
-    private void Btn_NewToggle_Click(bool arg0)
+    private void Btn_NewToggle_Click(bool isOn)
     {
-        if (arg0)
+        if (isOn)
         {
             newWorldView.Show();
             keyunView.Hide();
@@ -92,9 +92,9 @@ public class Canvas_ChangeSceneUI : MonoBehaviour
        
     }
 
-    private void Btn_KYToggle_Click(bool arg0)
+    private void Btn_KYToggle_Click(bool isOn)
     {
-        if (arg0)
+        if (isOn)
         {
             keyunView.Show();
             newWorldView.Hide();

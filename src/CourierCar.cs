@@ -88,9 +88,9 @@ public class CourierCar : MonoBehaviour, InterstitialIDCallback
     void InterstitialAd()
     {
         adPossibility = Config.AdPossibility;
-        int adMob = UnityEngine.Random.Range(1, 101);
-        Debug.Log("random = " + adMob + "config = " + adPossibility);
-        if (adMob <= adPossibility)
+        int roll = UnityEngine.Random.Range(1, 101);
+        Debug.Log("random = " + roll + "config = " + adPossibility);
+        if (roll <= adPossibility)
         {
             AdManager.instance.showInterstitialAd(this);
         }

@@ -108,14 +108,14 @@ public class Garage : MonoBehaviour
         if (m_inCarCout > 0)
         {
             m_timer += Time.deltaTime;
-            float m_CarPerMinute = Global.CarPerMinute();
+            float carPerMinute = Global.CarPerMinute();
             //广告加成
             if (GameDataManager.instance.Domain.propaganda.timeLeft > 0)
             {
                 PropagandaData data = GameConfigManager.instance.GetPropagandaById(GameDataManager.instance.Domain.propaganda.id);
-                m_CarPerMinute = m_CarPerMinute * (1 + data.add);
+                carPerMinute = carPerMinute * (1 + data.add);
             }
-            if (m_timer >= ((60 / (m_CarPerMinute)) * UnityEngine.Random.Range(10,15)))
+            if (m_timer >= ((60 / (carPerMinute)) * UnityEngine.Random.Range(10,15)))
             {
                 m_inCarCout--;
                 m_CarCout--;
