@@ -68,13 +68,13 @@ public class FacilityComNew : MonoBehaviour {
         hasAIPoolList = AIPoolAutoList.Count > 0;
         if(hasAIPoolList) {
             if (AIPoolAutoList[0].GetComponent<AIPoolAuto>() != null) {
-                foreach (var tmp in AIPoolAutoList)
-                    aiPoolAutoRealList.Add(tmp.GetComponent<AIPoolAuto>());
+                foreach (var poolObject in AIPoolAutoList)
+                    aiPoolAutoRealList.Add(poolObject.GetComponent<AIPoolAuto>());
 
                 isJiaYouZhan = AIPoolAutoList[0].name.Equals("加油站生成");
             } else {
-                foreach (var tmp in AIPoolAutoList)
-                    aiPoolAutoPointList.Add(tmp.GetComponent<EZAIPoint_GetOnNotify>());
+                foreach (var poolObject in AIPoolAutoList)
+                    aiPoolAutoPointList.Add(poolObject.GetComponent<EZAIPoint_GetOnNotify>());
             }
         }
 
@@ -267,14 +267,14 @@ public class FacilityComNew : MonoBehaviour {
                 }
             }
 
-            foreach (var tmp in AIPoolAutoList)
-                tmp?.SetActive(false);
+            foreach (var poolObject in AIPoolAutoList)
+                poolObject?.SetActive(false);
 
-            foreach (var tmp in TargetList)
-                tmp.gameObject.SetActive(false);
+            foreach (var target in TargetList)
+                target.gameObject.SetActive(false);
 
-            foreach (var tmp in TargetGroupList)
-                tmp.gameObject.SetActive(false);
+            foreach (var group in TargetGroupList)
+                group.gameObject.SetActive(false);
 
             if (TargetList.Count > 0)
             {
@@ -387,8 +387,8 @@ public class FacilityComNew : MonoBehaviour {
     {
         if (hasAIPoolList && AIPoolAutoList.Count > 0)
         {
-            foreach (var tmp in AIPoolAutoList)
-                tmp.SetActive(true);
+            foreach (var poolObject in AIPoolAutoList)
+                poolObject.SetActive(true);
         }
     }
 
@@ -397,32 +397,32 @@ public class FacilityComNew : MonoBehaviour {
         if (hasAIPoolList)
             if (aiPoolAutoRealList.Count > 0)
             {
-                foreach (var tmp in aiPoolAutoRealList)
+                foreach (var pool in aiPoolAutoRealList)
                 {
                     if (isJiaYouZhan)
                     {
-                        tmp.SpawnTime = 60f / Global.JiaYouCarPerMinute();
+                        pool.SpawnTime = 60f / Global.JiaYouCarPerMinute();
                     }
-                    else if (tmp.SpawnType == MelroNia.AIEnum.Passenger)
-                        tmp.SpawnTime = 60f / GameDataManager.instance.GetRealPersonFlow();
-                    else if (tmp.SpawnType == MelroNia.AIEnum.Car)
-                        tmp.SpawnTime = 60f / GameDataManager.instance.GetRealCarFlow();
-                    else if (tmp.SpawnType == MelroNia.AIEnum.Bus ||
-                        tmp.SpawnType == MelroNia.AIEnum.Ship ||
-                        tmp.SpawnType == MelroNia.AIEnum.Express)
-                        tmp.SpawnTime = Global.FacilityInterval(ConfigID);
+                    else if (pool.SpawnType == MelroNia.AIEnum.Passenger)
+                        pool.SpawnTime = 60f / GameDataManager.instance.GetRealPersonFlow();
+                    else if (pool.SpawnType == MelroNia.AIEnum.Car)
+                        pool.SpawnTime = 60f / GameDataManager.instance.GetRealCarFlow();
+                    else if (pool.SpawnType == MelroNia.AIEnum.Bus ||
+                        pool.SpawnType == MelroNia.AIEnum.Ship ||
+                        pool.SpawnType == MelroNia.AIEnum.Express)
+                        pool.SpawnTime = Global.FacilityInterval(ConfigID);
 
-                    tmp.RefreshSpawnTime();
+                    pool.RefreshSpawnTime();
                 }
             }
             else if(aiPoolAutoPointList.Count > 0)
             {
-                foreach (var tmp in aiPoolAutoPointList)
+                foreach (var point in aiPoolAutoPointList)
                 {
-                    tmp.IntervalTime = Global.FacilityInterval(ConfigID);
+                    point.IntervalTime = Global.FacilityInterval(ConfigID);
 
                     if (Global.isPlane(ConfigID))
-                        tmp.EnableMove = curChild.id <= 3? true:false;
+                        point.EnableMove = curChild.id <= 3? true:false;
                 }
             }
     }
@@ -511,21 +511,21 @@ public class FacilityComNew : MonoBehaviour {
     {
         if (ConfigID != 0)
         {
-            foreach (var tmp in TargetList)
+            foreach (var target in TargetList)
             {
-                if (tmp)
+                if (target)
                 {
-                    UpdatePathfinder_TargetEarnMoneyAbout(tmp);
+                    UpdatePathfinder_TargetEarnMoneyAbout(target);
                 }
             }
 
-            foreach (var tmp in RealActionGroupList)
+            foreach (var group in RealActionGroupList)
             {
-                if (tmp)
+                if (group)
                 {
-                    foreach (var targets in tmp.TargetList)
+                    foreach (var target in group.TargetList)
                     {
-                        UpdatePathfinder_TargetEarnMoneyAbout(targets);
+                        UpdatePathfinder_TargetEarnMoneyAbout(target);
                     }
                 }
             }
@@ -543,15 +543,15 @@ public class FacilityComNew : MonoBehaviour {
 
         if (ConfigID != 15)
         {
-            var moneyNums = target.GetComponent<TargetQueueBase>();
+            var queue = target.GetComponent<TargetQueueBase>();
 
-            if (moneyNums)
+            if (queue)
             {
-                moneyNums.LimitCount = Global.FacilityQueueNum(ConfigID);
+                queue.LimitCount = Global.FacilityQueueNum(ConfigID);
 
-                if ((Global.isBus(ConfigID) || Global.isTrain(ConfigID) || Global.isShip(ConfigID) || Global.isPlane(ConfigID)) && moneyNums.LinkGetOn)
+                if ((Global.isBus(ConfigID) || Global.isTrain(ConfigID) || Global.isShip(ConfigID) || Global.isPlane(ConfigID)) && queue.LinkGetOn)
                 {
-                    moneyNums.LinkGetOn.LimitCount = Global.FacilitySeat(ConfigID);
+                    queue.LinkGetOn.LimitCount = Global.FacilitySeat(ConfigID);
                 }
             }
         }
