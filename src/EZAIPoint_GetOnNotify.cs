@@ -20,7 +20,7 @@ public class EZAIPoint_GetOnNotify : MonoBehaviour {
         set {
             if (Math.Abs(intervalTime - value) > 0.01f) {
                 willRefreshIntervalTime = value;
-                willRefreshInternal = true;
+                willRefreshInterval = true;
             }
         }
     }
@@ -30,7 +30,7 @@ public class EZAIPoint_GetOnNotify : MonoBehaviour {
     
     // 待刷新间隔 和 刷新间隔
     private float willRefreshIntervalTime;
-    private bool willRefreshInternal;
+    private bool willRefreshInterval;
 
     // 刷新倒计时文本
     public TextMeshPro IntervalText;
@@ -140,10 +140,10 @@ public class EZAIPoint_GetOnNotify : MonoBehaviour {
             else {
                 if (reachSpawnAI && Global.isTrain(ConfigID)) {
                     reachSpawnAI = false;
-                    RefreshInternal();
+                    RefreshInterval();
                 } else if (reachNotify && Global.isPlane(ConfigID)) {
                     reachNotify = false;
-                    RefreshInternal();
+                    RefreshInterval();
                 }
                 
                 UpdateTimeText_Normal();
@@ -151,7 +151,7 @@ public class EZAIPoint_GetOnNotify : MonoBehaviour {
         }
     }
 
-    private void RefreshInternal() {
+    private void RefreshInterval() {
         if (Global.isPlane(ConfigID)) {
             if (skinManager?.curSkinIndex >= 4 || skinManager?.movingSkinIndex >= 4) {
                 InitRocketSpaceshipTime();
@@ -160,10 +160,10 @@ public class EZAIPoint_GetOnNotify : MonoBehaviour {
         
         MoveTimeRandomStart = isFirstMove ? UnityEngine.Random.Range(0, 10f) : 0;
 
-        if (willRefreshInternal) {
-            willRefreshInternal = false;
+        if (willRefreshInterval) {
+            willRefreshInterval = false;
             this.intervalTime = willRefreshIntervalTime;
-            RefreshInternal();
+            RefreshInterval();
         }
 
         interval_First = interval_UIFirst;
@@ -268,7 +268,7 @@ public class EZAIPoint_GetOnNotify : MonoBehaviour {
             InitRocketSpaceshipTime();
             linkGetOnNotify = TargetNotifyList[TargetNotifyList.Count - 1].GetComponent<LinkGetOnNotify>();
             linkGetOnNotify.AIPointGetOnNotify = this;
-            RefreshInternal();
+            RefreshInterval();
         }
         else {
             // 每个点
@@ -364,13 +364,13 @@ public class EZAIPoint_GetOnNotify : MonoBehaviour {
 
             MoveTimeDestroy = simpleDistance / Speed;
 
-            RefreshInternal();
+            RefreshInterval();
         }
     }
     
     private void OnEnable() {
         if (isFirstMove) {
-            RefreshInternal();
+            RefreshInterval();
         }
     }
 
