@@ -64,9 +64,9 @@ public class AgentManager : MonoBehaviour
         }
         //_____________________________________3、初始化生成器
         Counter[] allCounters = Environment.GetComponentsInChildren<Counter>();
-        foreach (Counter allCounter in allCounters)
+        foreach (Counter counter in allCounters)
         {
-            allCounter.Init();
+            counter.Init();
         }
         //_____________________________________4、初始化预生成点
         InitialSpawnPoint[] allInitialSpawnPoint = Environment.GetComponentsInChildren<InitialSpawnPoint>();
