@@ -38,10 +38,10 @@ namespace Core.Utilities
             var load = SaveLoadManager.Load("InGameData.settings", _saveFolderName);
             if (load != null)
             {
-                var domain1 = (GameDataDomain)load;
-                if (domain1.SceneID != 0)
+                var savedDomain = (GameDataDomain)load;
+                if (savedDomain.SceneID != 0)
                 {
-                    return domain1.SceneID;
+                    return savedDomain.SceneID;
                 }
                 else
                 {
@@ -53,13 +53,13 @@ namespace Core.Utilities
 
         }
 
-        private void InitDomainData(string fimeName)
+        private void InitDomainData(string fileName)
         {
-            var load = SaveLoadManager.Load(fimeName, _saveFolderName);
+            var load = SaveLoadManager.Load(fileName, _saveFolderName);
             if (load != null)
             {
-                var domain1 = (GameDataDomain)load;
-                _domain.copyData(domain1);
+                var savedDomain = (GameDataDomain)load;
+                _domain.copyData(savedDomain);
             }
             else
             {
@@ -69,8 +69,8 @@ namespace Core.Utilities
         
         public bool IsSceneDomainExist(int sceneID)
         {
-            string fimeName = _saveFileName + sceneID;
-            var load = SaveLoadManager.Load(fimeName, _saveFolderName);
+            string fileName = _saveFileName + sceneID;
+            var load = SaveLoadManager.Load(fileName, _saveFolderName);
             if (load != null)
             {
                 return true;
@@ -191,13 +191,12 @@ namespace Core.Utilities
             float total = 0;
             for (int i = 0; i < _domain.buildDomains.Length; ++i)
             {
-                var temp = _domain.buildDomains[i];
-                if (temp.id != id) continue;
+                var building = _domain.buildDomains[i];
+                if (building.id != id) continue;
 
-                for (int j = 0; j < temp.childrenlevels.Count; ++j)
+                for (int j = 0; j < building.childrenlevels.Count; ++j)
                 {
-                    int val = temp.childrenlevels[j];
-                    total += Global.BuildingServiceSpeed(val);
+                    total += Global.BuildingServiceSpeed(building.childrenlevels[j]);
                 }
             }
             return (float)Math.Round(total, 2);
@@ -207,12 +206,12 @@ namespace Core.Utilities
         {
             for (int k = 0; k < _domain.buildDomains.Length; k++)
             {
-                BuildDomain temp = _domain.buildDomains[k];
-                if (temp.id == id)
+                BuildDomain building = _domain.buildDomains[k];
+                if (building.id == id)
                 {
-                    if (temp.childrenlevels.Count > childIdx)
+                    if (building.childrenlevels.Count > childIdx)
                     {
-                        return temp.childrenlevels[childIdx];
+                        return building.childrenlevels[childIdx];
                     }
                     else
                     {
@@ -228,10 +227,10 @@ namespace Core.Utilities
         {
             for (int i = 0; i < _domain.buildDomains.Length; ++i)
             {
-                var temp = _domain.buildDomains[i];
-                if (temp.id == id)
+                var building = _domain.buildDomains[i];
+                if (building.id == id)
                 {
-                    temp.childrenlevels[childIdx]++;
+                    building.childrenlevels[childIdx]++;
                     break;
                 }
             }
@@ -241,10 +240,10 @@ namespace Core.Utilities
         {
             for (int i = 0; i < _domain.buildDomains.Length; ++i)
             {
-                var temp = _domain.buildDomains[i];
-                if (temp.id == id)
+                var building = _domain.buildDomains[i];
+                if (building.id == id)
                 {
-                    temp.UnLock();
+                    building.UnLock();
                     break;
                 }
             }
@@ -254,10 +253,10 @@ namespace Core.Utilities
         {
             for (int i = 0; i < _domain.buildDomains.Length; ++i)
             {
-                var temp = _domain.buildDomains[i];
-                if (temp.id == id)
+                var building = _domain.buildDomains[i];
+                if (building.id == id)
                 {
-                    return temp;
+                    return building;
                 }
             }
             return new BuildDomain(id);
@@ -334,11 +333,11 @@ namespace Core.Utilities
             var load = SaveLoadManager.Load("InGameData.settings", _saveFolderName);
             if (load != null)
             {
-                var domain1 = (GameDataDomain)load;
-                domain1.SceneID = sceneID;
-                domain1.currency.diamond = _domain.currency.diamond;
-                domain1.legends = _domain.legends;
-                SaveLoadManager.Save(domain1, "InGameData.settings", _saveFolderName);
+                var savedDomain = (GameDataDomain)load;
+                savedDomain.SceneID = sceneID;
+                savedDomain.currency.diamond = _domain.currency.diamond;
+                savedDomain.legends = _domain.legends;
+                SaveLoadManager.Save(savedDomain, "InGameData.settings", _saveFolderName);
             }
 
             cacheCurrency = _domain.currency;
@@ -350,11 +349,11 @@ namespace Core.Utilities
             var load = SaveLoadManager.Load("InGameData.settings2", _saveFolderName);
             if (load != null)
             {
-                var domain1 = (GameDataDomain)load;
-                domain1.SceneID = sceneID;
-                domain1.currency.diamond = _domain.currency.diamond;
-                domain1.legends = _domain.legends;
-                SaveLoadManager.Save(domain1, "InGameData.settings2", _saveFolderName);
+                var savedDomain = (GameDataDomain)load;
+                savedDomain.SceneID = sceneID;
+                savedDomain.currency.diamond = _domain.currency.diamond;
+                savedDomain.legends = _domain.legends;
+                SaveLoadManager.Save(savedDomain, "InGameData.settings2", _saveFolderName);
             }
 
             cacheCurrency = _domain.currency;
@@ -564,10 +563,10 @@ namespace Core.Utilities
             }
             for (int k = 0; k < _domain.buildDomains.Length; k++)
             {
-                BuildDomain temp = _domain.buildDomains[k];
-                for (int j = 0; j < temp.childrenlevels.Count; ++j)
+                BuildDomain building = _domain.buildDomains[k];
+                for (int j = 0; j < building.childrenlevels.Count; ++j)
                 {
-                    total += Global.BuildingPrice(temp.id);
+                    total += Global.BuildingPrice(building.id);
                 }
             }
             return total;
@@ -594,10 +593,10 @@ namespace Core.Utilities
                 var _domain_facility = _domain.facilities[i];
                 if (_domain_facility.id == _id)
                 {
-                    var true_id = SingletonBase<GameConfigManager>.instance.GetFacilityById(_id);
-                    for (int j = 0; j < true_id.children.Length; j++)
+                    var config = SingletonBase<GameConfigManager>.instance.GetFacilityById(_id);
+                    for (int j = 0; j < config.children.Length; j++)
                     {
-                        var child_config = true_id.children[j];
+                        var child_config = config.children[j];
                         if (_domain_facility.level_1 >= child_config.minLv)
                         {
                             if (_domain_facility.level_1 < child_config.maxLv || child_config.maxLv == -1)
@@ -606,7 +605,7 @@ namespace Core.Utilities
                             }
                         }
                     }
-                    return true_id.children[0];
+                    return config.children[0];
                 }
             }
             return default(FacilityChild);
@@ -914,7 +913,7 @@ namespace Core.Utilities
             _domain.tasks = list.ToArray();
         }
 
-        private void func(List<int> list, TaskDomain task, int taskType)
+        private void SumFacilityGroup(List<int> list, TaskDomain task, int taskType)
         {
             task.value = 0;
             for (int i = 0; i < list.Count; ++i)
@@ -947,26 +946,26 @@ namespace Core.Utilities
         {
             if (planeIds.Contains(targetId) && GameConfigNew.CurSceneIndex == 2)
             {
-                func(planeIds, task, taskType);
+                SumFacilityGroup(planeIds, task, taskType);
             }
             else if (busIds.Contains(targetId) && GameConfigNew.CurSceneIndex == 2)
             {
-                func(busIds, task, taskType);
+                SumFacilityGroup(busIds, task, taskType);
             }
             else if (trainIds.Contains(targetId) && GameConfigNew.CurSceneIndex == 2)
             {
-                func(trainIds, task, taskType);
+                SumFacilityGroup(trainIds, task, taskType);
             }
             else if (shipIds.Contains(targetId) && GameConfigNew.CurSceneIndex == 2)
             {
-                func(shipIds, task, taskType);
+                SumFacilityGroup(shipIds, task, taskType);
             }
             else
             {
-                var _data1 = SingletonBase<GameDataManager>.instance.GetFacilityById(targetId);
-                if (_data1 != null && !_data1.isLock)
+                var _data = SingletonBase<GameDataManager>.instance.GetFacilityById(targetId);
+                if (_data != null && !_data.isLock)
                 {
-                    task.value = _data1.level_1;
+                    task.value = _data.level_1;
                 }
             }
         }
@@ -1051,10 +1050,10 @@ namespace Core.Utilities
             }
             else if (_taskConfig.targetType == 3)
             {
-                var cL = GetLegendaryDomainById(_taskConfig.targetId);
-                if (cL.lv > 0)
+                var legendary = GetLegendaryDomainById(_taskConfig.targetId);
+                if (legendary.lv > 0)
                 {
-                    task.value = cL.lv;
+                    task.value = legendary.lv;
                 }
             }
             else
@@ -1071,10 +1070,10 @@ namespace Core.Utilities
         {
             for (int i = 0; i < _domain.legendaries.Length; ++i)
             {
-                LegendaryDomain temp = _domain.legendaries[i];
-                if (temp.id == id)
+                LegendaryDomain legendary = _domain.legendaries[i];
+                if (legendary.id == id)
                 {
-                    return temp;
+                    return legendary;
                 }
             }
             return new LegendaryDomain(id);
@@ -1084,10 +1083,10 @@ namespace Core.Utilities
         {
             for (int i = 0; i < _domain.legendaries.Length; ++i)
             {
-                var temp = _domain.legendaries[i];
-                if (temp.id == id)
+                var legendary = _domain.legendaries[i];
+                if (legendary.id == id)
                 {
-                    temp.lv++;
+                    legendary.lv++;
                     UpdateNewTaskValue(3, id, 7, 1);
                     UpdateTimeLimitedTaskValue(3, 1);
                     LvUpFacilityChildView.ForceUpdate = true;
