@@ -262,9 +262,9 @@ namespace Core.Utilities
             return new BuildDomain(id);
         }
 
-        public void OnApplicationPause(bool focus)
+        public void OnApplicationPause(bool pauseStatus)
         {
-            if (focus)
+            if (pauseStatus)
             {
                 _domain.offLineSecond = Global.GetTimeStamp();
                 Debug.Log("进入后台："+_domain.offLineSecond);

@@ -59,19 +59,19 @@ namespace Core.Utilities
 			facilityQueueDic = new Dictionary<int, List<int>>();
 			for (int index = 0; index < GameConfigManager.instance.Config.FacilityConfig.Length; index++)
 			{
-				var s = GameConfigManager.instance.Config.FacilityConfig[index];
-				if (!facilityQueueDic.ContainsKey(s.id))
+				var facility = GameConfigManager.instance.Config.FacilityConfig[index];
+				if (!facilityQueueDic.ContainsKey(facility.id))
 				{
 					List<int> list = new List<int>();
 					//size 2
-					if (s.id == 3)
+					if (facility.id == 3)
 					{
 						for (int size = 0; size < PassengerTransportTycoon.Config.Facility_SM_Max_Level2; size++)
 						{
 							list.Add(0);
 						}
 					}//size 3
-					else if (s.id == 4 ||s.id == 8 ||s.id == 13)
+					else if (facility.id == 4 ||facility.id == 8 ||facility.id == 13)
 					{
 						for (int size = 0; size < PassengerTransportTycoon.Config.Train_Queue_Total; size++)
 						{
@@ -79,7 +79,7 @@ namespace Core.Utilities
 						}
 					}
 					//size 4
-					else if (s.id == 1 ||s.id == 6)
+					else if (facility.id == 1 ||facility.id == 6)
 					{
 						for (int size = 0; size < PassengerTransportTycoon.Config.Bus_Queue_Total; size++)
 						{
@@ -90,14 +90,14 @@ namespace Core.Utilities
 					{
 						list.Add(0);
 					}
-					facilityQueueDic.Add(s.id,list);
+					facilityQueueDic.Add(facility.id,list);
 				}
 			}
 			buildQueueDic = new Dictionary<int, List<int>>();
 			for (int index = 0; index < GameConfigManager.instance.Config.BuidingConfig.Length; index++)
 			{
-				var s = GameConfigManager.instance.Config.BuidingConfig[index];
-				if (!buildQueueDic.ContainsKey(s.id))
+				var building = GameConfigManager.instance.Config.BuidingConfig[index];
+				if (!buildQueueDic.ContainsKey(building.id))
 				{
 					List<int> list = new List<int>();
 					//size 1 + level
@@ -106,7 +106,7 @@ namespace Core.Utilities
 						list.Add(0);
 					}
 
-					buildQueueDic.Add(s.id, list);
+					buildQueueDic.Add(building.id, list);
 				}
 			}
 			
@@ -213,15 +213,15 @@ namespace Core.Utilities
 		/// Unity passes true when the application is paused; the value is forwarded unchanged, and
 		/// the start_open event is sent only for false, when the app comes back.
 		/// </summary>
-		private void OnApplicationPause(bool focus)
+		private void OnApplicationPause(bool pauseStatus)
 		{
 			if (GameDataManager.instance != null)
 			{
-				GameDataManager.instance.OnApplicationPause(focus);
+				GameDataManager.instance.OnApplicationPause(pauseStatus);
 				isApplicationPause = true;
 			}
 
-			if (!focus)
+			if (!pauseStatus)
 			{
 				AdManager.SendUmengEvent("start_open");
 			}

@@ -74,9 +74,9 @@ namespace Core.Utilities
 			}
 			
 			FingerGoDic = new Dictionary<int, GameObject>();
-			foreach (var cameraPanTo in FingerToGo)
+			foreach (var fingerToGo in FingerToGo)
 			{
-				FingerGoDic.Add(cameraPanTo.id, cameraPanTo.go);
+				FingerGoDic.Add(fingerToGo.id, fingerToGo.go);
 			}
 			
 			NormalLookAtDic=new Dictionary<int, GameObject>();
@@ -89,8 +89,8 @@ namespace Core.Utilities
 			// so the still-null nextFacilityDomain is never read.
 			for (int i = 0; i < GameConfigManager.instance.Config.FacilityConfig.Length; i++)
 			{
-				var s = GameConfigManager.instance.Config.FacilityConfig[i];
-				if (Global.IsCanUnlockFacility(s.id)&&GameDataManager.instance.GetFacilityById(s.id).isLock)
+				var facility = GameConfigManager.instance.Config.FacilityConfig[i];
+				if (Global.IsCanUnlockFacility(facility.id)&&GameDataManager.instance.GetFacilityById(facility.id).isLock)
 				{
 					nextUnlockIdx = i;
 					break;
