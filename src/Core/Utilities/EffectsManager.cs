@@ -309,11 +309,11 @@ namespace Core.Utilities
         private Vector3 GetScreenClickPos()
         {
             Plane dirPlane = new Plane(uiCamera.transform.forward, floorDis);
-            Ray worldPos = uiCamera.ScreenPointToRay(UnityEngine.Input.mousePosition);
+            Ray ray = uiCamera.ScreenPointToRay(UnityEngine.Input.mousePosition);
             float dis = 0;
-            if (dirPlane.Raycast(worldPos, out dis))
+            if (dirPlane.Raycast(ray, out dis))
             {
-                return worldPos.GetPoint(dis);
+                return ray.GetPoint(dis);
             }
             else
                 return Vector3.zero;
@@ -397,8 +397,8 @@ namespace Core.Utilities
 
         void GetRightExpressionImage(GameObject obj, string name)
         {
-            Texture go = AngryManager.instance.GetTexureByName(name);
-            obj.transform.GetComponent<Renderer>().material.mainTexture = go;
+            Texture texture = AngryManager.instance.GetTexureByName(name);
+            obj.transform.GetComponent<Renderer>().material.mainTexture = texture;
         }
 
         /// <summary>
@@ -412,7 +412,7 @@ namespace Core.Utilities
                 TopView.instance.isCanShowCoin = false;
             else if (type == BoomAwardType.Diamond)
                 TopView.instance.isCanShowDiamond = false;
-            GameObject go = GameObject.Instantiate(this.BoomAward) as GameObject;
+            GameObject go = GameObject.Instantiate(this.BoomAward);
             go.transform.SetParent(TopEffectCanvas.transform);
             // SetParent keeps the world transform, so local position and scale are reset
             // afterwards to centre the burst at unit scale in TopEffectCanvas.
