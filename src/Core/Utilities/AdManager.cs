@@ -135,10 +135,10 @@ namespace Core.Utilities
             // second colon is ignored.
             if (msg.Contains(":"))
             {
-                var s = msg.Split(':'); 
-                Debug.Log("msg==="+s[0]+"==="+s[1]);
-                msg = s[0];
-                plf = int.Parse(s[1]);
+                var parts = msg.Split(':'); 
+                Debug.Log("msg==="+parts[0]+"==="+parts[1]);
+                msg = parts[0];
+                plf = int.Parse(parts[1]);
                 Debug.Log("msg==="+msg+"==="+plf);
             }
 
@@ -321,9 +321,9 @@ namespace Core.Utilities
 
         public static string getCodeId()
         {
-            string localofferid = AndroidGetPositionID();
-            Debug.Log("初始化ttAd=" + localofferid);
-            return localofferid;
+            string positionId = AndroidGetPositionID();
+            Debug.Log("初始化ttAd=" + positionId);
+            return positionId;
         }
 
         #region 激励视频广告
