@@ -104,8 +104,7 @@ namespace Core.Utilities
                     return _config.TaskConfig[i];
                 }
             }
-            TaskData data = new TaskData();
-            return data;
+            return new TaskData();
         }
 
         public TaskData GetNewTaskById(int _id)
@@ -117,8 +116,7 @@ namespace Core.Utilities
                     return _config.NewTaskConfig[i];
                 }
             }
-            TaskData data = new TaskData();
-            return data;
+            return new TaskData();
         }
 
         public BuildData GetBuildData(int _id)
@@ -131,8 +129,7 @@ namespace Core.Utilities
                 }
             }
 
-            BuildData data = new BuildData();
-            return data;
+            return new BuildData();
         }
 
         public GuideData GetGuideDataById(int _id)
