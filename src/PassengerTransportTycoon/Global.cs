@@ -193,8 +193,8 @@ namespace PassengerTransportTycoon
 
             FacilityDomain ft = gdm.GetFacilityById(_id);
             FacilityData facilityConfig = gcm.GetFacilityById(_id);
-            FacilityChild facilityChildCount = gdm.GetFacilityCurrentChildIdById(_id);
-            if (facilityChildCount.maxLv == -1)//设施已升至满级。
+            FacilityChild currentChild = gdm.GetFacilityCurrentChildIdById(_id);
+            if (currentChild.maxLv == -1)//设施已升至满级。
             {
                 return -1;
             }
@@ -278,8 +278,7 @@ namespace PassengerTransportTycoon
             {
                 int seatBase = int.Parse(facilityConfig.value2[1]);
                 int subSeat = int.Parse(facilityConfig.value2[2]);
-                int seatTemp = seatBase + subSeat * (ft.level_2 - 1);
-                return seatTemp;
+                return seatBase + subSeat * (ft.level_2 - 1);
             }
             catch (Exception e)
             {
@@ -309,7 +308,7 @@ namespace PassengerTransportTycoon
                 temp = FacilityPrice(_id);
             }
 
-            if (temp > 2147483647)
+            if (temp > int.MaxValue)
             {
                 float intervalTemp = FacilityInterval(_id);
                 if (intervalTemp <= 0)
@@ -592,13 +591,13 @@ namespace PassengerTransportTycoon
         /// <summary>
         /// 获取当前时间戳。
         /// </summary>
-        /// <param name="bflag">如果设置为true，则获取10位的时间戳，否则返回13位的时间戳。</param>
+        /// <param name="inSeconds">如果设置为true，则获取10位的时间戳，否则返回13位的时间戳。</param>
         /// <returns></returns>
-        public static long GetTimeStamp(bool bflag = true)
+        public static long GetTimeStamp(bool inSeconds = true)
         {
             TimeSpan ts = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0);
             long timedTemp;
-            if (bflag)
+            if (inSeconds)
             {
                 timedTemp = Convert.ToInt64(ts.TotalSeconds);
             }
@@ -636,39 +635,39 @@ namespace PassengerTransportTycoon
             string text = currency.ToString();
             bigCount = text.Length / 3;
 
-            float num;
+            float scaled;
             if (bigCount > 1)
             {
-                num = (float)(currency / (BigInteger)System.Math.Pow(1000, bigCount - 1)) / 1000;
+                scaled = (float)(currency / (BigInteger)System.Math.Pow(1000, bigCount - 1)) / 1000;
             }
             else
             {
-                num = (float)((float)currency / (int)System.Math.Pow(1000, bigCount));
+                scaled = (float)currency / (int)System.Math.Pow(1000, bigCount);
             }
 
-            while (num > 500)
+            while (scaled > 500)
             {
                 if (bigCount >= 30)
                 {
                     break;
                 }
                 bigCount++;
-                num /= 1000;
+                scaled /= 1000;
             }
 
-            while (num > 0 && num < 1 && bigCount > 0)
+            while (scaled > 0 && scaled < 1 && bigCount > 0)
             {
                 bigCount--;
-                num *= 1000;
+                scaled *= 1000;
             }
 
             if (bigCount == 0)
             {
-                text = ((int)num).ToString();
+                text = ((int)scaled).ToString();
             }
             else
             {
-                text = ((float)System.Decimal.Round((decimal)num, 2)).ToString() + ((MoneyUnit)bigCount).ToString();
+                text = ((float)System.Decimal.Round((decimal)scaled, 2)).ToString() + ((MoneyUnit)bigCount).ToString();
             }
 
             return text;
