@@ -141,15 +141,15 @@ namespace PassengerTransportTycoon.Objects
                             //主线引导  停车位
                             if (id == 103 && GameManager.instance.CarCount == 0)
                             {
-                                var tmp = CreateTransportEntity(id);
-                                GuideManager.instance.LookAt = tmp.gameObject;
+                                var entity = CreateTransportEntity(id);
+                                GuideManager.instance.LookAt = entity.gameObject;
                             }
                             //主线引导  人
                             else if (id == 101 && GameManager.instance.personCount == 0 && spawnMaxNum != -1)
                             {
-                                var tmp = CreatePassagerEntity();
-                                tmp.agent.speed = 20;
-                                GuideManager.instance.LookAt = tmp.gameObject;
+                                var entity = CreatePassagerEntity();
+                                entity.agent.speed = 20;
+                                GuideManager.instance.LookAt = entity.gameObject;
                             }
 
                             return;
@@ -218,7 +218,7 @@ namespace PassengerTransportTycoon.Objects
 
                             if (id == 101)
                             {
-                                var tmp = CreatePassagerEntity();
+                                CreatePassagerEntity();
 
 
                                 //刷新下一个人计时
@@ -233,11 +233,11 @@ namespace PassengerTransportTycoon.Objects
                             }
                             else if (id == 102 || id == -1)
                             {
-                                var tmp = CreatePassagerEntity();
+                                CreatePassagerEntity();
                             }
                             else
                             {
-                                TransportEntity TEntity = CreateTransportEntity(id);
+                                TransportEntity transportEntity = CreateTransportEntity(id);
 
                                 if (id == 103)
                                 {
@@ -250,9 +250,9 @@ namespace PassengerTransportTycoon.Objects
                                     spawnInterval = 60f / Global.FacilitySeat(15);
                                 }
 
-                                if (TEntity.agent.GetType() == typeof(VirtualTransportAgent))
+                                if (transportEntity.agent.GetType() == typeof(VirtualTransportAgent))
                                 {
-                                    VirtualTransportAgent agent = (VirtualTransportAgent)TEntity.agent;
+                                    VirtualTransportAgent agent = (VirtualTransportAgent)transportEntity.agent;
                                     if (agent != null)
                                     {
                                         agent.getOnTransportNode = m_GetOnTNode;
@@ -263,21 +263,21 @@ namespace PassengerTransportTycoon.Objects
                                     }
                                 }
 
-                                Transport tmpT = TEntity.transport;
-                                if (tmpT != null)
+                                Transport transport = transportEntity.transport;
+                                if (transport != null)
                                 {
                                     if (id < 100)
                                     {
-                                        tmpT.maxPassenger = Global.FacilitySeat(id);
+                                        transport.maxPassenger = Global.FacilitySeat(id);
                                         if (id != 13 && id != 11 && id != 19 && id != 20)
                                         {
-                                            tmpT.curPassenger = Mathf.Clamp(UnityEngine.Random.Range(tmpT.maxPassenger / 5, tmpT.maxPassenger / 4), 1, 5);
+                                            transport.curPassenger = Mathf.Clamp(UnityEngine.Random.Range(transport.maxPassenger / 5, transport.maxPassenger / 4), 1, 5);
                                         }
                                         else
                                         {
-                                            tmpT.curPassenger = 0;
+                                            transport.curPassenger = 0;
                                         }
-                                        tmpT.spawner.isSpawning = false;
+                                        transport.spawner.isSpawning = false;
                                     }
                                     else if (id == 104)
                                     {
@@ -296,9 +296,9 @@ namespace PassengerTransportTycoon.Objects
                                             perMinute *= 1;
                                             perMinute = Mathf.Clamp(perMinute, 60f, 100f);
                                         }
-                                        tmpT.maxPassenger = (int)perMinute;
-                                        tmpT.curPassenger = tmpT.maxPassenger;
-                                        tmpT.spawner.isSpawning = false;
+                                        transport.maxPassenger = (int)perMinute;
+                                        transport.curPassenger = transport.maxPassenger;
+                                        transport.spawner.isSpawning = false;
                                     }
                                 }
                             }
@@ -359,14 +359,14 @@ namespace PassengerTransportTycoon.Objects
 				npc.transform.parent = transform;
 			}
 			InitialSpawnPoint spawnPoint = npc.transform.GetComponentInChildren<InitialSpawnPoint>();
-			bool isFacility = false;
+			bool isCar = false;
 
 			if (parentId >= 100)
 			{
-				isFacility = true;
+				isCar = true;
 			}
 
-			TransportEntity entity = AgentManager.Instance.CreateTransport(npc, parentId, spawnPoint, isFacility);
+			TransportEntity entity = AgentManager.Instance.CreateTransport(npc, parentId, spawnPoint, isCar);
 
 			if (npc.GetComponent<DebugEntity>() != null)
 			{

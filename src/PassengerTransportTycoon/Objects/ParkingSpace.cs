@@ -61,10 +61,10 @@ namespace PassengerTransportTycoon.Objects
 
         protected virtual void OnStopNodeAgentReached(VirtualAgentBase agent)
         {
-            var tmp = m_stopNode.virtualNodeSelectorBase;
-            if(tmp != null)
+            var selector = m_stopNode.virtualNodeSelectorBase;
+            if(selector != null)
             {
-                tmp.enabled = false;
+                selector.enabled = false;
             }
 
             if (m_onNode != null)
@@ -119,10 +119,10 @@ namespace PassengerTransportTycoon.Objects
 
             if (m_stopNode != null)
             {
-                var t = m_stopNode.virtualNodeSelectorBase;
-                if (t != null)
+                var selector = m_stopNode.virtualNodeSelectorBase;
+                if (selector != null)
                 {
-                    t.enabled = true;
+                    selector.enabled = true;
                 }
             }
         }
