@@ -110,9 +110,9 @@ namespace PassengerTransportTycoon.VirtualAgents
             
             if (isWillArrival)
             {
-                float thisTimer = _stopSpeed / accelerationSub;
+                float brakeTime = _stopSpeed / accelerationSub;
 
-                if (distanceToCurrentNode <= (_stopSpeed * thisTimer - accelerationSub * Math.Pow(thisTimer,2)/2))
+                if (distanceToCurrentNode <= (_stopSpeed * brakeTime - accelerationSub * Math.Pow(brakeTime,2)/2))
                 {
                     if (speed != 0)
                     {
@@ -127,10 +127,10 @@ namespace PassengerTransportTycoon.VirtualAgents
                 {
                     if (getOnPassengerNode != null && _isWaitPassenger)
                     {
-                        bool _isWaitPeople = true;
+                        bool nobodyWaiting = true;
                         if (getOnPassengerNode.GetTerminalAgentsCount() > 0)
                         {
-                            _isWaitPeople = false;
+                            nobodyWaiting = false;
                         }
                         else if (OtherOnPassengerNodes.Length != 0)
                         {
@@ -138,14 +138,14 @@ namespace PassengerTransportTycoon.VirtualAgents
                             {
                                 if (OtherOnPassengerNodes[i] != null && OtherOnPassengerNodes[i].GetTerminalAgentsCount() > 0)
                                 {
-                                    _isWaitPeople = false;
+                                    nobodyWaiting = false;
                                     break;
                                 }
                             }
                         }
                             
 
-                        if (_isWaitPeople)
+                        if (nobodyWaiting)
                         {
                             _isWaitPassenger = false;
                             speed += accelerationAdd * m_deltaTime;
@@ -224,10 +224,10 @@ namespace PassengerTransportTycoon.VirtualAgents
             {
                 if (getOnPassengerNode != null && _isWaitPassenger)
                 {
-                    bool _isWaitPeople = true;
+                    bool nobodyWaiting = true;
                     if (getOnPassengerNode.GetTerminalAgentsCount() > 0)
                     {
-                        _isWaitPeople = false;
+                        nobodyWaiting = false;
                     }
                     else if (OtherOnPassengerNodes.Length !=0)
                     {
@@ -235,13 +235,13 @@ namespace PassengerTransportTycoon.VirtualAgents
                         {
                             if (OtherOnPassengerNodes[i] != null && OtherOnPassengerNodes[i].GetTerminalAgentsCount() > 0)
                             {
-                                _isWaitPeople = false;
+                                nobodyWaiting = false;
                                 break;
                             }
                         }
                     }
 
-                    if (_isWaitPeople)
+                    if (nobodyWaiting)
                     {
                         _isWaitPassenger = false;
                         speed += accelerationAdd * m_deltaTime;
