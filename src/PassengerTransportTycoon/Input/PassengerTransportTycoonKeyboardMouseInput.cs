@@ -41,11 +41,11 @@ namespace PassengerTransportTycoon.Input
 
             if (Core.Utilities.Singleton<InputController>.instanceExists)
             {
-                var importController = Core.Utilities.Singleton<InputController>.instance;
-                importController.spunWheel += OnWheel;
-                importController.dragged += OnDrag;
-                importController.released += OnRelease;
-                importController.pinched += OnPinch;
+                var inputController = Core.Utilities.Singleton<InputController>.instance;
+                inputController.spunWheel += OnWheel;
+                inputController.dragged += OnDrag;
+                inputController.released += OnRelease;
+                inputController.pinched += OnPinch;
             }
         }
 
@@ -97,10 +97,10 @@ namespace PassengerTransportTycoon.Input
                 // This is the previous finger spread divided by the current one. Fingers going
                 // from 100 to 200 pixels apart give 0.5 and halve the size (zoom in); going from
                 // 200 to 100 gives 2 and doubles it.
-                var val = mag2 / mag1;
+                var sizeScale = mag2 / mag1;
                 
                 var size = cameraRig.cachedCamera.orthographicSize;
-                size *= val;
+                size *= sizeScale;
 
                 cameraRig.cachedCamera.orthographicSize = Mathf.Clamp(size,
                     Config.Min_Camera_Size,
@@ -177,15 +177,15 @@ namespace PassengerTransportTycoon.Input
             {
                 // Only mouse button 0 pans, or touch 0 while a single touch is active. Any other
                 // input returns here with m_Pointer left unchanged.
-                var touch = pointer as MouseButtonInfo;
-                if (touch != null)
+                var mouse = pointer as MouseButtonInfo;
+                if (mouse != null)
                 {
-                    if (touch.mouseButtonId != 0) return;
+                    if (mouse.mouseButtonId != 0) return;
                 }
                 else
                 {
-                    var mouse = pointer as TouchInfo;
-                    if (mouse == null || mouse.touchId != 0 || InputController.instance.activeTouchCount > 1)
+                    var touch = pointer as TouchInfo;
+                    if (touch == null || touch.touchId != 0 || InputController.instance.activeTouchCount > 1)
                         return;
                 }
 
