@@ -102,13 +102,13 @@ namespace PassengerTransportTycoon.VirtualNodes
         public void Init()
         {
             m_TerminalNode = this;
-            int m_Index = 0;
+            int loops = 0;
             while ((!m_TerminalNode.breakLine) && (m_TerminalNode.linkedNodes.Count > 0 && m_TerminalNode.linkedNodes[0] != this))
             {
 
                 m_TerminalNode = m_TerminalNode.linkedNodes[0];
-                m_Index++;
-                if (m_Index > 1000)
+                loops++;
+                if (loops > 1000)
                 {
                     UnityEngine.Debug.LogError("循环了1000次还是没找到中断点,name:" + m_TerminalNode.name);
                     break;
@@ -217,8 +217,7 @@ namespace PassengerTransportTycoon.VirtualNodes
             public float CalculateAngle()
             {
                 Vector3 pathVector = currentNode.position - m_InitPosition;
-                float deltaDistance = Vector3.Angle(currentNode.position - m_position, pathVector);
-                return deltaDistance;
+                return Vector3.Angle(currentNode.position - m_position, pathVector);
             }
 
             public virtual void Update()
@@ -330,11 +329,11 @@ namespace PassengerTransportTycoon.VirtualNodes
 
             protected abstract void OnMove();
 
-            protected virtual void Turn(Vector3 direction, float delayTime)
+            protected virtual void Turn(Vector3 direction, float deltaTime)
             {
-                Vector3 TurnforWard = currentNode.inverseAgentForward ? -direction : direction;
-                m_transform.rotation = Quaternion.LookRotation(Vector3.RotateTowards(m_transform.forward, TurnforWard,
-                turnSpeed * delayTime * Mathf.Deg2Rad, 0.0f));
+                Vector3 turnForward = currentNode.inverseAgentForward ? -direction : direction;
+                m_transform.rotation = Quaternion.LookRotation(Vector3.RotateTowards(m_transform.forward, turnForward,
+                turnSpeed * deltaTime * Mathf.Deg2Rad, 0.0f));
             }
 
             protected virtual void HandleDestinationReached()
@@ -444,7 +443,7 @@ namespace PassengerTransportTycoon.VirtualNodes
                     return null;
                 }
                 VirtualNode node = entity.node;
-                List<VirtualNodeData> array = new List<VirtualNodeData>();
+                List<VirtualNodeData> linkedNodeData = new List<VirtualNodeData>();
                 for (int i = 0; i < node.linkedNodes.Count; i++)
                 {
                     VirtualNode currentNode = node.linkedNodes[i];
@@ -468,11 +467,11 @@ namespace PassengerTransportTycoon.VirtualNodes
                         }
                         if (currentNode == currentNode.m_TerminalNode || currentNode.agentCount == 0 || currentNode.m_CurrentTargetedAgents.Count < currentNode.agentCount)
                         {
-                            array.Add(new VirtualNodeData(currentNode, node.linkedNodeWeightOverrides != null && i < node.linkedNodeWeightOverrides.Length ? node.linkedNodeWeightOverrides[i] : 0));
+                            linkedNodeData.Add(new VirtualNodeData(currentNode, node.linkedNodeWeightOverrides != null && i < node.linkedNodeWeightOverrides.Length ? node.linkedNodeWeightOverrides[i] : 0));
                         }
                     }
                 }
-                return array.Count > 0 ? array : null;
+                return linkedNodeData.Count > 0 ? linkedNodeData : null;
             }
 
             protected List<VirtualNodeData> GetLinkedNodeData()
